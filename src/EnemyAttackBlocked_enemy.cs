@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Emits the sword trail while the blocked attack plays; the trail may be absent.
+/// </summary>
+public class EnemyAttackBlocked_enemy : StateMachineBehaviour {
+	
+	Character character;
+
+	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+		character = animator.transform.parent.GetComponent<Character>();
+
+		// turn on weapon trail
+		var trail = character.swordTransform.GetComponentInChildren<MeleeWeaponTrail>();
+		if(trail)
+			trail.Emit = true;
+	}
+	
+	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+
+		// turn off weapon trail
+		var trail = character.swordTransform.GetComponentInChildren<MeleeWeaponTrail>();
+		if(trail)
+			trail.Emit = false;
+	}
+	
+	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+		
+	}
+
+}

@@ -1,0 +1,8 @@
+namespace PlistCS {
+	public enum plistType
+	{
+		Auto,
+		Binary,
+		Xml
+	}
+}

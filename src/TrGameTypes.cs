@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public enum VehicleType
+{
+	Car,
+	Plane
+}
+
+public enum TraversalEnemyState
+{
+	Invisible,
+	Visible,
+	Dead
+}
