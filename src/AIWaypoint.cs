@@ -9,7 +9,7 @@ public class AIWaypoint
     /// </summary>
     public float restTime = 3.8f;
     
-    public AIWaypoint(LevelNode node, float restTime)
+    public AIWaypoint(LevelNode node, float restTime = 0f)
 	{
 	    this.levelNode = node;
         this.restTime = restTime;

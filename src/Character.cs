@@ -1592,8 +1592,8 @@ public GameObject weaponGameObject;
 
         // An offset of exactly 0 counts as W or S here. Mathf.Sign(0) returns +1, so at the exact
         // centre the side chosen for the direction and the sign used for intrusion can differ.
-        LevelDirection dx = awayFromCenter.x > 0 ? LevelDirection.E : LevelDirection.W;
-        LevelDirection dz = awayFromCenter.z > 0 ? LevelDirection.N : LevelDirection.S;
+        LevelDirection dx = awayFromCenter.x > 0 ? LevelDirection.East : LevelDirection.West;
+        LevelDirection dz = awayFromCenter.z > 0 ? LevelDirection.North : LevelDirection.South;
 
         horizontalNeighbor = currentNode.GetNeighbour(nodes, dx);
         verticalNeighbor = currentNode.GetNeighbour(nodes, dz);

@@ -1717,7 +1717,7 @@ public class LevelDecorationBuilder : MonoBehaviour
 			// it is set to keep it.
 			if (GameController.Instance.currentState.GetType() == typeof(GameControllerStatePlaying))
 			{
-				AreaMapMetaNode amNode = GameController.Instance.areaMapMetaLayer.GetNodeAt(GameController.Instance.areaMapMetaLayer.currentRow, GameController.Instance.areaMapMetaLayer.currentCol);
+				AreaMapNode amNode = GameController.Instance.areaMapMetaLayer.GetNodeAt(GameController.Instance.areaMapMetaLayer.currentRow, GameController.Instance.areaMapMetaLayer.currentCol);
 
 				if (amNode.groundTypeOverwrite != LevelStyle.e_LevelGroundType.LEAVE_SO_IT_IS)
 				{

@@ -461,6 +461,11 @@ public class LevelNode
         return null;
     }
 
+    public Vector3 NodeToVector3()
+    {
+        return LevelHelper.NodeToVector3(this);
+    }
+
     public void MakePathNode()
     {
         isPathNode = true;

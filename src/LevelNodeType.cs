@@ -14,5 +14,8 @@ public enum LevelNodeType
 	SideQuest,
 	EndBossArea,
 	Fill,
-	House
+	House,
+	// Other names for None, a cell no chunk claims: Void gets no tile, Empty counts as no terrain.
+	Void = None,
+	Empty = None
 }

@@ -7,9 +7,10 @@ using System.Collections.Generic;
 public class LevelStyle : ScriptableObject
 {
 	/// <summary>
-	/// Ground treatment used for the level surroundings; the default is Abys.
+	/// Ground treatment used for the level surroundings; the default is Abys. LEAVE_SO_IT_IS is 0, the
+	/// value of an area-map node that sets no override, and keeps the style's ground.
 	/// </summary>
-	public enum e_LevelGroundType { None, Abys, Ground, Water, Shore, TileTerrain };
+	public enum e_LevelGroundType { None, Abys, Ground, Water, Shore, TileTerrain, LEAVE_SO_IT_IS = None };
 	
 	public string styleName;
 	public Sprite previewImage;

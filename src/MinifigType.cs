@@ -17,5 +17,6 @@ public enum MinifigType
 	Zane,
 	Nya,
 	Lloyd,
-	Wu
+	Wu,
+	NUM // count of the members above
 }

@@ -250,7 +250,7 @@ public class MissionXPGUI : MonoBehaviour {
 			if (type == MinifigType.Kai) continue;
 
             int tokenCount = playerProfile.GetNinjaLevel(type);
-            int[] slotIDs = Team.GetIDsForType(type);
+            int[] slotIDs = Team.GetIDsForType(type).ToArray();
             // The hero's level is used as an index into its IDs, so every level needs a matching
             // entry or this line throws.
             int newID = slotIDs[tokenCount];

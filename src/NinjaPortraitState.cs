@@ -8,5 +8,7 @@ public enum NinjaPortraitState : int
 	Missing = 2,
 	Disabled = 3,
 	LockedMenu = 4,
-	UnequippedMenu = 5
+	UnequippedMenu = 5,
+	Enabled = 6,
+	Ready = 7
 }

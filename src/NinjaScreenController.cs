@@ -8,15 +8,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using VacuumShaders.MeshMaterializer;
 
-// Controls in which page / mode the ninja settings menu is in and when the ninja character should be refreshed
-public enum NinjaScreenOpeningPage
-{
-    Default = -1,
-    NinjaWeapon = 0,
-    CruMember = 1,
-    SkillPoints = 2,
-}
-
 public class NinjaScreenController : MonoBehaviour
 {
     public static NinjaScreenOpeningPage OpeningPage =
@@ -24,6 +15,13 @@ public class NinjaScreenController : MonoBehaviour
 
     public static NinjaScreenOpeningPage OpeningPagePreReset =
         NinjaScreenOpeningPage.Default; // The page which should be shows by default and won't be deleted on scene start
+
+    // The pages other screens ask about: Overview is the stats page the level-up show runs on,
+    // Collection the crew page newly unlocked ninjas are shown on.
+    public static class Page
+    {
+        public const NinjaScreenOpeningPage Overview = NinjaScreenOpeningPage.NinjaStats, Collection = NinjaScreenOpeningPage.CruStats;
+    }
 
     public MenuCharacter menuCharacter;
     public MenuCharacter[] teamCharacters;
@@ -107,8 +105,8 @@ public class NinjaScreenController : MonoBehaviour
         // Set the opening page if it is not default
         if (OpeningPage != NinjaScreenOpeningPage.Default)
         {
-            // The enum values are used directly as page indices, so NinjaWeapon, CruMember and
-            // SkillPoints must stay in the same order as the pages array.
+            // The enum values are used directly as page indices, so NinjaStats, CruStats and
+            // NinjaSkills must stay in the same order as the pages array.
             pageIndex = (int) OpeningPage;
             OpeningPagePreReset = OpeningPage;
             // OpeningPage is used once and reset here, while OpeningPagePreReset keeps it until

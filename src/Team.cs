@@ -178,7 +178,7 @@ public class Team
 		return shardsList[level];
 	}
 
-	public static int GetID(MinifigType type, int level)
+	public static int GetID(MinifigType type, int level = 0)
 	{
 		// Level indexes the id list in file row order, so this depends on the rows for each type
 		// being listed by level.

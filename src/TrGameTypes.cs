@@ -3,11 +3,13 @@ using UnityEngine;
 public enum VehicleType
 {
 	Car,
-	Plane
+	Plane,
+	Hovercraft
 }
 
 public enum TraversalEnemyState
 {
+	Spawned, // the state a new enemy starts in
 	Invisible,
 	Visible,
 	Dead

@@ -63,7 +63,7 @@ public class GameplayEngine
 
         if (GameController.Instance.ObjectiveController.CurrentObjective != null)
         {
-            List<ObjectiveLine> lines = GameController.Instance.ObjectiveController.CurrentObjective.lines;
+            ObjectiveLine[] lines = GameController.Instance.ObjectiveController.CurrentObjective.lines;
             foreach (ObjectiveLine line in lines)
             {
                 // A seed or level sequence of -1 means the objective line applies to any seed or

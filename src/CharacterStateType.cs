@@ -1,0 +1,5 @@
+public enum CharacterStateType
+{
+	Idle,
+	Exploring
+}

@@ -1,0 +1,13 @@
+public enum CombatSpecialEventType
+{
+	None,
+	PrimaryAttack,
+	SecondaryAttack,
+	PerfectAttack,
+	CounterAttack,
+	Deflection,
+	Dodge,
+	SurpriseAttack,
+	CombatWon,
+	CombatLost
+}

@@ -1,0 +1,9 @@
+public enum CombatStage
+{
+	Preparing,
+	CombatReady,
+	Duelling,
+	EnemyAttackOption,
+	PlayerAttackOption,
+	SecondaryAttack
+}

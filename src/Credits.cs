@@ -1,0 +1,66 @@
+using UnityEngine;
+
+/// <summary>
+/// The credits roll of the Credits scene: scrolls its content upward and tells endListeners once
+/// when the roll has run for duration seconds.
+/// </summary>
+public class Credits : MonoBehaviour
+{
+	public delegate void CreditsEndListener(Credits c);
+
+	public CreditsEndListener endListeners;
+
+	/// <summary>
+	/// The text that rolls; may be left empty.
+	/// </summary>
+	public RectTransform content;
+	public float scrollSpeed = 40f;
+	public float duration = 60f;
+
+	private static Credits instance;
+	private float elapsed;
+	private bool ended;
+
+	/// <summary>
+	/// The roll in the scene, made if the scene has none.
+	/// </summary>
+	public static Credits getInstance()
+	{
+		if (instance == null)
+		{
+			instance = FindObjectOfType<Credits>();
+		}
+
+		if (instance == null)
+		{
+			instance = new GameObject("Credits").AddComponent<Credits>();
+		}
+
+		return instance;
+	}
+
+	void Update()
+	{
+		if (ended)
+		{
+			return;
+		}
+
+		elapsed += Time.deltaTime;
+
+		if (content != null)
+		{
+			content.anchoredPosition += Vector2.up * scrollSpeed * Time.deltaTime;
+		}
+
+		if (elapsed >= duration)
+		{
+			ended = true;
+
+			if (endListeners != null)
+			{
+				endListeners(this);
+			}
+		}
+	}
+}

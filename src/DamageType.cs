@@ -1,0 +1,11 @@
+public enum DamageType
+{
+	PrimaryAttack,
+	SecondaryAttack,
+	PerfectAttack,
+	SneakAttack,
+	Spinjitzu,
+	Trap,
+	Explosion,
+	EnemyAttack
+}

@@ -1,0 +1,8 @@
+public enum EmoticonGUIType
+{
+	None,
+	Alerted,
+	Suspicious,
+	Door,
+	Attacking
+}

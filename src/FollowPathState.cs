@@ -1,0 +1,7 @@
+public enum FollowPathState
+{
+	Idle,
+	SeekingTarget,
+	Resting,
+	StandingAtTheOnlyWaypoint
+}

@@ -1,0 +1,6 @@
+public enum GamePlayerState
+{
+	Idle,
+	Exploring,
+	Combat
+}

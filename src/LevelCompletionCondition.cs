@@ -1,0 +1,7 @@
+public enum LevelCompletionCondition
+{
+	ReachEndFlag,
+	KillBoss,
+	RescueFriend,
+	CollectItem
+}

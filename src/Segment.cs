@@ -1,0 +1,6 @@
+/// <summary>
+/// A wall segment of a LevelPlateau; referenced by type only.
+/// </summary>
+public class Segment
+{
+}

@@ -1,0 +1,103 @@
+// Stand-in for the LEGO ID SDK's native facade (LEGOSDKFacade). There is no network and no account, so every
+// request is answered as the service answers when nobody is signed in, at once, through the LEGOIDCallbackHandler
+// on the GameObject named in SetUpCallbackParameters.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class LEGOSDKFacade
+{
+	private const string NotSignedIn = "No user is logged in";
+	private const string Offline = "No network connection";
+
+	private static LEGOSDKFacade _instance;
+
+	public static LEGOSDKFacade Instance
+	{
+		get
+		{
+			if (_instance == null)
+				_instance = new LEGOSDKFacade();
+			return _instance;
+		}
+	}
+
+	private LEGOSDKFacade()
+	{
+	}
+
+	// Set by SetUpCallbackParameters.
+	public string CallbackGameObjectName { get; private set; }
+	public string CallbackMethodName { get; private set; }
+	public bool IsSetUp { get; private set; }
+
+	// From SetUpConfigurationURLAndExperience.
+	public string Experience { get; private set; }
+	public string ConfigurationUrl { get; private set; }
+
+	public void SetUpCallbackParameters(string gameObjectName, string methodName)
+	{
+		CallbackGameObjectName = gameObjectName;
+		CallbackMethodName = methodName;
+		IsSetUp = true;
+	}
+
+	public void SetUpConfigurationURLAndExperience(string experience, string configurationUrl)
+	{
+		Experience = experience;
+		ConfigurationUrl = configurationUrl;
+		Reply(h => h.LEGOIDSetupEndpointCompleteImplementation());
+	}
+
+	public void GetCurrentUser()
+	{
+		Reply(h => h.LEGOIDCurrentUserFailedImplementation(NotSignedIn));
+	}
+
+	public void LogIn()
+	{
+		Reply(h => h.LEGOIDLoginFailedImplementation(Offline));
+	}
+
+	public void LogOutUser()
+	{
+		Reply(h => h.LEGOIDLogOutCanceledImplementation(NotSignedIn));
+	}
+
+	public void Register()
+	{
+		Reply(h => h.LEGOIDRegisterDismissedImplementation());
+	}
+
+	public void GetRequest(string url, string contentType)
+	{
+		Reply(h => h.LEGOIDGetRequestFailedImplementation(Offline));
+	}
+
+	public void PostRequest(string url, Dictionary<string, string> body, string contentType)
+	{
+		Reply(h => h.LEGOIDPostRequestFailedImplementation(Offline));
+	}
+
+	public void GetLEGOCookies()
+	{
+		Reply(h => h.LEGOIDNoCookiesImplementation());
+	}
+
+	// There are no cookies to delete, and deleting has no answer.
+	public void DeleteLEGOCookies()
+	{
+	}
+
+	private void Reply(Action<LEGOIDCallbackHandler> answer)
+	{
+		GameObject target = IsSetUp ? GameObject.Find(CallbackGameObjectName) : null;
+		LEGOIDCallbackHandler handler = target != null ? target.GetComponent<LEGOIDCallbackHandler>() : null;
+		if (handler == null)
+		{
+			Debug.LogWarning("LEGOSDKFacade: no LEGOIDCallbackHandler on GameObject '" + CallbackGameObjectName + "', answer dropped");
+			return;
+		}
+		answer(handler);
+	}
+}
