@@ -16,6 +16,7 @@ using System.IO;
 using System.Linq;
 using Melbevia.LegoSdk.Core;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -79,10 +80,17 @@ public static class Program
 		return 0;
 	}
 
-	public static void Run(string startScene, int frames, List<(int frame, Action act)> input = null)
+	// Loads the first scene as the player does: it is made at the end of the first frame.
+	public static void Start(string scene)
 	{
 		Engine.SceneBuilder = BuildScene;
-		BuildScene(startScene);
+		SceneManager.LoadScene(scene);
+		Engine.Frame();
+	}
+
+	public static void Run(string startScene, int frames, List<(int frame, Action act)> input = null)
+	{
+		Start(startScene);
 		for (int frame = 0; frame < frames; frame++)
 		{
 			if (input != null)
