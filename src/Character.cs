@@ -2061,8 +2061,6 @@ public GameObject weaponGameObject;
             currentPathTarget = null;
         }
 
-        LevelNode node2 = plannedPath.Peek().levelNode;
-
         if (!IsInCombat() && !IsClimbing() && !Animator.GetBool(VarHash.isMoving))
         {
             Animator.SetBool(VarHash.isMoving, true);

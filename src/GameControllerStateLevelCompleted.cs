@@ -244,6 +244,7 @@ public class GameControllerStateLevelCompleted : GameControllerState
         {
             if (!AudioPlayer.IsPlaying("Audio_Music_music_area_map"))
                 AudioPlayer.PlaySound(areaMapMusic);
+            GameController.Instance.SetState(GetComponent<GameControllerStateIdle>());
             StartCoroutine(DoLoadScene("AreaMap"));
         }
     }

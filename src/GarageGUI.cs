@@ -395,6 +395,8 @@ public class GarageGUI : MonoBehaviour
 		    	if(traversalTeaserGUI == null)
 		    	{
 					traversalTeaserGUI = ((GameObject) GameObject.Instantiate(Resources.Load("Prefabs/GUI/TraversalTeaserGUI"))).GetComponent<TraversalTeaserGUI>();
+					// Closing the teaser drives the vehicle: the traversal state loads its scene.
+					traversalTeaserGUI.OnClose = () => GameController.Instance.SetState(GameController.Instance.GetComponent<GameControllerStateTraversalGame>());
 				}				
             });
             

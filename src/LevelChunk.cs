@@ -97,7 +97,7 @@ public abstract class LevelChunk {
         if (node.ChunkId > 0) {
             LevelChunk chunk = chunkDB.GetChunk(node.ChunkId);
             if (chunk != null) {
-                RemoveNode(chunkDB, node);
+                chunk.RemoveNode(chunkDB, node);
             } else {
                 Debug.LogWarning("Chunk is null!");
             }

@@ -60,10 +60,9 @@ public static class LevelSerializer
 			p.Write(agentIndex);
 		}
 
-		// Paths are fetched by position 0..Count-1 rather than by the stored keys, and the reader
-		// registers them the same way.
-		for (int i = 0; i < level.ChunkDB.AIAgents.Count; i++) {
-			List<AIWaypoint> path = level.ChunkDB.GetAIAgentPath(i);
+		// Paths follow in the same key order as the agents above.
+		foreach (int agentIndex in level.ChunkDB.AIAgents.Keys) {
+			List<AIWaypoint> path = level.ChunkDB.GetAIAgentPath(agentIndex);
 			p.Write(path.Count);
 
 			foreach (AIWaypoint waypoint in path) {
@@ -126,17 +125,20 @@ public static class LevelSerializer
 		Debug.Log ("Deserialized " + chunkCount + " chunks");
 
 		int AIagentCount = bp.ReadInt32();
+		int[] agentIds = new int[AIagentCount];
 		for (int i = 0; i < AIagentCount; i++) {
-			// The reader takes type, key and path mode in that order, but the writer stored type,
-			// path mode and key, so the last two arguments swap their places in the stream.
-			chunkDB.RegisterAIAgent((AIAgentType)bp.ReadInt32(), bp.ReadInt32(), (AIPathMode)bp.ReadInt32());
+			// Read in the order written: type, path mode, key.
+			AIAgentType agentType = (AIAgentType)bp.ReadInt32();
+			AIPathMode pathMode = (AIPathMode)bp.ReadInt32();
+			agentIds[i] = bp.ReadInt32();
+			chunkDB.RegisterAIAgent(agentType, agentIds[i], pathMode);
 		}
 
 		for (int i = 0; i < AIagentCount; i++) {
 			int waypointCount = bp.ReadInt32();
 			for (int j = 0; j < waypointCount; j++) {
 				// Row is read before column because C# evaluates arguments from left to right.
-				chunkDB.RegisterAIPathWaypoint(i, nodes[bp.ReadInt32(), bp.ReadInt32()], bp.ReadSingle(), nodes);
+				chunkDB.RegisterAIPathWaypoint(agentIds[i], nodes[bp.ReadInt32(), bp.ReadInt32()], bp.ReadSingle(), nodes);
 			}
 		}
 

@@ -69,7 +69,7 @@ public class ObjectiveController : MonoBehaviour {
 		if ( IsCurrentObjectiveCompleted() || cheat ) { // <- new objective allowed
 			List<string> lines = GetObjectiveLinesForSeasonChapter(season, chapter);
 			// With no matching rows the objective has zero lines, which
-			// IsCurrentObjectiveCompleted treats as already complete.
+			// IsCurrentObjectiveCompleted treats as already complete, and keeps the default area map.
 			currentObjective = ObjectiveData.Generate(lines);
 			
 			DebugLogCurrentObjective();

@@ -70,7 +70,7 @@ public class ObjectiveData {
 	[SerializeField]
 	public int chapter;
 	[SerializeField]
-	public string areaMap;
+	public string areaMap = "S1A1";
 	
 	[SerializeField]
 	public string description = "None";

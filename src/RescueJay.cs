@@ -49,7 +49,7 @@ public class RescueJay : GameplayPattern {
             // Anything already on the cell is cleared so Jay always gets placed.
             if (lvlNode.ObjectTypes.Count > 0)
             {
-                Debug.LogError("LevelNode found for Jay contains another object of type: " + lvlNode.Objects[0].GetType() + ". This object will now be deleted!");
+                Debug.LogError("LevelNode found for Jay contains another object of type: " + lvlNode.ObjectTypes[0] + ". This object will now be deleted!");
                 lvlNode.ClearObjectTypes(level.ChunkDB);
 
             }
@@ -78,7 +78,7 @@ public class RescueJay : GameplayPattern {
 
             if (RandomPlacementNode.ObjectTypes.Count > 0)
             {
-                Debug.LogError("LevelNode found for Jay contains another object of type: " + RandomPlacementNode.Objects[0].GetType() + ". This object will now be deleted!");
+                Debug.LogError("LevelNode found for Jay contains another object of type: " + RandomPlacementNode.ObjectTypes[0] + ". This object will now be deleted!");
                 RandomPlacementNode.ClearObjectTypes(level.ChunkDB);
 
             }

@@ -50,7 +50,7 @@ public class RescueKai : GameplayPattern {
             // placed.
             if (lvlNode.ObjectTypes.Count > 0)
             {
-                Debug.LogError("LevelNode found for Kai contains another object of type: " + lvlNode.Objects[0].GetType() + ". This object will now be deleted!");
+                Debug.LogError("LevelNode found for Kai contains another object of type: " + lvlNode.ObjectTypes[0] + ". This object will now be deleted!");
                 lvlNode.ClearObjectTypes(level.ChunkDB);
 
             }
@@ -82,7 +82,7 @@ public class RescueKai : GameplayPattern {
 
             if (RandomPlacementNode.ObjectTypes.Count > 0)
             {
-                Debug.LogError("LevelNode found for Kai contains another object of type: " + RandomPlacementNode.Objects[0].GetType() + ". This object will now be deleted!");
+                Debug.LogError("LevelNode found for Kai contains another object of type: " + RandomPlacementNode.ObjectTypes[0] + ". This object will now be deleted!");
                 RandomPlacementNode.ClearObjectTypes(level.ChunkDB);
 
             }

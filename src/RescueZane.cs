@@ -48,7 +48,7 @@ public class RescueZane : GameplayPattern {
             // Existing objects are cleared so Zane always gets placed.
             if (lvlNode.ObjectTypes.Count > 0)
             {
-                Debug.LogError("LevelNode found for Zane contains another object of type: " + lvlNode.Objects[0].GetType() + ". This object will now be deleted!");
+                Debug.LogError("LevelNode found for Zane contains another object of type: " + lvlNode.ObjectTypes[0] + ". This object will now be deleted!");
                 lvlNode.ClearObjectTypes(level.ChunkDB);
 
             }
@@ -75,7 +75,7 @@ public class RescueZane : GameplayPattern {
 
             if (RandomPlacementNode.ObjectTypes.Count > 0)
             {
-                Debug.LogError("LevelNode found for Zane contains another object of type: " + RandomPlacementNode.Objects[0].GetType() + ". This object will now be deleted!");
+                Debug.LogError("LevelNode found for Zane contains another object of type: " + RandomPlacementNode.ObjectTypes[0] + ". This object will now be deleted!");
                 RandomPlacementNode.ClearObjectTypes(level.ChunkDB);
 
             }

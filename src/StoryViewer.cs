@@ -25,7 +25,7 @@ public class StoryViewer : MonoBehaviour {
 	
 	/// <summary>
 	/// These start values count as already built: a first line whose actor and mood both match them
-	/// skips BuildCharacter.
+	/// skips BuildCharacter and animates the scene's character as it is.
 	/// </summary>
 	private StoryActor oldActor = StoryActor.Jay;
 	private int oldAnimIndex = -1;
@@ -50,6 +50,7 @@ public class StoryViewer : MonoBehaviour {
 	void Awake() {
 
         AnalyticsEvents.LogLoadScene("StoryViewer");
+        characterAnimator = character.GetComponent<Animator>();
 
 
         // Assign Exit button event.

@@ -31,9 +31,9 @@ public class TimedGate : GameplayPattern
 
 
     /// <summary>
-    /// Scores a rect for a gated choke point. The rect must have an eastward choke point away from
-    /// both level edges and be reachable from the main path start. A trial wall checks that a door
-    /// fits and that the far side still reaches the main path end.
+    /// Scores a rect for a gated choke point. The rect must have a north (column) choke point, walled
+    /// on its east edges, away from both level edges and be reachable from the main path start. A
+    /// trial wall checks that a door fits and that the far side still reaches the main path end.
     /// </summary>
     public override int CalcRectScore(LevelPlateauRect rect, List<LevelPlateauRect> usedRects, List<LevelPlateauRect> houseRects, List<LevelNode>houseNode, Level level, bool isEndLevel){
         //gets the main path 
@@ -56,7 +56,7 @@ public class TimedGate : GameplayPattern
         {
             // col > 8 leaves room on the west for the trigger, and the path check ignores doors so
             // existing gates do not hide reachability.
-            if ((rect.chokePoint != null) && (rect.chokePoint.dir == LevelDirection.East) && rect.min.col > 8 && rect.max.col < level.Nodes.GetLength(1) - 3 && pf.GetPathIgnoreDoors(level.Nodes[from.row, from.col], level.Nodes[rect.row, rect.col], null) != null)
+            if ((rect.chokePoint != null) && (rect.chokePoint.dir == LevelDirection.North) && rect.min.col > 8 && rect.max.col < level.Nodes.GetLength(1) - 3 && pf.GetPathIgnoreDoors(level.Nodes[from.row, from.col], level.Nodes[rect.row, rect.col], null) != null)
             {
                 // don't allow the placement of a TimedGate on the lit latform in of the end level
                 if (!(isEndLevel && (rect.col + rect.width) >= level.Nodes.GetLength(1) - 11))

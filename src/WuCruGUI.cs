@@ -26,6 +26,7 @@ public class WuCruGUI : MonoBehaviour
 
     public void Initialize()
     {
+        StartCoroutine(DoInitialize());
     }
 
     void OnDestroy()

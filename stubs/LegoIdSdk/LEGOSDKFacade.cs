@@ -1,6 +1,7 @@
 // Stand-in for the LEGO ID SDK's native facade (LEGOSDKFacade). There is no network and no account, so every
 // request is answered as the service answers when nobody is signed in, at once, through the LEGOIDCallbackHandler
-// on the GameObject named in SetUpCallbackParameters.
+// on the GameObject named in SetUpCallbackParameters. The current user is answered with a user whose name is null
+// (LegoIdSdk.User reads it as nobody; WuCruGUI then shows its sign-in button).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,6 +10,7 @@ public class LEGOSDKFacade
 {
 	private const string NotSignedIn = "No user is logged in";
 	private const string Offline = "No network connection";
+	private const string NoUser = "{\"Success\":true,\"Data\":{\"UserName\":null,\"Authenticated\":false}}";
 
 	private static LEGOSDKFacade _instance;
 
@@ -51,7 +53,7 @@ public class LEGOSDKFacade
 
 	public void GetCurrentUser()
 	{
-		Reply(h => h.LEGOIDCurrentUserFailedImplementation(NotSignedIn));
+		Reply(h => h.LEGOIDCurrentUserImplementation(NoUser));
 	}
 
 	public void LogIn()

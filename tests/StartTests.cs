@@ -1,0 +1,196 @@
+using System;
+using System.IO;
+using Melbevia.Localization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The start and the menus: title, tea farm, settings, language, profile, world map and area map, as the host runs them.
+public class StartTests
+{
+	// A profile past the tutorial (crew briefing seen, garage shown) at the given chapter, then the tea farm loaded.
+	static void StartTeaFarmAtChapter(int chapter)
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		PlayerProfile profile = GameController.Instance.PlayerProfile;
+		profile.SetChapterCursor(1, chapter);
+		profile.BriefingComplete(PlayerBriefingType.EquipCruMember);
+		profile.ShowGarageInTopBar = true;
+		SceneManager.LoadScene(Scenes.TeaFarm);
+		Harness.Frames(2);
+	}
+
+	static void Tap(float x, float y)
+	{
+		Input.SimulateMouse(0, true, new Vector3(x, y, 0f));
+		Harness.Frames(1);
+		Input.SimulateMouse(0, false, new Vector3(x, y, 0f));
+		Harness.Frames(1);
+	}
+
+	[Fact]
+	public void TitleAppliesTheSavedMuteFlagsPicksTheSystemLanguageAndATapLoadsTheTeaFarm()
+	{
+		Harness.Start(Program.BootScene);
+		File.WriteAllText(Paths.saveGameFilename, "{\"musicDisabled\":true}\n\n");
+		Application.systemLanguage = SystemLanguage.German;
+		try
+		{
+			Harness.Frames(5);
+		}
+		finally
+		{
+			Application.systemLanguage = SystemLanguage.English;
+		}
+
+		Assert.Equal(Scenes.Splash, Harness.ActiveScene);
+		Assert.True(GameAudioManager.Instance.MusicMuted);
+		Assert.False(GameAudioManager.Instance.FxMuted);
+		Assert.Equal("de-DE", Localization.Instance.CurrentLanguage);
+		Assert.Contains("\"language\":\"de-DE\"", File.ReadAllText(Paths.saveGameFilename));
+
+		Tap(10f, 10f);
+		Harness.Frames(1);
+		Assert.True(Harness.Logged("LoadScene sceneName=TeaFarm"));
+	}
+
+	[Fact]
+	public void TeaFarmSendsAFreshProfileToTheStory()
+	{
+		Harness.Start(Scenes.TeaFarm);
+		Harness.Frames(1);
+
+		Assert.Equal(Scenes.StoryViewer, Harness.ActiveScene);
+		Assert.Equal(1, GameController.Instance.PlayerProfile.GetChapterCursor(1));
+		Assert.Equal(1, GameController.Instance.ObjectiveController.CurrentObjective.chapter);
+		Assert.True(File.Exists(Paths.saveGameFilename));
+	}
+
+	[Fact]
+	public void TeaFarmSendsAPlayedChapterToTheAreaMap()
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		GameController.Instance.PlayerProfile.SetChapterCursor(1, 2);
+		GameController.Instance.ObjectiveController.InitiateObjective(1, 2);
+		SceneManager.LoadScene(Scenes.TeaFarm);
+		Harness.Frames(2);
+
+		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
+	}
+
+	[Fact]
+	public void TeaFarmButtonsLeadToTheNinjaScreenTheGarageAndTheWorldMap()
+	{
+		foreach (var (button, scene) in new[] { ("buttonMyNinja", Scenes.NinjaScreen), ("buttonGarage", Scenes.Garage), ("buttonMap", Scenes.WorldMap) })
+		{
+			StartTeaFarmAtChapter(7);
+			Assert.Equal(Scenes.TeaFarm, Harness.ActiveScene);
+			Program.Click(button);
+			Harness.Frames(1);
+			Assert.Equal(scene, Harness.ActiveScene);
+		}
+	}
+
+	[Fact]
+	public void SettingsTogglesReachTheAudioAndTheProfileAndTheCreditsEndAtTheSplash()
+	{
+		StartTeaFarmAtChapter(7);
+		Program.Click("buttonQuit");
+		Harness.Frames(1);
+		var settings = Object.FindObjectOfType<SettingsGUI>();
+		Assert.NotNull(settings);
+
+		settings.transform.Find("musicToggle").GetComponent<Toggle>().isOn = false;
+		settings.transform.Find("soundFXToggle").GetComponent<Toggle>().isOn = false;
+		settings.transform.Find("_languageDropdown").GetComponent<Dropdown>().value = 2;
+		Assert.True(GameAudioManager.Instance.MusicMuted && GameAudioManager.Instance.FxMuted);
+		Assert.Equal("de-DE", Localization.Instance.CurrentLanguage);
+		string saved = File.ReadAllText(Paths.saveGameFilename);
+		Assert.Contains("\"musicDisabled\":true", saved);
+		Assert.Contains("\"soundFXDisabled\":true", saved);
+		Assert.Contains("\"language\":\"de-DE\"", saved);
+
+		Program.Click("_creditsButton");
+		Harness.Frames(1);
+		Assert.Equal(Scenes.Credits, Harness.ActiveScene);
+		Harness.Frames(30 * 61);
+		Assert.Equal(Scenes.Splash, Harness.ActiveScene);
+	}
+
+	[Fact]
+	public void PickingAFlagSelectsSavesAndShowsTheLanguage()
+	{
+		Harness.Start(Scenes.LanguageSelection);
+		Harness.Frames(1);
+		Program.Click("FlagFR");
+
+		Assert.Equal("fr-FR", Localization.Instance.CurrentLanguage);
+		Assert.Equal("fr-FR", GameController.Instance.PlayerProfile.Language);
+		Assert.Contains("\"language\":\"fr-FR\"", File.ReadAllText(Paths.saveGameFilename));
+		Assert.Equal("CHOOSE YOUR LANGUAGE [FR-FR]", GameObject.Find("Title").GetComponent<Text>().text);
+		Harness.Frames(1);
+		Assert.Equal(Scenes.TeaFarm, Harness.ActiveScene);
+	}
+
+	[Fact]
+	public void ProfileIsSavedLoadedByTheNextStartAndReset()
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		string folder = Environment.CurrentDirectory;
+		PlayerProfile profile = GameController.Instance.PlayerProfile;
+		profile.Level = 3;
+		profile.Studs = 450;
+		profile.Language = "it-IT";
+		profile.SetChapterCursor(1, 4);
+		profile.Save();
+		Assert.True(File.Exists(Paths.saveGameFilename));
+
+		Harness.Start(Scenes.EmptyLoadScene);
+		Environment.CurrentDirectory = folder;
+		profile = GameController.Instance.PlayerProfile;
+		Assert.Equal((3, 450, "it-IT", 4), (profile.Level, profile.Studs, profile.Language, profile.GetChapterCursor(1)));
+
+		PlayerProfile.Reset();
+		Assert.False(File.Exists(Paths.saveGameFilename));
+	}
+
+	[Fact]
+	public void WorldMapHasAButtonPerUnlockedAreaAndConfirmingLoadsTheAreaMap()
+	{
+		Harness.Start(Scenes.WorldMap);
+		Harness.Frames(1);
+		var buttons = Object.FindObjectsOfType<WorldMapButtonAreaMap>();
+		Assert.Single(buttons);
+
+		buttons[0].buttonAreaMap.onClick.Invoke();
+		var confirm = Object.FindObjectOfType<WorldMapConfirmGUI>();
+		Assert.Equal("0/9 " + Localization.Instance.Get("LABEL_PLAYED"), confirm.textLevelsPlayed.text);
+		Program.Click("buttonOK");
+		Harness.Frames(1);
+		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
+	}
+
+	[Fact]
+	public void AreaMapUnlocksTheStartNodeAndATapOnItOpensTheConfirmDialog()
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		GameController.Instance.PlayerProfile.SetChapterCursor(1, 2);
+		GameController.Instance.ObjectiveController.InitiateObjective(1, 2);
+		SceneManager.LoadScene(Scenes.AreaMap);
+		Harness.Frames(5);
+		AreaMapMetaLayer area = GameController.Instance.areaMapMetaLayer;
+		Assert.True(area.IsUnlocked(1004));
+		var fog = (Texture2D)Object.FindObjectOfType<AreaMap>().fowImage.texture;
+		Assert.Equal(0f, fog.GetPixel(1, 1).a);
+		Assert.Equal(0.6f, fog.GetPixel(0, 0).a, 3);
+		Assert.Single(Array.FindAll(Object.FindObjectsOfType<Image>(), i => i.name == "Unlocked(Clone)"));
+
+		Tap(640f, 360f);
+		var confirm = Object.FindObjectOfType<ConfirmPlayGUI>();
+		Assert.NotNull(confirm);
+		Assert.Equal(1004, GameController.Instance.GetComponent<GameControllerStateAreaMap>().AreaMapSeedToPlay);
+		Assert.Equal(0.7f, confirm.imageStar1.color.a, 3);
+	}
+}
