@@ -87,7 +87,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		// The table itself, or (when it is null) a Resources path of a JSON text file holding one, shared by prefabs.
+		// The table itself, or (when it is null or has no states, as prefab data leaves it) a Resources path of a JSON text file holding one, shared by prefabs.
 		public AnimatorTable controller;
 		public string controllerPath;
 		public float speed = 1f;
@@ -126,7 +126,7 @@ namespace UnityEngine
 
 		AnimatorTable LoadTable()
 		{
-			if (controller != null || string.IsNullOrEmpty(controllerPath))
+			if ((controller != null && controller.states != null && controller.states.Length > 0) || string.IsNullOrEmpty(controllerPath))
 				return controller;
 			AnimatorTable table;
 			if (!sharedTables.TryGetValue(controllerPath, out table))

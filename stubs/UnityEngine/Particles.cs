@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's ParticleSystem (play/stop state only: a non-looping system stops by itself once its
-// duration has passed in game time; nothing is emitted) and AudioListener (nothing is heard).
+// duration has passed in game time; nothing is emitted; it comes with its renderer, as in Unity) and AudioListener
+// (nothing is heard).
 namespace UnityEngine
 {
+	[RequireComponent(typeof(ParticleSystemRenderer))]
 	public class ParticleSystem : Component
 	{
 		public float duration = 1f;
@@ -32,6 +34,10 @@ namespace UnityEngine
 		public void Simulate(float t)
 		{
 		}
+	}
+
+	public class ParticleSystemRenderer : Renderer
+	{
 	}
 
 	public class AudioListener : Behaviour
