@@ -2447,6 +2447,7 @@ public GameObject weaponGameObject;
                 }
 
                 spawnedObject.transform.position = gameObject.transform.position + new Vector3(0, 1, 0);
+                spawnedObject.GetComponent<Collectible>().levelNode = CurrentPositionNode;
 
                 bool hasRigidBody = false;
                 Rigidbody rigidBody = spawnedObject.GetComponent<Rigidbody>();

@@ -25,8 +25,9 @@ public class DoorTrigger : InteractableObject
 	
 	/// <summary>
 	/// Starts the handle at the negative angle; RotateHandle then swings it to the positive side.
+	/// Run from the base Start, which a Start of its own would hide.
 	/// </summary>
-	void Start ()
+	protected override void OnInitialize ()
 	{
 		Vector3 euler = pivot.localRotation.eulerAngles;
 		euler.y = -rotatedAngle;

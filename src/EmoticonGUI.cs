@@ -175,13 +175,15 @@ public class EmoticonGUI : MonoBehaviour {
 		    imageNinjaBg.transform.position = new Vector3(imagePixelX, imagePixelY, 0) + imageNinjaBgOffset;
             imageNinjaMask.transform.position = new Vector3(imagePixelX, imagePixelY, 0) + imageNinjaMaskOffset;
 
+            // The arrow's pixel position back in viewport units, at the owner's depth.
+            Vector3 arrowViewportPos = new Vector3(imagePixelX / Screen.width, imagePixelY / Screen.height, viewPos.z);
             Vector3 worldToScreenPoint;
             if (ownerAgent == null)
             {
-                worldToScreenPoint = Camera.main.ViewportToWorldPoint(offscreenImage.transform.parent.transform.position) - owner.position;
+                worldToScreenPoint = Camera.main.ViewportToWorldPoint(arrowViewportPos) - owner.position;
             } else
             {
-                worldToScreenPoint = Camera.main.ViewportToWorldPoint(offscreenImage.transform.parent.transform.position) - ownerAgent.Character.headTransform.position;
+                worldToScreenPoint = Camera.main.ViewportToWorldPoint(arrowViewportPos) - ownerAgent.Character.headTransform.position;
             }
 		    // The arrow angle comes from the x and z offset in the world, plus 90 degrees for the
 		    // sprite's base direction.

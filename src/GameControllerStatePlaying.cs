@@ -67,7 +67,7 @@ public class GameControllerStatePlaying : GameControllerState
         inGameGUIController = inGameGUI.GetComponent<InGameGUIController>();
         NinjaTeamGUI ninjaTeamGUIRoot = inGameGUIController.ninjaTeamRoot.GetComponent<NinjaTeamGUI>();
         int tmp = 0;
-        // Team slot order maps to portraits 1..4; portrait 0 is not used for team bars. Slots
+        // Team slot order maps to portraits 1..5; portrait 0 is not used for team bars. Slots
         // holding -1 still advance the index, so later ninjas keep their positions.
         foreach (int ninjaID in GameController.Instance.PlayerProfile.NinjaTeam)
         {
@@ -85,6 +85,8 @@ public class GameControllerStatePlaying : GameControllerState
                         ninjaTeamHealtBars.Add(ninjaID, ninjaTeamGUIRoot.portraits[3].health);
                     if(tmp == 3)
                         ninjaTeamHealtBars.Add(ninjaID, ninjaTeamGUIRoot.portraits[4].health);
+                    if(tmp == 4)
+                        ninjaTeamHealtBars.Add(ninjaID, ninjaTeamGUIRoot.portraits[5].health);
                 }
             }
 
@@ -320,6 +322,8 @@ public class GameControllerStatePlaying : GameControllerState
                         ninjaTeamHealtBars.Add(ninjaID, ninjaTeamGUIRoot.portraits[3].health);
                     if (tmp == 3)
                         ninjaTeamHealtBars.Add(ninjaID, ninjaTeamGUIRoot.portraits[4].health);
+                    if (tmp == 4)
+                        ninjaTeamHealtBars.Add(ninjaID, ninjaTeamGUIRoot.portraits[5].health);
                 }
             }
 

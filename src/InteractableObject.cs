@@ -392,6 +392,7 @@ public abstract class InteractableObject : MonoBehaviour
 				}
 
 				spawnedObject.transform.position = gameObject.transform.position + new Vector3(0, 1, 0);
+				spawnedObject.GetComponent<Collectible>().levelNode = levelNode;
 
 				bool hasRigidBody = false;
 

@@ -635,7 +635,8 @@ public class NinjaScreenController : MonoBehaviour
         if (ninjaID > -1)
         {
             oldNinjaID = ninjaID;
-            MinifigDefinition oldDef = CharacterBuilder.minifigDefinitions[ninjaID];
+            // Id 0 is the player, whose power is the profile's.
+            MinifigDefinition oldDef = ninjaID == 0 ? GameController.Instance.PlayerProfile.GetMinifigDefinition() : CharacterBuilder.minifigDefinitions[ninjaID];
             Debug.Log("def.weapon: " + oldDef.weapon);
             SmokeBomb(teamCharacters[i].transform.position, oldDef.elementalPower);
         }

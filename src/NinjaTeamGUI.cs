@@ -231,7 +231,8 @@ public class NinjaTeamGUI : MonoBehaviour {
 
 		GamePlayer.Instance.Player.Character.Animator.SetTrigger(TriggerHash.switchNinja);
 
-		ElementalPower toPower = CharacterBuilder.minifigDefinitions[ninjaID].elementalPower;
+		// Slot 1 swaps to id 0, the player, whose power is the profile's.
+		ElementalPower toPower = ninjaID == 0 ? GameController.Instance.PlayerProfile.ElementalPower : CharacterBuilder.minifigDefinitions[ninjaID].elementalPower;
 
 
 		// Only one swap effect exists at a time; the previous one is removed first.

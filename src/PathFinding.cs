@@ -21,7 +21,7 @@ public class PathFinding
 		/// </summary>
 		public Vector3 Position
 		{
-			get { return new Vector3(levelNode.Col, levelNode.Elevation, levelNode.Row); }
+			get { return LevelHelper.NodeToVector3(levelNode); }
 		}
 	}
 

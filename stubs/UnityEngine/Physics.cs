@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's physics queries: colliders as boxes in their local space (box, capsule, mesh bounds),
 // spheres, and mesh colliders tested triangle by triangle; raycasts nearest first, honouring distance and layer mask;
 // trigger enter/exit messages when a trigger's world bounds start or stop overlapping another collider's.
-// Rigidbody only keeps a velocity (no simulation); LayerMask knows the layer names.
+// Rigidbody moves its object by its velocity under gravity (no collisions); LayerMask knows the layer names.
 using System;
 using System.Collections.Generic;
 
@@ -87,6 +87,8 @@ namespace UnityEngine
 		// destroyed, disabled or deactivated are dropped without a message, as Unity does.
 		internal static void Step()
 		{
+			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+				body.Move(Time.deltaTime);
 			List<Collider> colliders = ActiveColliders();
 			Bounds[] bounds = new Bounds[colliders.Count];
 			for (int i = 0; i < colliders.Count; i++)
@@ -332,12 +334,18 @@ namespace UnityEngine
 		VelocityChange
 	}
 
-	// Keeps velocities only: forces change them, nothing moves the object.
+	// Forces change the velocities; each physics step the velocity moves the object and gravity pulls it down.
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public float mass = 1f;
+
+		internal void Move(float deltaTime)
+		{
+			velocity += new Vector3(0f, -9.81f, 0f) * deltaTime;
+			transform.position += velocity * deltaTime;
+		}
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
