@@ -169,8 +169,8 @@ public abstract class AIAgent : MonoBehaviour
     public bool IsAlerted
     {
         // Alert only counts while the player is not in combat, so the alerted emoticon is not
-        // shown during a fight.
-        get { return state == AIAgentState.Alert && GamePlayer.Instance.State != GamePlayerState.Combat; }
+        // shown during a fight. A woken friend is in Alert to follow the player; it never counts.
+        get { return !isFriend && state == AIAgentState.Alert && GamePlayer.Instance.State != GamePlayerState.Combat; }
     }
 
     public bool IsSuspisious

@@ -239,8 +239,8 @@ public GameObject weaponGameObject;
             }
 
             // World x maps to column and z to row, rounded to the nearest tile centre.
-            int currentRow = Mathf.Clamp(Mathf.RoundToInt(transform.position.z) , 0, GamePlayer.Instance.Level.Nodes.GetLength(0));
-            int currentCol = Mathf.Clamp(Mathf.RoundToInt(transform.position.x) , 0, GamePlayer.Instance.Level.Nodes.GetLength(1));
+            int currentRow = Mathf.Clamp(Mathf.RoundToInt(transform.position.z) , 0, GamePlayer.Instance.Level.Nodes.GetLength(0) - 1);
+            int currentCol = Mathf.Clamp(Mathf.RoundToInt(transform.position.x) , 0, GamePlayer.Instance.Level.Nodes.GetLength(1) - 1);
 
             return GamePlayer.Instance.Level.Nodes[currentRow, currentCol];
         }
@@ -496,7 +496,9 @@ public GameObject weaponGameObject;
             NinjaActionGUI ninjaActionGUI = InGameGUIController.Instance.GetComponentInChildren<NinjaActionGUI>(true);
             if(ninjaActionGUI)
             {
-                ninjaActionGUI.spinjitzuCount.text = (GameController.Instance.currentState as GameControllerStatePlaying).SpinjitzuCount.ToString();
+                // The playing state's component, also when the level editor plays with the game
+                // controller idle.
+                ninjaActionGUI.spinjitzuCount.text = GameController.Instance.GetComponent<GameControllerStatePlaying>().SpinjitzuCount.ToString();
                 ninjaActionGUI.spinjitzuProgress.enabled = false;
                 ninjaActionGUI.spinjitzuProgress.fillAmount = 0f;
             }

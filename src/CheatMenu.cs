@@ -146,10 +146,10 @@ public class CheatMenu : MonoBehaviour {
 		});
 		
 		buttonUnlockLloyd.onClick.AddListener(() => {
-			int nyaNinjaId = Team.GetID(MinifigType.Nya, 0);
-			if(!GameController.Instance.PlayerProfile.UnlockedNinjaSKUs.Contains(nyaNinjaId))
-				GameController.Instance.PlayerProfile.UnlockedNinjaSKUs.Add(nyaNinjaId);
-			GameController.Instance.PlayerProfile.SetNinjaInTeam(nyaNinjaId);
+			int lloydNinjaId = Team.GetID(MinifigType.Lloyd, 0);
+			if(!GameController.Instance.PlayerProfile.UnlockedNinjaSKUs.Contains(lloydNinjaId))
+				GameController.Instance.PlayerProfile.UnlockedNinjaSKUs.Add(lloydNinjaId);
+			GameController.Instance.PlayerProfile.SetNinjaInTeam(lloydNinjaId);
 		});
 		
 		buttonUnlockBiteBike.onClick.AddListener(() => {

@@ -227,7 +227,7 @@ public class CombatManager : MonoBehaviour {
         if(LevelNodeBlockedForPlayerCombat(playerCharacter.CurrentPositionNode)) {
             for(LevelDirection dir = LevelDirection.North; dir <= LevelDirection.West; dir++) {
                 LevelNode slotCandidate = LevelHelper.GetNeighbourAt(new LevelPoint(playerCharacter.CurrentPositionNode.Row, playerCharacter.CurrentPositionNode.Col), dir, GamePlayer.Instance.Level.Nodes, false);
-                if(!LevelNodeBlockedForPlayerCombat(slotCandidate) && playerCharacter.CurrentPositionNode.GetNodeEdgeValue(dir) == 0) {
+                if(slotCandidate != null && !LevelNodeBlockedForPlayerCombat(slotCandidate) && playerCharacter.CurrentPositionNode.GetNodeEdgeValue(dir) == 0) {
                     return slotCandidate;
                 }
             }
@@ -336,6 +336,13 @@ public class CombatManager : MonoBehaviour {
             if(combatSlot.IsOccupied && combatSlot.occupiedBy.IsDead())
             {
                 ReleaseEnemyCombatSlot(combatSlot.occupiedBy);
+            }
+        }
+        foreach(EnemyCombatSlot spectatorSlot in enemySpectatorSlots)
+        {
+            if(spectatorSlot.IsOccupied && spectatorSlot.occupiedBy.IsDead())
+            {
+                spectatorSlot.occupiedBy = null;
             }
         }
              
@@ -775,6 +782,9 @@ public class CombatManager : MonoBehaviour {
     }
 
     public void SetWeaponTrailColor(Character character, MeleeWeaponTrail trail, DamageType type) {
+        if(trail == null) {
+            return;
+        }
         if(character.isPlayer) {
             if(type == DamageType.PerfectAttack) {
                 // Perfect attacks use index 0 and swap the roles: primary colours go into slot 1

@@ -242,6 +242,7 @@ public class Editing : EditorState
         createLevel.gamePlayerGO.name = "GamePlayer";
         GamePlayer gamePlayer = createLevel.gamePlayerGO.AddComponent<GamePlayer>();
         gamePlayer.Initialize(EditorStateMachine.Instance.level);
+        GameController.Instance.CurrentLevel = EditorStateMachine.Instance.level;
 
         EditorStateMachine.Instance.levelVisualizer.BuildLevel(
             EditorStateMachine.Instance.level, 
@@ -342,10 +343,25 @@ public class Editing : EditorState
         }
         byte[] SerializedLevel = File.ReadAllBytes(path);
         EditorStateMachine.Instance.level = LevelSerializer.DeserializeLevel(SerializedLevel);
+        // The file holds no style or theme: the ones chosen in the editor are used, so they must
+        // be those the level was saved with.
+        LevelThemeCollection themeCollection = EditorStateMachine.Instance.themeDB.themeCollections.values[dropdownThemeCollection.value];
+        EditorStateMachine.Instance.level.LevelThemeCollection = themeCollection;
+        EditorStateMachine.Instance.level.LevelTheme = themeCollection.themes.values[dropdownThemeIndices.value];
+        EditorStateMachine.Instance.level.LevelStyle = EditorStateMachine.Instance.styleDB.datasets.values[dropdownStyle.value];
+        GameController.Instance.CurrentLevel = EditorStateMachine.Instance.level;
+        // As in NextSeed, a new GamePlayer holds the level: the agents take their paths from it.
+        CreateLevel createLevel = GetComponent<CreateLevel>();
+        if (createLevel.gamePlayerGO != null)
+        {
+            Destroy(createLevel.gamePlayerGO);
+        }
+        createLevel.gamePlayerGO = new GameObject("GamePlayer");
+        createLevel.gamePlayerGO.AddComponent<GamePlayer>().Initialize(EditorStateMachine.Instance.level);
 
         Random.seed = GameController.Instance.PlayerProfile.TotalLevelsPlayed;
         int environmentIndex = Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count - 1);
-        EditorStateMachine.Instance.levelVisualizer.BuildLevel(EditorStateMachine.Instance.level, 0, environmentIndex, true);
+        EditorStateMachine.Instance.levelVisualizer.BuildLevel(EditorStateMachine.Instance.level, dropdownStyle.value, environmentIndex, true);
         Debug.Log("Loaded level with " + EditorStateMachine.Instance.level.ChunkDB.Chunks.Count + " chunks");
     }
 
@@ -360,12 +376,16 @@ public class Editing : EditorState
         RaycastHit[] hits = Physics.RaycastAll(ray);
         if (hits.Length > 0)
         {
-            LevelNodeCollider closestLevelNodeCollider = null;
+            LevelNode closestLevelNode = null;
             float closestDistance = float.PositiveInfinity;
             foreach (RaycastHit hit in hits)
             {
                 LevelNodeCollider levelNodeCollider = hit.collider.GetComponent<LevelNodeCollider>();
-                if (levelNodeCollider != null)
+                // The terrain mesh has no LevelNodeCollider: one mesh collider covers a block of
+                // tiles, so the tile is the one under the hit point.
+                LevelNode levelNode = levelNodeCollider != null ? levelNodeCollider.levelNode
+                    : hit.collider.gameObject.tag == "LevelMesh" ? LevelHelper.Vector3ToNode(hit.point, EditorStateMachine.Instance.level.Nodes) : null;
+                if (levelNode != null)
                 {
                     // This is updated for every level-node hit, not only the nearest, so it holds
                     // the last such hit in hit order.
@@ -375,16 +395,16 @@ public class Editing : EditorState
                     {
                         if (hit.distance < closestDistance)
                         {
-                            closestLevelNodeCollider = levelNodeCollider;
+                            closestLevelNode = levelNode;
                             closestDistance = hit.distance;
                         }
                     }
                 }
             }
 
-            if (closestLevelNodeCollider != null)
+            if (closestLevelNode != null)
             {
-                return closestLevelNodeCollider.levelNode;
+                return closestLevelNode;
             }
         }
 

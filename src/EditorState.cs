@@ -19,7 +19,8 @@ public class EditorState : MonoBehaviour
     }
 
     /// <summary>
-    /// The state machine calls this from its FixedUpdate, only for the state on top of the stack.
+    /// Unity calls this once a frame on the enabled state, which is only the one on top of the
+    /// stack.
     /// </summary>
     public virtual void Update()
     {

@@ -36,11 +36,6 @@ public class EditorStateMachine : MonoBehaviour
     /// </summary>
     public void SetState(EditorState newState)
     {
-        if (CurrentState != null)
-        {
-            CurrentState.End();
-            CurrentState.enabled = false;
-        }
         foreach (EditorState state in states)
         {
             state.End();
@@ -88,14 +83,5 @@ public class EditorStateMachine : MonoBehaviour
         // resume top
         CurrentState.Resume();
         CurrentState.enabled = true;
-    }
-
-    // NOTE/URGE: this is actually done from FixedUpdate to make sure playback is not tied to game framerate....it should be able to run at different speeds in real life
-    public void FixedUpdate()
-    {
-        if (CurrentState != null)
-        {
-            CurrentState.Update();
-        }
     }
 }

@@ -269,6 +269,7 @@ public class GamePlayer : MonoBehaviour
             case GamePlayerState.Idle:
                 if(player != null) Destroy(player);
                 if(playCam != null) Destroy(playCam);
+                if(ingameCam != null) Destroy(ingameCam);
                 AudioPlayer.StopSound(level.LevelStyle.AmbienceAudioEventName);
                 AudioPlayer.StopSound(level.LevelStyle.MusicAudioEventName);
 
@@ -387,6 +388,7 @@ public class GamePlayer : MonoBehaviour
         
         if(player != null) Destroy(player);
         if(playCam != null) Destroy(playCam);
+        if(ingameCam != null) Destroy(ingameCam);
     }
 
     /// <summary>

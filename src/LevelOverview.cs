@@ -271,8 +271,12 @@ public class LevelOverview : MonoBehaviour {
 		StartCoroutine(DoGenerate());
 	}
 
+	// Builds the generation input of each viewport in turn.
 	IEnumerator DoGenerate() {
-		yield return 0;
+		for (int i = 0; i < maxLevels; i++) {
+			CreateLevelInput(i);
+			yield return 0;
+		}
 	}
 
 }

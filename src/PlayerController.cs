@@ -38,9 +38,9 @@ public class PlayerController : MonoBehaviour, ICharacterController
     // Get components
     var go_character = Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/Characters/Ninja_Character"));
     character = go_character.GetComponent<Character>();
-    // Assumes the game is in the playing state; the cast yields null in any other state and the
-    // property access then throws.
-    CharacterBuilder.ConfigureMinifig(character, (GameController.Instance.currentState as GameControllerStatePlaying).CurrentNinjaID, true);
+    // The playing state's component is asked even when another state is current (the level
+    // editor plays with the game controller idle).
+    CharacterBuilder.ConfigureMinifig(character, GameController.Instance.GetComponent<GameControllerStatePlaying>().CurrentNinjaID, true);
     character.isPlayer = true;
     character.UpdateLevel(GamePlayer.Instance.Level.Nodes);
     // Parenting the character here means destroying this object also removes the hero.

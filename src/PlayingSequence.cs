@@ -80,6 +80,7 @@ public class PlayingSequence : EditorState {
 		gamePlayerGO.name = "GamePlayer";
 		GamePlayer gamePlayer = gamePlayerGO.AddComponent<GamePlayer>();
 		gamePlayer.Initialize(EditorStateMachine.Instance.level);
+		GameController.Instance.CurrentLevel = EditorStateMachine.Instance.level;
 
 		// Seeding with the total levels played makes the environment pick repeat for the same
 		// profile count.

@@ -143,8 +143,8 @@ public class SearchForPlayer : AIBehaviour
 		
 		bool up = false, down = false, left = false, right = false;
 		
-		if (searchDir.y > 0) up = true;
-		if (searchDir.y < 0) down = true;
+		if (searchDir.z > 0) up = true;
+		if (searchDir.z < 0) down = true;
 		if (searchDir.x > 0) right = true;
 		if (searchDir.x < 0) left = true;
 		
@@ -152,7 +152,7 @@ public class SearchForPlayer : AIBehaviour
 		LevelNode tempTargetNode = target != null ? target : controller.agent.LastKnownPlayerLocation;
 		
 		// A zero component of searchDir keeps that side of the box at the centre row or column;
-		// e.g. searchDir (1,0) gives rows r..r and cols c..c+4.
+		// e.g. searchDir (1,0,0) gives rows r..r and cols c..c+4.
 		int minRow = tempTargetNode.Row - (down ? 4 : 0);
 		int maxRow = tempTargetNode.Row + (up ? 4 : 0);
 		int minCol = tempTargetNode.Col - (left ? 4 : 0);

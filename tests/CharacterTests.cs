@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 // which spawns the player and resets the AI.
 public class CharacterTests
 {
-	static Level World(int rows, int cols)
+	internal static Level World(int rows, int cols)
 	{
 		Harness.Start(Scenes.EmptyLoadScene);
 		var camera = new GameObject("Main Camera");
@@ -34,7 +34,7 @@ public class CharacterTests
 
 	// As LevelVisualizer places an agent of a node: its prefab at the node, registered with the level, with the patrol
 	// the chunk database holds for it (waypoints as row, col, rest time).
-	static AIAgent Spawn(Level level, AIAgentType type, int row, int col, params (int row, int col, float rest)[] patrol)
+	internal static AIAgent Spawn(Level level, AIAgentType type, int row, int col, params (int row, int col, float rest)[] patrol)
 	{
 		LevelNode node = level.Nodes[row, col];
 		int id = level.ChunkDB.RegisterAIAgent(type, node, level.Nodes, AIPathMode.Cycle);
@@ -47,7 +47,7 @@ public class CharacterTests
 		return agent;
 	}
 
-	static string State(Character character)
+	internal static string State(Character character)
 	{
 		return StateHash.hashToName[character.CurrentStateNameHash()];
 	}

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Animator, AnimatorStateInfo and StateMachineBehaviour: parameters by name or hash, and a
 // plain controller table given by the object's data (states with a length, the StateMachineBehaviour types on each,
-// transitions on triggers/bools/floats or at an exit time, the default state). No blending, no root motion, nothing moves.
+// transitions on triggers/bools/floats or at an exit time, the default state). No blending (a transition is immediate
+// after one last update of the old state, in transition), no root motion, nothing moves.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -107,6 +108,7 @@ namespace UnityEngine
 			internal float time;
 			internal string pendingPlay;
 			internal bool stopped;
+			internal bool blending;
 		}
 
 		[NonSerialized]
@@ -163,10 +165,10 @@ namespace UnityEngine
 		public void SetFloat(int id, float value) { Run.floats[id] = value; }
 		public float GetFloat(int id) { float f; return Run.floats.TryGetValue(id, out f) ? f : 0f; }
 
-		// No blending: a change of state is immediate.
+		// A change of state is immediate; only the old state's last update (see Step) runs as in a transition.
 		public bool IsInTransition(int layerIndex)
 		{
-			return false;
+			return Run.blending;
 		}
 
 		// The current state (before the first update: the default state at its start).
@@ -228,7 +230,8 @@ namespace UnityEngine
 
 		// First update: enter the default state (or the one Play asked for). Later a pending Play changes state at
 		// once; else time advances, then the first transition whose conditions hold (any-state transitions first)
-		// changes state, or else OnStateUpdate runs.
+		// changes state after one last OnStateUpdate of the old state in transition (the first frame of Unity's blend),
+		// or else OnStateUpdate runs.
 		void Step(float deltaTime)
 		{
 			Runtime r = Run;
@@ -254,6 +257,9 @@ namespace UnityEngine
 			AnimatorTableState next = Transition(r);
 			if (next != null)
 			{
+				r.blending = true;
+				Call(r, r.current, r.time, 1);
+				r.blending = false;
 				Switch(r, next);
 				return;
 			}

@@ -65,12 +65,14 @@ namespace UnityEngine
 			FrameCount++;
 		}
 
-		// Destroys every scene object (prefab templates stay, like assets) and resets time, scene and input.
+		// Destroys every scene object (prefab templates stay, as the game may hold them), forgets the loaded assets (a new
+		// run reads them afresh, so what a run changed in a ScriptableObject is gone) and resets time, scene and input.
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray())
 				if (!go.destroyed && go.transform.parentT == null && !go.InTemplate)
 					DestroyNow(go);
+			Resources.Forget();
 			objects.RemoveAll(go => go.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
 			Coroutines.all.Clear();

@@ -293,6 +293,7 @@ namespace UnityEngine
 			int[] tri = mesh.m_Triangles;
 			float best = float.PositiveInfinity;
 			Vector3 bestNormal = Vector3.zero;
+			const float edge = 1e-5f; // a ray through a shared edge or vertex hits, despite rounding
 			for (int i = 0; i + 2 < tri.Length; i += 3)
 			{
 				Vector3 v0 = v[tri[i]], e1 = v[tri[i + 1]] - v0, e2 = v[tri[i + 2]] - v0;
@@ -303,11 +304,11 @@ namespace UnityEngine
 				float inv = 1f / det;
 				Vector3 s = o - v0;
 				float u = Vector3.Dot(s, p) * inv;
-				if (u < 0f || u > 1f)
+				if (u < -edge || u > 1f + edge)
 					continue;
 				Vector3 qv = Vector3.Cross(s, e1);
 				float w = Vector3.Dot(d, qv) * inv;
-				if (w < 0f || u + w > 1f)
+				if (w < -edge || u + w > 1f + edge)
 					continue;
 				float t = Vector3.Dot(e2, qv) * inv;
 				if (t >= 0f && t < best)

@@ -25,6 +25,12 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> blanks = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly ConditionalWeakTable<Object, string> paths = new ConditionalWeakTable<Object, string>();
 
+		// Engine.Reset: the next Load reads every file again.
+		internal static void Forget()
+		{
+			cachedRoot = null;
+		}
+
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));
