@@ -66,7 +66,7 @@ namespace UnityEngine
 		}
 
 		// Destroys every scene object (prefab templates stay, as the game may hold them), forgets the loaded assets (a new
-		// run reads them afresh, so what a run changed in a ScriptableObject is gone) and resets time, scene and input.
+		// run reads them afresh, so what a run changed in a ScriptableObject is gone) and resets time, scene, input and the random sequence.
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray())
@@ -83,6 +83,7 @@ namespace UnityEngine
 			FrameCount = 0;
 			Time.Reset();
 			Input.Reset();
+			Random.seed = 1;
 		}
 
 		// Sends an application message (e.g. "OnApplicationPause", true) to every behaviour of the active objects.
