@@ -68,7 +68,10 @@ public class GameControllerStatePlaying : GameControllerState
         NinjaTeamGUI ninjaTeamGUIRoot = inGameGUIController.ninjaTeamRoot.GetComponent<NinjaTeamGUI>();
         int tmp = 0;
         // Team slot order maps to portraits 1..5; portrait 0 is not used for team bars. Slots
-        // holding -1 still advance the index, so later ninjas keep their positions.
+        // holding -1 still advance the index, so later ninjas keep their positions. A new level
+        // starts the team at full health, with the bars of its own GUI.
+        ninjaTeamHealth.Clear();
+        ninjaTeamHealtBars.Clear();
         foreach (int ninjaID in GameController.Instance.PlayerProfile.NinjaTeam)
         {
             if (ninjaID != -1)
@@ -306,6 +309,8 @@ public class GameControllerStatePlaying : GameControllerState
         inGameGUIController.ShowGUI(false);
         NinjaTeamGUI ninjaTeamGUIRoot = inGameGUIController.ninjaTeamRoot.GetComponent<NinjaTeamGUI>();
         int tmp = 0;
+        // The health values carry over; the bars are those of the new GUI.
+        ninjaTeamHealtBars.Clear();
         foreach (int ninjaID in GameController.Instance.PlayerProfile.NinjaTeam)
         {
             if (ninjaID != -1)

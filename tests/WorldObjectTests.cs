@@ -1,0 +1,381 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The world objects of a level played through the LevelPlayer scene, the in-game GUI and the camera.
+public class WorldObjectTests
+{
+	static Character Player { get { return GamePlayer.Instance.Player.Character; } }
+
+	// A level from the seed, played as the area map starts it: the player's ninja has a power and the chapter's objective
+	// gathers studs dropped by crystal shards. The guards are sent away unless a test needs them.
+	static Level Play(int seed, Action<PlayerProfile> setup = null)
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		GameController.Instance.PlayerProfile.ElementalPower = ElementalPower.Fire;
+		if (setup != null)
+			setup(GameController.Instance.PlayerProfile);
+		GameController.Instance.ObjectiveController.CurrentObjective = ObjectiveData.Generate(new List<string>
+			{ "1\t3\tS1A1\tGather\t100\tStuds\tCrystalShard\t1\t-1\t-1\tNone\tOBJECTIVE_S1_C3\tFALSE\tNone\t" });
+		GameController.Instance.seed = seed;
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
+		Harness.Frames(3);
+		Level level = GameController.Instance.CurrentLevel;
+		foreach (AIAgent agent in level.Agents)
+			agent.gameObject.SetActive(false);
+		return level;
+	}
+
+	// A free tile next to the node, on its level and with no wall between.
+	static LevelNode Beside(LevelNode n)
+	{
+		Level level = GameController.Instance.CurrentLevel;
+		for (LevelDirection d = LevelDirection.North; d <= LevelDirection.West; d++)
+		{
+			LevelNode b = n.GetNeighbour(level.Nodes, d);
+			if (b != null && n.GetNodeEdgeValue(d) == LevelNodeEdgeValue.Empty && b.Type != LevelNodeType.None && b.Elevation == n.Elevation && b.ObjectTypes.Count == 0)
+				return b;
+		}
+		return null;
+	}
+
+	static void Stand(LevelNode n, int frames = 2)
+	{
+		Player.ForceMove(n.Row, n.Col);
+		Harness.Frames(frames);
+	}
+
+	static Vector3 OnScreen(Component c)
+	{
+		return Camera.main.WorldToScreenPoint(c.transform.position);
+	}
+
+	// Presses on the object from the tile beside it and holds until the bar the player walks into reaches its window.
+	static void HoldUntilInWindow(Component target, PressAndHoldBar bar)
+	{
+		Stand(Beside(target.GetComponent<InteractableObject>().levelNode), 30);
+		Vector3 point = OnScreen(target);
+		Input.SimulateMouse(0, true, point);
+		for (int i = 0; i < 400 && !bar.IsInWindow; i++)
+			Harness.Frames(1);
+		Input.SimulateMouse(0, false, point);
+	}
+
+	static void Tap(Vector3 point)
+	{
+		Input.SimulateMouse(0, true, point);
+		Harness.Frames(1);
+		Input.SimulateMouse(0, false, point);
+		Harness.Frames(1);
+	}
+
+	// Clicks the swing meter once its pointer is past the middle of its sweep.
+	static void Swing(SwingMeter meter)
+	{
+		for (int i = 0; i < 100 && meter.imagePointer.transform.localPosition.x < 150f; i++)
+			Harness.Frames(1);
+		Tap(new Vector3(640, 100, 0));
+	}
+
+	[Fact]
+	public void ALevelStandsItsObjectsOnTheirNodesUnderTheGameGUI()
+	{
+		Level level = Play(24);
+		Harness.Frames(30);
+
+		var placed = level.Nodes.Cast<LevelNode>().SelectMany(n => n.Objects.Select(o => (n, o))).ToList();
+		foreach ((LevelNode node, GameObject obj) in placed)
+		{
+			var parts = obj.GetComponentsInChildren<InteractableObject>().Select(i => i.levelNode).Concat(obj.GetComponentsInChildren<Collectible>().Select(c => c.levelNode));
+			Assert.All(parts, p => Assert.Same(node, p));
+		}
+		foreach ((LevelNodeObjectType type, ChestType chest) in new[] { (LevelNodeObjectType.WoodChest, ChestType.Wood), (LevelNodeObjectType.MetalChest, ChestType.Metal), (LevelNodeObjectType.GoldChest, ChestType.Gold) })
+			Assert.Equal(level.ChunkDB.GetNumObjectsOfType(type), Object.FindObjectsOfType<Chest>().Count(c => c.chestType == chest && c.levelNode.ObjectTypes.Contains(type)));
+		foreach (LevelNodeObjectType type in new[] { LevelNodeObjectType.Bush, LevelNodeObjectType.Key, LevelNodeObjectType.DoorTrigger, LevelNodeObjectType.CrystalShard, LevelNodeObjectType.EndFlag, LevelNodeObjectType.Studs })
+			Assert.Equal(level.ChunkDB.GetNumObjectsOfType(type), placed.Count(p => p.n.ObjectTypes.Contains(type)
+				&& (p.o.GetComponentInChildren<InteractableObject>() != null || p.o.GetComponentInChildren<Collectible>() != null)));
+		Assert.Equal(level.ChunkDB.GetNumObjectsOfType(LevelNodeObjectType.LampPost), placed.Count(p => p.o.GetComponentInChildren<LightSource>() != null));
+		var doors = Object.FindObjectsOfType<Door>().Select(d => d.doorType).OrderBy(t => t);
+		Assert.Equal(new[] { Door.DoorType.KeyDoor, Door.DoorType.TriggeredDoor, Door.DoorType.ElementalDoor }, doors);
+
+		// At profile level 0 the HUD leaves out the spinjitzu button, and the mission panel while no mission runs.
+		InGameGUIController gui = InGameGUIController.Instance;
+		Assert.Equal(new[] { true, true, true, false, true, true, true, false },
+			new[] { gui.ninjaTeamRoot, gui.healthBarRoot, gui.ninjaActionsRoot, gui.spinjitzuRoot, gui.levelProgressRoot, gui.studsCounterRoot, gui.navigationRoot, gui.missionRoot }.Select(r => r.activeSelf));
+		gui.ShowGUIElement(InGameGUIElement.SpinjitzuButton, true);
+		Assert.False(gui.spinjitzuRoot.activeSelf);
+		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("[Error]"));
+	}
+
+	[Fact]
+	public void AChestHeldThroughItsBarOpensAndItsStudsAreCollected()
+	{
+		Level level = Play(24);
+		Chest chest = Object.FindObjectsOfType<Chest>().First(c => c.chestType == ChestType.Wood);
+
+		HoldUntilInWindow(chest, chest.GetComponentInChildren<PressAndHoldBar>());
+		Harness.Frames(150);
+
+		Assert.Equal(Chest.ChestState.Opened, chest.State);
+		Assert.InRange(Object.FindObjectOfType<StudsCounter>().StudsCollected, chest.minStuds, chest.maxStuds);
+		Assert.Equal(1, level.ChunkDB.GetNumObjectOfTypePicked(LevelNodeObjectType.WoodChest));
+		Assert.True(Harness.Logged("Analytics: ChestOpen success=True"));
+	}
+
+	[Fact]
+	public void AKeyOpensItsDoor()
+	{
+		Play(24);
+		Door door = Object.FindObjectsOfType<Door>().First(d => d.doorType == Door.DoorType.KeyDoor);
+		Key key = Object.FindObjectOfType<Key>();
+		Vector3 closed = door.transform.localPosition;
+
+		Stand(door.levelNode, 10);
+		Assert.Equal(Door.DoorState.Closed, door.State);
+		Assert.True(door.lockedIcon.color.a > 0f);
+
+		Stand(key.levelNode, 40);
+		Assert.True(Player.HasDoorKey(1));
+		Assert.True(key == null);
+
+		Stand(door.levelNode, 30);
+		Assert.Equal(Door.DoorState.Open, door.State);
+		Assert.Equal(door.openPosition, door.transform.localPosition);
+		Assert.NotEqual(closed, door.openPosition);
+	}
+
+	[Fact]
+	public void ABearTrapIsDismantledByHoldingThroughItsBar()
+	{
+		Play(11);
+		BearTrap trap = Object.FindObjectsOfType<BearTrap>().First(t => Beside(t.levelNode) != null);
+
+		HoldUntilInWindow(trap, trap.transform.parent.GetComponentInChildren<PressAndHoldBar>());
+		Harness.Frames(60);
+
+		Assert.Equal(Player.MaxHealth, Player.Health);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(trap.transform.parent.gameObject.activeSelf);
+		Assert.True(Harness.Logged("Analytics: TrapDismantling success=True"));
+	}
+
+	[Fact]
+	public void ASprungTrapHurtsThePlayerAndTheHealthBarFollows()
+	{
+		Play(11);
+		BearTrap trap = Object.FindObjectsOfType<BearTrap>().First();
+
+		Stand(trap.levelNode, 60);
+
+		Assert.InRange(Player.MaxHealth - Player.Health, 22, 28);
+		Assert.Equal((float)Player.Health / Player.MaxHealth, Object.FindObjectOfType<HealthBar>().imageFill.fillAmount, 3);
+		Assert.False(trap.transform.parent.gameObject.activeSelf);
+	}
+
+	// The shard's loot (here the objective's studs) lands on the shard's node, so it can be attracted and collected.
+	[Fact]
+	public void ACrystalShardSmashedThroughTheSwingMeterDropsTheObjectivesLoot()
+	{
+		Level level = Play(11);
+		CrystalShard shard = Object.FindObjectOfType<CrystalShard>();
+		LevelNodeObjectType type = shard.levelNode.ObjectTypes[0];
+		Stand(shard.levelNode, 30);
+
+		Tap(OnScreen(shard));
+		Swing(shard.GetComponentInChildren<SwingMeter>(true));
+		Harness.Frames(120);
+
+		Assert.True(shard == null);
+		Assert.Equal(1, level.ChunkDB.GetNumObjectOfTypePicked(type));
+		Assert.Equal(1, GameController.Instance.ObjectiveController.CurrentObjective.lines[0].objectCounter);
+		Assert.Equal(1, Object.FindObjectOfType<StudsCounter>().StudsCollected);
+		Assert.True(Harness.Logged("Analytics: CrystalSmash success=True"));
+		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("[Error]"));
+	}
+
+	[Fact]
+	public void StudsNearThePlayerAreDrawnInAndCounted()
+	{
+		Level level = Play(24);
+		LevelNode node = level.Nodes.Cast<LevelNode>().First(n => n.ObjectTypes.SequenceEqual(new[] { LevelNodeObjectType.Studs }) && Beside(n) != null);
+		GameObject stud = node.Objects[0];
+
+		Stand(Beside(node), 60);
+
+		Assert.True(stud == null);
+		int collected = Object.FindObjectOfType<StudsCounter>().StudsCollected;
+		Assert.True(collected >= 1);
+		Assert.Equal(collected, GameController.Instance.ObjectiveController.CurrentObjective.lines[0].objectCounter);
+	}
+
+	[Fact]
+	public void TheEndFlagEndsThePartAndTheNextPartLoads()
+	{
+		Play(11);
+
+		Stand(Object.FindObjectOfType<EndFlag>().levelNode, 120);
+
+		Assert.True(Harness.Logged("BootStrapper: Next sequence"));
+		Assert.Equal((Scenes.LevelPlayer, 1), (Harness.ActiveScene, GameController.Instance.CurrentLevel.LevelTheme.index));
+	}
+
+	[Fact]
+	public void ABellTowerStruckThroughTheSwingMeterCallsTheGuards()
+	{
+		Play(1);
+		BellTower tower = Object.FindObjectOfType<BellTower>();
+		Stand(Beside(tower.levelNode), 30);
+
+		Tap(OnScreen(tower));
+		Harness.Frames(30);
+		Swing(Object.FindObjectsOfType<SwingMeter>().Single(m => m.Visible));
+		Harness.Frames(5);
+
+		Assert.True(tower.animator.GetBool("Triggered"));
+		RangeSphere sphere = tower.GetComponentInChildren<RangeSphere>();
+		Assert.InRange(sphere.transform.localScale.x, 0.1f, 10f);
+		Assert.True(Harness.Logged("Analytics: DistractionTriggering success=True"));
+	}
+
+	[Fact]
+	public void TheExitButtonPausesAndAConfirmedQuitReturnsToTheAreaMap()
+	{
+		Level level = Play(24);
+		Harness.Frames(40);
+
+		Program.Click("ButtonExit");
+		Harness.Frames(1);
+		IngamePauseGUI pause = Object.FindObjectOfType<IngamePauseGUI>();
+		Assert.Equal(0f, Time.timeScale);
+		// One slot per chest and crystal shard of the level.
+		Assert.Equal(level.ChunkDB.GetNumObjectsOfType(LevelNodeObjectType.WoodChest) + level.ChunkDB.GetNumObjectsOfType(LevelNodeObjectType.CrystalShard),
+			pause.GetComponentsInChildren<CompletionObjectContainerGUI>().Length);
+
+		Program.Click("buttonOK");
+		Harness.Frames(1);
+		Program.Click("buttonOK");
+		Harness.Frames(60);
+
+		Assert.Equal((Scenes.AreaMap, 1f), (Harness.ActiveScene, Time.timeScale));
+		Assert.Null(GameController.Instance.CurrentLevel);
+	}
+
+	[Fact]
+	public void TheCameraFollowsThePlayerAndClosesInWhileHeHides()
+	{
+		Play(24);
+		Bush bush = Object.FindObjectsOfType<Bush>().First(b => Beside(b.levelNode) != null);
+		Stand(Beside(bush.levelNode), 90);
+		Transform cam = Camera.main.transform;
+		Vector3 toPlayer = Player.transform.position - cam.position;
+		Assert.True(Vector3.Dot(cam.forward, toPlayer.normalized) > 0.99f);
+		Assert.True(toPlayer.y < 0f && toPlayer.z > 0f);
+
+		Stand(bush.levelNode, 90);
+
+		Assert.True(Player.IsHiding());
+		Assert.True(Vector3.Distance(cam.position, Player.transform.position) < toPlayer.magnitude - 1f);
+	}
+
+	// The lever's own Start used to hide the base one: no renderers were gathered and no objective heard of it.
+	[Fact]
+	public void ALeverOpensTheTriggeredDoorsAndIsSetUpAsAnInteractable()
+	{
+		Play(24);
+		DoorTrigger lever = Object.FindObjectOfType<DoorTrigger>();
+		Door door = Object.FindObjectsOfType<Door>().Single(d => d.doorType == Door.DoorType.TriggeredDoor);
+
+		Stand(lever.levelNode, 30);
+		Assert.Equal(Door.DoorState.Open, door.State);
+		Assert.NotNull(lever.OnInteract);
+
+		Stand(GameController.Instance.CurrentLevel.Nodes[GameController.Instance.CurrentLevel.StartPoint.row, GameController.Instance.CurrentLevel.StartPoint.col]);
+		Assert.False(lever.IsInteractable);
+		Assert.False(Harness.Logged("No renderers in DoorTrigger"));
+	}
+
+	// The arrow's pixel position used to go to ViewportToWorldPoint as if it were a viewport point.
+	[Fact]
+	public void TheOffscreenArrowPointsTowardADoorOffTheRightOfTheScreen()
+	{
+		Play(24);
+		Harness.Frames(40);
+		Door door = Object.FindObjectsOfType<Door>().First(d => Camera.main.WorldToViewportPoint(d.transform.position).x > 1f);
+		door.OpenDoor();
+		door.StartCloseDoorTimer();
+		Harness.Frames(3);
+
+		EmoticonGUI emoticon = door.GetComponentInChildren<EmoticonGUI>();
+		Assert.Equal(EmoticonGUIType.Door, emoticon.CurrentType);
+		Assert.True(emoticon.offscreenImage.enabled);
+		float angle = emoticon.offscreenImage.transform.parent.eulerAngles.z;
+		Assert.True(angle < 10f || angle > 350f, "arrow at " + angle);
+	}
+
+	// Five ninjas fit a team from profile level 15; the fifth one's health bar was never registered.
+	[Fact]
+	public void TheFifthNinjaOfATeamHasAHealthBar()
+	{
+		int fifth = Team.GetID(MinifigType.Zane, 0);
+		Play(24, p =>
+		{
+			p.Level = 15;
+			foreach (MinifigType type in new[] { MinifigType.Kai, MinifigType.Jay, MinifigType.Cole, MinifigType.Zane })
+			{
+				p.UnlockNinja(Team.GetID(type, 0));
+				p.SetNinjaInTeam(Team.GetID(type, 0));
+			}
+		});
+		Assert.Equal(fifth, GameController.Instance.PlayerProfile.GetNinjaInTeam(4));
+
+		((GameControllerStatePlaying)GameController.Instance.currentState).SetNinjaHealth(fifth, 0.5f);
+
+		Assert.Equal(0.5f, InGameGUIController.Instance.ninjaTeamRoot.GetComponent<NinjaTeamGUI>().portraits[5].health.imageFill.fillAmount);
+	}
+
+	static readonly int Kai = Team.GetID(MinifigType.Kai, 0);
+
+	static void TeamWithKai(PlayerProfile p)
+	{
+		p.Level = 1;
+		p.UnlockNinja(Kai);
+		p.SetNinjaInTeam(Kai);
+	}
+
+	[Fact]
+	public void ATeamPortraitSwapsThePlayerToThatNinjaWithHisHealth()
+	{
+		Play(24, TeamWithKai);
+		var state = (GameControllerStatePlaying)GameController.Instance.currentState;
+		state.SetNinjaHealth(Kai, 0.5f);
+		Harness.Frames(30);
+
+		Program.Click("Portrait2");
+		Harness.Frames(60);
+
+		Assert.Equal((Kai, Kai), (Player.NinjaID, state.CurrentNinjaID));
+		Assert.Equal(Mathf.RoundToInt(0.5f * Player.MaxHealth), Player.Health);
+	}
+
+	// The team's bars were kept from the first part's GUI, destroyed with it, and the health from the level before.
+	[Fact]
+	public void TheTeamHealthBarsOfTheNextPartFollowAndANewLevelStartsAtFullHealth()
+	{
+		Play(11, TeamWithKai);
+		var state = (GameControllerStatePlaying)GameController.Instance.currentState;
+		state.SetNinjaHealth(Kai, 0.25f);
+		Stand(Object.FindObjectOfType<EndFlag>().levelNode, 120);
+		Assert.Equal(1, GameController.Instance.CurrentLevel.LevelTheme.index);
+
+		state.SetNinjaHealth(Kai, 0.5f);
+		Assert.Equal(0.5f, InGameGUIController.Instance.ninjaTeamRoot.GetComponent<NinjaTeamGUI>().portraits[2].health.imageFill.fillAmount);
+
+		GameController.Instance.SetState(GameController.Instance.GetComponent<GameControllerStateIdle>());
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
+		Harness.Frames(3);
+		Assert.Equal(1f, state.GetNinjaHealthFactor(Kai));
+	}
+}
