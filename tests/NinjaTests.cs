@@ -153,7 +153,7 @@ public class NinjaTests
 	}
 
 	[Fact]
-	public void GarageUnlocksWithBlueprintsUpgradesWithTokensAndSelectsAndTheProfileKeepsIt()
+	public void GarageUnlocksWithBlueprintsUpgradesWithTokensSelectsAndDrivesToTheTraversalGame()
 	{
 		PlayerProfile profile = Load(Scenes.Garage, p => { p.UnlockVehicle(0); p.BlueprintCount = 4; });
 		Click("nextVehicleButton");
@@ -173,6 +173,12 @@ public class NinjaTests
 		Assert.Equal(1, profile.VehicleID);
 		Assert.Contains("\"vehicleID\":1", Saved());
 		Assert.NotNull(Object.FindObjectOfType<GarageGUI>().vehicleContainer.GetComponentInChildren<Vehicle>());
+
+		// Driving shows the teaser; closing it starts the traversal game.
+		Click("driveVehicleButton");
+		Click("ButtonOK");
+		Harness.Frames(2);
+		Assert.Equal(Scenes.Traversal, Harness.ActiveScene);
 	}
 
 	// A press at the left of the screen, behind the car.

@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine's ParticleSystem (play/stop state only: a non-looping system stops by itself once its
-// duration has passed in game time; nothing is emitted; it comes with its renderer, as in Unity) and AudioListener
-// (nothing is heard).
+// Stand-in for UnityEngine's ParticleSystem (play/stop state only: with playOnAwake, on by default as in Unity, it plays
+// from its creation; a non-looping system stops by itself once its duration has passed in game time; nothing is
+// emitted; it comes with its renderer, as in Unity) and AudioListener (nothing is heard).
+using System;
+
 namespace UnityEngine
 {
 	[RequireComponent(typeof(ParticleSystemRenderer))]
@@ -9,10 +11,14 @@ namespace UnityEngine
 		public float duration = 1f;
 		public bool loop;
 		public float startSize = 1f;
-		bool playing;
-		float startTime;
+		public bool playOnAwake = true;
+		// Set by Play and Stop; a copy made by Instantiate starts afresh.
+		[NonSerialized]
+		bool? playing;
+		[NonSerialized]
+		float startTime = Time.time;
 
-		public bool isPlaying { get { return playing && (loop || Time.time - startTime < duration); } }
+		public bool isPlaying { get { return (playing ?? playOnAwake) && (loop || Time.time - startTime < duration); } }
 		public bool isStopped { get { return !isPlaying; } }
 
 		public bool IsAlive()
