@@ -8,7 +8,8 @@ using Object = UnityEngine.Object;
 // which spawns the player and resets the AI.
 public class CharacterTests
 {
-	internal static Level World(int rows, int cols)
+	// A flat grid (one plateau) with the start flag at startRow, startCol, as the level's current one.
+	internal static Level World(int rows, int cols, int startRow = 0, int startCol = 0)
 	{
 		Harness.Start(Scenes.EmptyLoadScene);
 		var camera = new GameObject("Main Camera");
@@ -18,10 +19,14 @@ public class CharacterTests
 		gc.currentState = gc.GetComponent<GameControllerStatePlaying>();
 		var chunkDB = new LevelChunkDB();
 		var nodes = new LevelNode[rows, cols];
+		var plateau = new LevelPlateau();
 		for (int r = 0; r < rows; r++)
 			for (int c = 0; c < cols; c++)
-				nodes[r, c] = new LevelNode(1, r, c) { Type = LevelNodeType.MainPath };
-		nodes[0, 0].AddObjectType(LevelNodeObjectType.StartFlag, chunkDB);
+			{
+				nodes[r, c] = new LevelNode(1, r, c) { Type = LevelNodeType.MainPath, levelPlateau = plateau };
+				plateau.nodes.Add(nodes[r, c]);
+			}
+		nodes[startRow, startCol].AddObjectType(LevelNodeObjectType.StartFlag, chunkDB);
 		var level = new Level(1, nodes, chunkDB, ElementalPower.None, ElementalPower.None);
 		level.LevelStyle = gc.StyleDB.datasets.values[0];
 		level.LevelThemeCollection = gc.ThemeDB.themeCollections.values[0];

@@ -10,45 +10,6 @@ using Object = UnityEngine.Object;
 // then the in-game GUI. Enemies find the player by themselves; taps go to the screen point of what is tapped.
 public class CombatTests
 {
-	static Level World(int rows, int cols, int row, int col)
-	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		var camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		GameController gc = GameController.Instance;
-		gc.currentState = gc.GetComponent<GameControllerStatePlaying>();
-		var chunkDB = new LevelChunkDB();
-		var nodes = new LevelNode[rows, cols];
-		var plateau = new LevelPlateau();
-		for (int r = 0; r < rows; r++)
-			for (int c = 0; c < cols; c++)
-			{
-				nodes[r, c] = new LevelNode(1, r, c) { Type = LevelNodeType.MainPath, levelPlateau = plateau };
-				plateau.nodes.Add(nodes[r, c]);
-			}
-		nodes[row, col].AddObjectType(LevelNodeObjectType.StartFlag, chunkDB);
-		var level = new Level(1, nodes, chunkDB, ElementalPower.None, ElementalPower.None);
-		level.LevelStyle = gc.StyleDB.datasets.values[0];
-		level.LevelThemeCollection = gc.ThemeDB.themeCollections.values[0];
-		level.LevelTheme = level.LevelThemeCollection.themes.values[0];
-		gc.CurrentLevel = level;
-		new GameObject("LevelRoot");
-		new GameObject("GamePlayer").AddComponent<GamePlayer>().Initialize(level);
-		return level;
-	}
-
-	static AIAgent Spawn(Level level, AIAgentType type, int row, int col)
-	{
-		LevelNode node = level.Nodes[row, col];
-		level.ChunkDB.RegisterAIAgent(type, node, level.Nodes, AIPathMode.Cycle);
-		var go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Characters/AIAgent" + type), LevelHelper.NodeToVector3(node), Quaternion.identity);
-		AIAgent agent = go.GetComponent<AIAgent>();
-		level.RegisterAgent(agent, node);
-		agent.PathMode = level.ChunkDB.AIAgents[agent.AgentId].pathMode;
-		return agent;
-	}
-
 	// Kai (fire, hair and helmet) leads the team, as after unlocking him on the ninja screen.
 	static void PlayAsKai()
 	{
@@ -111,8 +72,8 @@ public class CombatTests
 	[Fact]
 	public void EnemiesThatReachThePlayerTakeTheFourCombatSlotsAndTheFifthSpectates()
 	{
-		Level level = World(5, 5, 2, 2);
-		AIAgent[] enemies = new[] { (0, 0), (0, 4), (4, 0), (4, 4), (0, 2) }.Select(p => Spawn(level, AIAgentType.GruntEnemy, p.Item1, p.Item2)).ToArray();
+		Level level = CharacterTests.World(5, 5, 2, 2);
+		AIAgent[] enemies = new[] { (0, 0), (0, 4), (4, 0), (4, 4), (0, 2) }.Select(p => CharacterTests.Spawn(level, AIAgentType.GruntEnemy, p.Item1, p.Item2)).ToArray();
 		Character player = Begin();
 		Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
 
@@ -138,8 +99,8 @@ public class CombatTests
 	[Fact]
 	public void AScriptedRunOfTapsFromTheStartWinsTheFight()
 	{
-		Level level = World(3, 5, 1, 1);
-		AIAgent enemy = Spawn(level, AIAgentType.GruntEnemy, 1, 3);
+		Level level = CharacterTests.World(3, 5, 1, 1);
+		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 3);
 		Character player = Begin();
 		PlayerProfile profile = GameController.Instance.PlayerProfile;
 		Assert.False(profile.HasSeenBriefing(PlayerBriefingType.Duelling));
@@ -165,8 +126,8 @@ public class CombatTests
 	[Fact]
 	public void WithoutTapsTheEnemyWinsEveryExchangeAndTheFightIsLost()
 	{
-		Level level = World(3, 5, 1, 1);
-		AIAgent enemy = Spawn(level, AIAgentType.GruntEnemy, 1, 3);
+		Level level = CharacterTests.World(3, 5, 1, 1);
+		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 3);
 		PlayAsKai();
 		PlayerProfile profile = GameController.Instance.PlayerProfile;
 		profile.BriefingComplete(PlayerBriefingType.Duelling);
@@ -198,8 +159,8 @@ public class CombatTests
 	[Fact]
 	public void AParriedAttackFromBehindMakesItsEnemyTheAttacker()
 	{
-		Level level = World(3, 5, 1, 2);
-		AIAgent[] enemies = { Spawn(level, AIAgentType.GruntEnemy, 1, 4), Spawn(level, AIAgentType.GruntEnemy, 1, 0) };
+		Level level = CharacterTests.World(3, 5, 1, 2);
+		AIAgent[] enemies = { CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 4), CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 0) };
 		foreach (AIAgent enemy in enemies)
 			enemy.duellingStrength = 0;
 		GameController.Instance.PlayerProfile.Level = 13;
@@ -223,7 +184,7 @@ public class CombatTests
 	[Fact]
 	public void DamageFollowsThePlayerLevelAndTheHitStreakGrowsToDouble()
 	{
-		World(1, 3, 0, 0);
+		CharacterTests.World(1, 3, 0, 0);
 		Character player = Begin();
 		PlayerProfile profile = GameController.Instance.PlayerProfile;
 		CombatManager combat = Combat;
@@ -269,9 +230,9 @@ public class CombatTests
 	[Fact]
 	public void SpinjitzuEndsTheFightDamagesTheAttackerAndScaresTheOthers()
 	{
-		Level level = World(3, 5, 1, 2);
-		AIAgent first = Spawn(level, AIAgentType.WarriorEnemy, 1, 4);
-		AIAgent second = Spawn(level, AIAgentType.GruntEnemy, 1, 0);
+		Level level = CharacterTests.World(3, 5, 1, 2);
+		AIAgent first = CharacterTests.Spawn(level, AIAgentType.WarriorEnemy, 1, 4);
+		AIAgent second = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 0);
 		PlayAsKai();
 		Character player = Begin();
 		var playing = (GameControllerStatePlaying)GameController.Instance.currentState;
@@ -308,8 +269,8 @@ public class CombatTests
 	[InlineData(true)]
 	public void ATappedEnemyIsKilledByASneakAttack(bool ranged)
 	{
-		Level level = World(3, 6, 1, 0);
-		AIAgent enemy = Spawn(level, AIAgentType.GruntEnemy, 1, 3);
+		Level level = CharacterTests.World(3, 6, 1, 0);
+		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 3);
 		Character player = Begin();
 		if (ranged)
 		{
@@ -337,9 +298,9 @@ public class CombatTests
 	[Fact]
 	public void APlayerOnABellTowerAtTheEdgeFightsFromTheFirstOpenSide()
 	{
-		Level level = World(1, 5, 0, 1);
+		Level level = CharacterTests.World(1, 5, 0, 1);
 		level.Nodes[0, 1].AddObjectType(LevelNodeObjectType.BellTower, level.ChunkDB);
-		AIAgent enemy = Spawn(level, AIAgentType.GruntEnemy, 0, 4);
+		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 0, 4);
 		Character player = Begin();
 
 		Assert.True(Combat.CanGetCombatSlots());
@@ -355,8 +316,8 @@ public class CombatTests
 	[Fact]
 	public void ASpectatorKilledOnItsWayNoLongerHoldsTheFightOpen()
 	{
-		Level level = World(5, 5, 2, 2);
-		AIAgent[] enemies = new[] { (0, 0), (0, 4), (4, 0), (4, 4), (0, 2) }.Select(p => Spawn(level, AIAgentType.GruntEnemy, p.Item1, p.Item2)).ToArray();
+		Level level = CharacterTests.World(5, 5, 2, 2);
+		AIAgent[] enemies = new[] { (0, 0), (0, 4), (4, 0), (4, 4), (0, 2) }.Select(p => CharacterTests.Spawn(level, AIAgentType.GruntEnemy, p.Item1, p.Item2)).ToArray();
 		foreach (AIAgent enemy in enemies)
 			enemy.health = 50;
 		Character player = Begin();
@@ -377,7 +338,7 @@ public class CombatTests
 	[Fact]
 	public void AWeaponWithoutATrailIsLeftUncoloured()
 	{
-		World(1, 3, 0, 0);
+		CharacterTests.World(1, 3, 0, 0);
 		Character player = Begin();
 		Combat.SetWeaponTrailColor(player, null, DamageType.PerfectAttack);
 		Combat.SetWeaponTrailColor(player, null, DamageType.PrimaryAttack);
