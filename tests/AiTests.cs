@@ -99,10 +99,7 @@ public class AiTests
 	[Fact]
 	public void ATapOnTheFloorWalksThePlayerThere()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.seed = 1234;
-		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
-		Harness.Frames(3);
+		Harness.PlayLevel(1234);
 		Character player = GamePlayer.Instance.Player.Character;
 		LevelNode start = player.CurrentPositionNode;
 		LevelNode target = GamePlayer.Instance.Level.Nodes.Cast<LevelNode>().First(n =>
@@ -148,10 +145,7 @@ public class AiTests
 	[Fact]
 	public void AWokenFriendFollowsWithoutRaisingTheAlertState()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.seed = 1234;
-		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
-		Harness.Frames(3);
+		Harness.PlayLevel(1234);
 		int begins = 0;
 		GameController.Instance.OnAlertStateBegin += () => begins++;
 		Level level = GamePlayer.Instance.Level;

@@ -19,6 +19,17 @@ public static class Harness
 		Program.Start(scene);
 	}
 
+	// The LevelPlayer scene as the area map loads it, for the level of that seed; setup runs first (e.g. on the profile).
+	public static void PlayLevel(int seed, Action setup = null)
+	{
+		Start(Scenes.EmptyLoadScene);
+		if (setup != null)
+			setup();
+		GameController.Instance.seed = seed;
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
+		Frames(3);
+	}
+
 	public static void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)

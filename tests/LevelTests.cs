@@ -86,10 +86,7 @@ public class LevelTests
 	[Fact]
 	public void TheLevelPlayerSceneBuildsTheLevelAndPutsThePlayerOnTheStart()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.seed = 1234;
-		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
-		Harness.Frames(3);
+		Harness.PlayLevel(1234);
 
 		Assert.True(Harness.Logged("BootStrapper: First sequence"));
 		Level level = GameController.Instance.CurrentLevel;

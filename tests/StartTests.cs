@@ -22,6 +22,15 @@ public class StartTests
 		Harness.Frames(2);
 	}
 
+	// A profile whose chapter 1 was played: chapter 2 and its objective are current; then the scene is loaded.
+	static void LoadAtChapterTwo(string scene)
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		GameController.Instance.PlayerProfile.SetChapterCursor(1, 2);
+		GameController.Instance.ObjectiveController.InitiateObjective(1, 2);
+		SceneManager.LoadScene(scene);
+	}
+
 	static void Tap(float x, float y)
 	{
 		Input.SimulateMouse(0, true, new Vector3(x, y, 0f));
@@ -71,10 +80,7 @@ public class StartTests
 	[Fact]
 	public void TeaFarmSendsAPlayedChapterToTheAreaMap()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.PlayerProfile.SetChapterCursor(1, 2);
-		GameController.Instance.ObjectiveController.InitiateObjective(1, 2);
-		SceneManager.LoadScene(Scenes.TeaFarm);
+		LoadAtChapterTwo(Scenes.TeaFarm);
 		Harness.Frames(2);
 
 		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
@@ -175,10 +181,7 @@ public class StartTests
 	[Fact]
 	public void AreaMapUnlocksTheStartNodeAndATapOnItOpensTheConfirmDialog()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.PlayerProfile.SetChapterCursor(1, 2);
-		GameController.Instance.ObjectiveController.InitiateObjective(1, 2);
-		SceneManager.LoadScene(Scenes.AreaMap);
+		LoadAtChapterTwo(Scenes.AreaMap);
 		Harness.Frames(5);
 		AreaMapMetaLayer area = GameController.Instance.areaMapMetaLayer;
 		Assert.True(area.IsUnlocked(1004));

@@ -14,15 +14,14 @@ public class WorldObjectTests
 	// gathers studs dropped by crystal shards. The guards are sent away unless a test needs them.
 	static Level Play(int seed, Action<PlayerProfile> setup = null)
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.PlayerProfile.ElementalPower = ElementalPower.Fire;
-		if (setup != null)
-			setup(GameController.Instance.PlayerProfile);
-		GameController.Instance.ObjectiveController.CurrentObjective = ObjectiveData.Generate(new List<string>
-			{ "1\t3\tS1A1\tGather\t100\tStuds\tCrystalShard\t1\t-1\t-1\tNone\tOBJECTIVE_S1_C3\tFALSE\tNone\t" });
-		GameController.Instance.seed = seed;
-		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
-		Harness.Frames(3);
+		Harness.PlayLevel(seed, () =>
+		{
+			GameController.Instance.PlayerProfile.ElementalPower = ElementalPower.Fire;
+			if (setup != null)
+				setup(GameController.Instance.PlayerProfile);
+			GameController.Instance.ObjectiveController.CurrentObjective = ObjectiveData.Generate(new List<string>
+				{ "1\t3\tS1A1\tGather\t100\tStuds\tCrystalShard\t1\t-1\t-1\tNone\tOBJECTIVE_S1_C3\tFALSE\tNone\t" });
+		});
 		Level level = GameController.Instance.CurrentLevel;
 		foreach (AIAgent agent in level.Agents)
 			agent.gameObject.SetActive(false);
