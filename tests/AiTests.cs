@@ -106,10 +106,7 @@ public class AiTests
 			player.PathFinding.GetPathIgnoreDoors(start, n) is PathFinding.Node[] p && p.Length == 5 && n.Elevation == start.Elevation);
 		Vector3 screen = Camera.main.WorldToScreenPoint(LevelHelper.NodeToVector3(target) + new Vector3(0.2f, 0f, 0.1f));
 
-		Input.SimulateMouse(0, true, new Vector3(screen.x, screen.y, 0f));
-		Harness.Frames(1);
-		Input.SimulateMouse(0, false, new Vector3(screen.x, screen.y, 0f));
-		Harness.Frames(1);
+		Harness.Tap(new Vector3(screen.x, screen.y, 0f));
 		Assert.True(player.HasPath());
 		Harness.Frames(60);
 		Assert.Same(target, player.CurrentPositionNode);

@@ -28,15 +28,6 @@ public class CombatTests
 
 	static CombatManager Combat { get { return GamePlayer.Instance.CombatManager; } }
 
-	static void Tap(Vector3 world)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(world);
-		Input.SimulateMouse(0, true, screen);
-		Harness.Frames(1);
-		Input.SimulateMouse(0, false, screen);
-		Harness.Frames(1);
-	}
-
 	// A floating text showing the key (localized through its Localize component, or as given).
 	static bool Popup(string key)
 	{
@@ -62,7 +53,7 @@ public class CombatTests
 			SwordTappingIcon icon = (parry ? Combat.CurrentAttacker.Character : player).GetSwordTappingIcon();
 			bool iconShown = state == StateHash.playerAttackOption || parry;
 			if (state == StateHash.duelling || (iconShown && (icon.IsInWindow || !profile.HasSeenBriefing(PlayerBriefingType.PlayerAttack))))
-				Tap(icon.transform.position);
+				Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
 			else
 				Harness.Frames(1);
 		}
@@ -173,7 +164,7 @@ public class CombatTests
 		SwordTappingIcon icon = behind.Character.GetSwordTappingIcon();
 		FramesUntil(60, () => icon.IsInWindow);
 		int health = player.Health;
-		Tap(icon.transform.position);
+		Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
 		FramesUntil(30, () => player.CurrentStateNameHash() == StateHash.duelling && behind.Character.CurrentStateNameHash() == StateHash.duelling);
 
 		Assert.Same(behind, Combat.CurrentAttacker);
@@ -274,15 +265,12 @@ public class CombatTests
 		Character player = Begin();
 		if (ranged)
 		{
-			Input.SimulateKey(KeyCode.Alpha2, true);
-			Harness.Frames(1);
-			Input.SimulateKey(KeyCode.Alpha2, false);
-			Harness.Frames(1);
+			Harness.Press(KeyCode.Alpha2);
 			Assert.Equal(WeaponType.Shuriken, player.GetWeapon().type);
 		}
 		Assert.False(enemy.GetComponentInChildren<AIController>().CanSeePlayer());
 
-		Tap(enemy.Character.transform.position + Vector3.up * 0.5f);
+		Harness.Tap(Camera.main.WorldToScreenPoint(enemy.Character.transform.position + Vector3.up * 0.5f));
 		Assert.Equal(ranged ? StateHash.rangedSneakAttackAnticipation : StateHash.preparingSneakAttack, player.CurrentStateNameHash());
 		FramesUntil(90, () => enemy.State == AIAgentState.Dead);
 

@@ -26,14 +26,6 @@ public class EditorTests
 		Harness.Frames(1);
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SimulateKey(key, true);
-		Harness.Frames(1);
-		Input.SimulateKey(key, false);
-		Harness.Frames(1);
-	}
-
 	[Fact]
 	public void TheEditorBuildsALevelPerSeedAndFromTheDialogSavesItAndLoadsItBack()
 	{
@@ -178,7 +170,7 @@ public class EditorTests
 	public void OneKeyPressBuildsOneSeedAndARightClickOnATileOpensTheMenuThatPlaysFromThere()
 	{
 		EditorStateMachine editor = StartEditor();
-		Press(KeyCode.N);
+		Harness.Press(KeyCode.N);
 		Assert.Equal(1, editor.level.Seed);
 		Assert.Equal(1, editor.GetComponent<Editing>().currentSeed);
 

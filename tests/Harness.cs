@@ -30,6 +30,23 @@ public static class Harness
 		Frames(3);
 	}
 
+	// A press at a screen point with the mouse (or a finger), held for the given frames, then released.
+	public static void Tap(Vector3 screen, int frames = 1)
+	{
+		Input.SimulateMouse(0, true, screen);
+		Frames(frames);
+		Input.SimulateMouse(0, false, screen);
+		Frames(1);
+	}
+
+	public static void Press(KeyCode key)
+	{
+		Input.SimulateKey(key, true);
+		Frames(1);
+		Input.SimulateKey(key, false);
+		Frames(1);
+	}
+
 	public static void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)

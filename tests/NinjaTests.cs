@@ -182,13 +182,7 @@ public class NinjaTests
 	}
 
 	// A press at the left of the screen, behind the car.
-	static void Press(int frames)
-	{
-		Input.SimulateMouse(0, true, new Vector3(80, 360, 0));
-		Harness.Frames(frames);
-		Input.SimulateMouse(0, false, new Vector3(80, 360, 0));
-		Harness.Frames(1);
-	}
+	static readonly Vector3 BehindTheCar = new Vector3(80, 360, 0);
 
 	[Fact]
 	public void TraversalBuildsTheRoadTheCarSteersAndFiresAndTheEndLineLoadsTheLevel()
@@ -200,10 +194,10 @@ public class NinjaTests
 		float lead = controller.car.transform.position.x - controller.carRabbit.transform.position.x;
 
 		// Holding steers the car back toward the finger, off the camera's pace; a short tap fires.
-		Press(15);
+		Harness.Tap(BehindTheCar, 15);
 		Assert.True(controller.car.transform.position.x - controller.carRabbit.transform.position.x < lead - 1f);
 		Assert.False(Harness.Logged("Player Pew!"));
-		Press(1);
+		Harness.Tap(BehindTheCar);
 		Assert.True(Harness.Logged("Player Pew!"));
 		Assert.NotNull(Object.FindObjectOfType<TraversalMissile>());
 		Harness.Frames(30 * 50);

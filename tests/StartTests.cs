@@ -31,14 +31,6 @@ public class StartTests
 		SceneManager.LoadScene(scene);
 	}
 
-	static void Tap(float x, float y)
-	{
-		Input.SimulateMouse(0, true, new Vector3(x, y, 0f));
-		Harness.Frames(1);
-		Input.SimulateMouse(0, false, new Vector3(x, y, 0f));
-		Harness.Frames(1);
-	}
-
 	[Fact]
 	public void TitleAppliesTheSavedMuteFlagsPicksTheSystemLanguageAndATapLoadsTheTeaFarm()
 	{
@@ -60,7 +52,7 @@ public class StartTests
 		Assert.Equal("de-DE", Localization.Instance.CurrentLanguage);
 		Assert.Contains("\"language\":\"de-DE\"", File.ReadAllText(Paths.saveGameFilename));
 
-		Tap(10f, 10f);
+		Harness.Tap(new Vector3(10f, 10f, 0f));
 		Harness.Frames(1);
 		Assert.True(Harness.Logged("LoadScene sceneName=TeaFarm"));
 	}
@@ -190,7 +182,7 @@ public class StartTests
 		Assert.Equal(0.6f, fog.GetPixel(0, 0).a, 3);
 		Assert.Single(Array.FindAll(Object.FindObjectsOfType<Image>(), i => i.name == "Unlocked(Clone)"));
 
-		Tap(640f, 360f);
+		Harness.Tap(new Vector3(640f, 360f, 0f));
 		var confirm = Object.FindObjectOfType<ConfirmPlayGUI>();
 		Assert.NotNull(confirm);
 		Assert.Equal(1004, GameController.Instance.GetComponent<GameControllerStateAreaMap>().AreaMapSeedToPlay);

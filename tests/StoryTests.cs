@@ -10,13 +10,7 @@ using Object = UnityEngine.Object;
 // The story viewer, chapter objectives, the level-completed sequence and game over, as the game joins them.
 public class StoryTests
 {
-	static void Tap(float x = 100f, float y = 100f)
-	{
-		Input.SimulateMouse(0, true, new Vector3(x, y, 0f));
-		Harness.Frames(1);
-		Input.SimulateMouse(0, false, new Vector3(x, y, 0f));
-		Harness.Frames(1);
-	}
+	static readonly Vector3 AnyPoint = new Vector3(100f, 100f, 0f);
 
 	// Taps every few frames, as a player clicking through the screens, until the condition holds.
 	static void TapUntil(Func<bool> done)
@@ -25,7 +19,7 @@ public class StoryTests
 		{
 			Harness.Frames(8);
 			if (!done())
-				Tap();
+				Harness.Tap(AnyPoint);
 		}
 		Assert.True(done());
 	}
@@ -38,7 +32,7 @@ public class StoryTests
 		GameController.Instance.ObjectiveController.InitiateObjective(1, chapter);
 		SceneManager.LoadScene(Scenes.AreaMap);
 		Harness.Frames(5);
-		Tap(640f, 360f);
+		Harness.Tap(new Vector3(640f, 360f, 0f));
 		Program.Click("buttonOK");
 		Harness.Frames(60);
 		Assert.Equal((Scenes.LevelPlayer, 1004), (Harness.ActiveScene, GameController.Instance.CurrentLevel.Seed));
@@ -76,7 +70,7 @@ public class StoryTests
 			if (lines[i].Item3 != "None")
 				Assert.Equal("Story/Overlays/" + lines[i].Item3, Shown("Story/Overlays/"));
 			Debug.ClearLog();
-			Tap();
+			Harness.Tap(AnyPoint);
 		}
 
 		Harness.Frames(1);
@@ -168,9 +162,9 @@ public class StoryTests
 		Assert.NotNull(Object.FindObjectOfType<GameOverGUI>());
 
 		Debug.ClearLog();
-		Tap();
-		Tap();
-		Tap();
+		Harness.Tap(AnyPoint);
+		Harness.Tap(AnyPoint);
+		Harness.Tap(AnyPoint);
 		Harness.Frames(5);
 		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
 		Assert.Single(Debug.Logged.Where(l => l.Contains("LoadScene sceneName=AreaMap")));
@@ -213,7 +207,7 @@ public class StoryTests
 		Assert.Equal(Localization.Instance.Get("STORY_S1C1P1"), Object.FindObjectOfType<StoryViewer>().speechBubble.textBubble.text.Trim());
 		Assert.False(Harness.Logged("Exception"));
 
-		Tap();
+		Harness.Tap(AnyPoint);
 		Harness.Frames(1);
 		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
 		Assert.Empty(GameController.Instance.ObjectiveController.CurrentObjective.lines);

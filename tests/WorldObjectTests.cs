@@ -63,20 +63,12 @@ public class WorldObjectTests
 		Input.SimulateMouse(0, false, point);
 	}
 
-	static void Tap(Vector3 point)
-	{
-		Input.SimulateMouse(0, true, point);
-		Harness.Frames(1);
-		Input.SimulateMouse(0, false, point);
-		Harness.Frames(1);
-	}
-
 	// Clicks the swing meter once its pointer is past the middle of its sweep.
 	static void Swing(SwingMeter meter)
 	{
 		for (int i = 0; i < 100 && meter.imagePointer.transform.localPosition.x < 150f; i++)
 			Harness.Frames(1);
-		Tap(new Vector3(640, 100, 0));
+		Harness.Tap(new Vector3(640, 100, 0));
 	}
 
 	[Fact]
@@ -183,7 +175,7 @@ public class WorldObjectTests
 		LevelNodeObjectType type = shard.levelNode.ObjectTypes[0];
 		Stand(shard.levelNode, 30);
 
-		Tap(OnScreen(shard));
+		Harness.Tap(OnScreen(shard));
 		Swing(shard.GetComponentInChildren<SwingMeter>(true));
 		Harness.Frames(120);
 
@@ -228,7 +220,7 @@ public class WorldObjectTests
 		BellTower tower = Object.FindObjectOfType<BellTower>();
 		Stand(Beside(tower.levelNode), 30);
 
-		Tap(OnScreen(tower));
+		Harness.Tap(OnScreen(tower));
 		Harness.Frames(30);
 		Swing(Object.FindObjectsOfType<SwingMeter>().Single(m => m.Visible));
 		Harness.Frames(5);
