@@ -24,25 +24,15 @@ public static class Program
 {
 	public const string BootScene = "Boot";
 
-	// The controller component of each scene; the boot scene holds LegoCoreSdkInit.
+	// The controller component of each scene that has no prefab in Resources/Scenes; the boot scene holds LegoCoreSdkInit.
 	public static readonly Dictionary<string, Type> SceneControllers = new Dictionary<string, Type>
 	{
 		{ BootScene, typeof(LegoCoreSdkInit) },
 		{ Scenes.Splash, typeof(SplashLoader) },
-		{ Scenes.TeaFarm, typeof(TeaFarmGUI) },
-		{ Scenes.StoryViewer, typeof(StoryViewer) },
-		{ Scenes.AreaMap, typeof(AreaMap) },
 		{ Scenes.WorldMap, typeof(WorldMapGUI) },
-		{ Scenes.LevelPlayer, typeof(LevelBootstrapper) },
-		{ Scenes.NinjaScreen, typeof(NinjaScreenController) },
-		{ Scenes.Garage, typeof(GarageGUI) },
-		{ Scenes.Traversal, typeof(TraversalController) },
 		{ Scenes.Credits, typeof(CreditsControllerGUI) },
-		{ Scenes.LanguageSelection, typeof(LanguageSelectionGUI) },
-		{ Scenes.CharacterCreation, typeof(MyNinjaGUI) },
 		{ Scenes.EmptyLoadScene, null },
 		{ "LegoSdkLegalPolicy", typeof(LegoCoreSdkLegal) },
-		{ "LevelEditor", typeof(EditorStateMachine) },
 	};
 
 	public static int Main(string[] args)

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The credits roll of the Credits scene: scrolls its content upward and tells endListeners once
-/// when the roll has run for duration seconds.
+/// The credits roll of the Credits scene: tells endListeners once when the roll has run for
+/// duration seconds.
 /// </summary>
 public class Credits : MonoBehaviour
 {
@@ -10,11 +10,6 @@ public class Credits : MonoBehaviour
 
 	public CreditsEndListener endListeners;
 
-	/// <summary>
-	/// The text that rolls; may be left empty.
-	/// </summary>
-	public RectTransform content;
-	public float scrollSpeed = 40f;
 	public float duration = 60f;
 
 	private static Credits instance;
@@ -47,11 +42,6 @@ public class Credits : MonoBehaviour
 		}
 
 		elapsed += Time.deltaTime;
-
-		if (content != null)
-		{
-			content.anchoredPosition += Vector2.up * scrollSpeed * Time.deltaTime;
-		}
 
 		if (elapsed >= duration)
 		{

@@ -230,6 +230,24 @@ public class Editing : EditorState
             ElementalPower.None
         );
 
+        NewGamePlayer();
+
+        EditorStateMachine.Instance.levelVisualizer.BuildLevel(
+            EditorStateMachine.Instance.level, 
+            dropdownStyle.value,
+            -1,
+            true);
+
+        string styleKey = dropdownStyle.captionText.text;
+
+        EditorStateMachine.Instance.debugGUI.SetLevelInfo(currentSeed, styleKey, themeCollection.collectionName, theme.themeName);
+
+        textEnvironmentSetting.text = EditorStateMachine.Instance.levelVisualizer.environmentName;
+    }
+
+    // A new GamePlayer holds the editor's level: the agents take their paths from it.
+    void NewGamePlayer()
+    {
         CreateLevel createLevel = EditorStateMachine.Instance.GetComponent<CreateLevel>();
 
         // Destroy old player if exist
@@ -243,18 +261,6 @@ public class Editing : EditorState
         GamePlayer gamePlayer = createLevel.gamePlayerGO.AddComponent<GamePlayer>();
         gamePlayer.Initialize(EditorStateMachine.Instance.level);
         GameController.Instance.CurrentLevel = EditorStateMachine.Instance.level;
-
-        EditorStateMachine.Instance.levelVisualizer.BuildLevel(
-            EditorStateMachine.Instance.level, 
-            dropdownStyle.value,
-            -1,
-            true);
-
-        string styleKey = dropdownStyle.captionText.text;
-
-        EditorStateMachine.Instance.debugGUI.SetLevelInfo(currentSeed, styleKey, themeCollection.collectionName, theme.themeName);
-
-        textEnvironmentSetting.text = EditorStateMachine.Instance.levelVisualizer.environmentName;
     }
 
     void DisableGUI()
@@ -349,15 +355,7 @@ public class Editing : EditorState
         EditorStateMachine.Instance.level.LevelThemeCollection = themeCollection;
         EditorStateMachine.Instance.level.LevelTheme = themeCollection.themes.values[dropdownThemeIndices.value];
         EditorStateMachine.Instance.level.LevelStyle = EditorStateMachine.Instance.styleDB.datasets.values[dropdownStyle.value];
-        GameController.Instance.CurrentLevel = EditorStateMachine.Instance.level;
-        // As in NextSeed, a new GamePlayer holds the level: the agents take their paths from it.
-        CreateLevel createLevel = GetComponent<CreateLevel>();
-        if (createLevel.gamePlayerGO != null)
-        {
-            Destroy(createLevel.gamePlayerGO);
-        }
-        createLevel.gamePlayerGO = new GameObject("GamePlayer");
-        createLevel.gamePlayerGO.AddComponent<GamePlayer>().Initialize(EditorStateMachine.Instance.level);
+        NewGamePlayer();
 
         Random.seed = GameController.Instance.PlayerProfile.TotalLevelsPlayed;
         int environmentIndex = Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count - 1);

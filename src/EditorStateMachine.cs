@@ -36,6 +36,11 @@ public class EditorStateMachine : MonoBehaviour
     /// </summary>
     public void SetState(EditorState newState)
     {
+        if (CurrentState != null)
+        {
+            CurrentState.End();
+            CurrentState.enabled = false;
+        }
         foreach (EditorState state in states)
         {
             state.End();

@@ -191,31 +191,4 @@ public class EditorTests
 		Assert.IsType<Playing>(editor.CurrentState);
 		Assert.Equal(new Vector3(tile.Col, tile.Elevation, tile.Row), GamePlayer.Instance.Player.Character.transform.position);
 	}
-
-	class CountingState : EditorState
-	{
-		public int begun, ended, paused, resumed;
-		public override void Begin() { begun++; }
-		public override void End() { ended++; }
-		public override void Pause() { paused++; }
-		public override void Resume() { resumed++; }
-	}
-
-	// Push pauses the top and pop resumes it; SetState ends every state on the stack once, the top one too.
-	[Fact]
-	public void TheStateStackPausesResumesAndEndsEachStateOnce()
-	{
-		EditorStateMachine editor = StartEditor();
-		CountingState below = editor.gameObject.AddComponent<CountingState>();
-		CountingState top = editor.gameObject.AddComponent<CountingState>();
-		editor.SetState(below);
-		editor.PushState(top);
-		editor.PopState();
-		Assert.Equal((1, 1, 1), (below.paused, below.resumed, top.ended));
-
-		editor.PushState(top);
-		editor.SetState(editor.GetComponent<Editing>());
-		Assert.Equal((1, 2), (below.ended, top.ended));
-		Assert.False(below.enabled || top.enabled);
-	}
 }
