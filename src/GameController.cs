@@ -275,6 +275,15 @@ public class GameController : MonoBehaviour
                 }
             }
         }
+        // Opens the cheat menu once that press has been held in the corner for triggerCheatMenuDuration.
+        if (!Input.GetMouseButton(0) || Input.mousePosition.x > triggerCheatMenuMaxPos.x || Input.mousePosition.y > triggerCheatMenuMaxPos.y)
+            triggerCheatMenuStartTime = float.MaxValue;
+        else if (Time.time - triggerCheatMenuStartTime >= triggerCheatMenuDuration)
+        {
+            triggerCheatMenuStartTime = float.MaxValue;
+            if (FindObjectOfType<CheatMenu>() == null)
+                Object.Instantiate(Resources.Load(Prefabs.CheatMenu));
+        }
         
         // DEBUG SHORTCUT -- LOCALIZATION
         if (Input.GetKeyDown("k"))

@@ -140,6 +140,19 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void HoldingTheBottomLeftCornerInAPlayedLevelOpensTheCheatMenuOnceAndWinLevelFinishesTheLevel()
+	{
+		Harness.PlayLevel(1234);
+		// Ten seconds at 30 frames a second: twice the hold the menu takes.
+		Harness.Tap(new Vector3(20f, 20f, 0f), 300);
+		Assert.Single(Object.FindObjectsOfType<CheatMenu>());
+
+		Program.Click("buttonWinLevel");
+		Harness.Frames(60);
+		Assert.IsType<GameControllerStateLevelCompleted>(GameController.Instance.currentState);
+	}
+
+	[Fact]
 	public void TheDebugScreensShowWhatTheyCompute()
 	{
 		Harness.Start("DemoMenu");
