@@ -29,25 +29,17 @@ public class LEGOSDKFacade
 	}
 
 	// Set by SetUpCallbackParameters.
-	public string CallbackGameObjectName { get; private set; }
-	public string CallbackMethodName { get; private set; }
+	private string _callbackObject;
 	public bool IsSetUp { get; private set; }
-
-	// From SetUpConfigurationURLAndExperience.
-	public string Experience { get; private set; }
-	public string ConfigurationUrl { get; private set; }
 
 	public void SetUpCallbackParameters(string gameObjectName, string methodName)
 	{
-		CallbackGameObjectName = gameObjectName;
-		CallbackMethodName = methodName;
+		_callbackObject = gameObjectName;
 		IsSetUp = true;
 	}
 
 	public void SetUpConfigurationURLAndExperience(string experience, string configurationUrl)
 	{
-		Experience = experience;
-		ConfigurationUrl = configurationUrl;
 		Reply(h => h.LEGOIDSetupEndpointCompleteImplementation());
 	}
 
@@ -93,11 +85,11 @@ public class LEGOSDKFacade
 
 	private void Reply(Action<LEGOIDCallbackHandler> answer)
 	{
-		GameObject target = IsSetUp ? GameObject.Find(CallbackGameObjectName) : null;
+		GameObject target = IsSetUp ? GameObject.Find(_callbackObject) : null;
 		LEGOIDCallbackHandler handler = target != null ? target.GetComponent<LEGOIDCallbackHandler>() : null;
 		if (handler == null)
 		{
-			Debug.LogWarning("LEGOSDKFacade: no LEGOIDCallbackHandler on GameObject '" + CallbackGameObjectName + "', answer dropped");
+			Debug.LogWarning("LEGOSDKFacade: no LEGOIDCallbackHandler on GameObject '" + _callbackObject + "', answer dropped");
 			return;
 		}
 		answer(handler);

@@ -5,14 +5,10 @@ using LEGO.CoreSDK.Legal;
 
 namespace LEGO.CoreSDK
 {
+	// The level the game's SDK config asset names.
 	public enum LogLevel
 	{
-		Verbose,
-		Debug,
-		Info,
-		Warning,
-		Error,
-		None
+		Warning
 	}
 
 	public interface ISDKConfiguration
