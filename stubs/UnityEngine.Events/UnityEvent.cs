@@ -20,11 +20,6 @@ namespace UnityEngine.Events
 				calls.Add(call);
 		}
 
-		protected void Remove(Delegate call)
-		{
-			calls.Remove(call);
-		}
-
 		public void RemoveAllListeners()
 		{
 			calls.Clear();
@@ -55,11 +50,6 @@ namespace UnityEngine.Events
 			Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			Remove(call);
-		}
-
 		public void Invoke()
 		{
 			Raise(d => ((UnityAction)d)());
@@ -72,11 +62,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			Remove(call);
 		}
 
 		public void Invoke(T0 arg0)

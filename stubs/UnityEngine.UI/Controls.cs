@@ -80,10 +80,6 @@ namespace UnityEngine.UI
 		{
 			[SerializeField] string _text;
 
-			public OptionData()
-			{
-			}
-
 			public OptionData(string text)
 			{
 				_text = text;
@@ -160,13 +156,6 @@ namespace UnityEngine.UI
 		{
 			foreach (string o in options)
 				_options.Add(new OptionData(o));
-			RefreshShownValue();
-		}
-
-		public void ClearOptions()
-		{
-			_options.Clear();
-			_value = 0;
 			RefreshShownValue();
 		}
 

@@ -28,7 +28,7 @@ namespace UnityEngine.UI
 				if (_material != null)
 					return _material;
 				if (defaultMaterial == null)
-					defaultMaterial = new Material { name = "Default UI Material" };
+					defaultMaterial = new Material();
 				return defaultMaterial;
 			}
 			set { _material = value; }
@@ -84,8 +84,8 @@ namespace UnityEngine.UI
 
 		[SerializeField] string _text = "";
 		[SerializeField] Font _font;
-		[SerializeField] int _fontSize = 14;
-		[SerializeField] TextAnchor _alignment = TextAnchor.UpperLeft;
+		[SerializeField] int _fontSize;
+		[SerializeField] TextAnchor _alignment;
 
 		public string text
 		{
@@ -101,7 +101,7 @@ namespace UnityEngine.UI
 				if (_font != null)
 					return _font;
 				if (defaultFont == null)
-					defaultFont = new Font { name = "Arial", material = new Material { name = "Font Material" } };
+					defaultFont = new Font { material = new Material() };
 				return defaultFont;
 			}
 			set { _font = value; }

@@ -1,14 +1,13 @@
-// Stand-in for UnityEngine's legacy Animation component (clips by name, playing one at a time, nothing moves),
-// AnimationCurve (Hermite between keyframes, clamped at the ends) and Gradient (linear between keys).
+// Stand-in for UnityEngine's legacy Animation component (every clip name is accepted, nothing plays or moves, and
+// nobody reads a clip's state back), AnimationCurve (Hermite between keyframes, clamped at the ends) and Gradient
+// (linear between keys).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum PlayMode
 	{
-		StopSameLayer = 0,
-		StopAll = 4
+		StopAll
 	}
 
 	public class AnimationState
@@ -18,39 +17,20 @@ namespace UnityEngine
 		public float weight;
 	}
 
-	// Every clip name is accepted; Play makes that clip the only one enabled.
 	public class Animation : Behaviour
 	{
-		[NonSerialized]
-		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-
 		public AnimationState this[string name]
 		{
-			get
-			{
-				AnimationState state;
-				if (!states.TryGetValue(name, out state))
-				{
-					state = new AnimationState();
-					states[name] = state;
-				}
-				return state;
-			}
+			get { return new AnimationState(); }
 		}
 
 		public bool Play(string animation)
 		{
-			return Play(animation, PlayMode.StopSameLayer);
+			return true;
 		}
 
 		public bool Play(string animation, PlayMode mode)
 		{
-			foreach (AnimationState s in states.Values)
-				s.enabled = false;
-			AnimationState state = this[animation];
-			state.enabled = true;
-			state.time = 0f;
-			state.weight = 1f;
 			return true;
 		}
 

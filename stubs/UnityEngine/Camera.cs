@@ -7,19 +7,13 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags
 	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
+		Skybox,
+		SolidColor
 	}
 
-	[Flags]
 	public enum DepthTextureMode
 	{
-		None = 0,
-		Depth = 1,
-		DepthNormals = 2
+		None
 	}
 
 	public class Camera : Behaviour
@@ -29,8 +23,8 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public CameraClearFlags clearFlags;
+		public Color backgroundColor;
 		public DepthTextureMode depthTextureMode;
 		public RenderTexture targetTexture;
 

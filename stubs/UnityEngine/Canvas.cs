@@ -5,13 +5,7 @@ namespace UnityEngine
 	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
 	{
-		[SerializeField] int _sortingOrder;
-
-		public int sortingOrder
-		{
-			get { return _sortingOrder; }
-			set { _sortingOrder = value; }
-		}
+		public int sortingOrder { get; set; }
 	}
 
 	public sealed class CanvasGroup : Behaviour
@@ -28,13 +22,10 @@ namespace UnityEngine
 	public enum TextAnchor
 	{
 		UpperLeft,
-		UpperCenter,
 		UpperRight,
 		MiddleLeft,
-		MiddleCenter,
 		MiddleRight,
 		LowerLeft,
-		LowerCenter,
 		LowerRight
 	}
 }

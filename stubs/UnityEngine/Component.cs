@@ -19,12 +19,6 @@ namespace UnityEngine
 			get { return owner.transform; }
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		internal override string GetName()
 		{
 			return owner != null ? owner.name : base.GetName();

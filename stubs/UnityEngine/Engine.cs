@@ -86,14 +86,6 @@ namespace UnityEngine
 			Random.seed = 1;
 		}
 
-		// Sends an application message (e.g. "OnApplicationPause", true) to every behaviour of the active objects.
-		public static void Broadcast(string methodName, params object[] args)
-		{
-			foreach (GameObject go in objects.ToArray())
-				if (go.activeInHierarchy)
-					go.InvokeMessage(methodName, args);
-		}
-
 		static void CallAll(string message)
 		{
 			int n = behaviours.Count;

@@ -7,15 +7,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	// The keys the game asks for (K and L by name).
 	public enum KeyCode
 	{
-		None = 0,
-		Escape = 27,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		RightArrow = 275, LeftArrow = 276,
-		LeftShift = 304,
-		Menu = 319
+		Escape,
+		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha9,
+		A, D, K, L, N, S, W, X,
+		RightArrow, LeftArrow,
+		LeftShift,
+		Menu
 	}
 
 	public class Gyroscope
@@ -69,13 +69,10 @@ namespace UnityEngine
 			return pressed.Contains(key);
 		}
 
-		// Key names as Unity writes them: "a", "1", "escape", "left shift" …
+		// A letter key by its name ("k").
 		public static bool GetKeyDown(string name)
 		{
-			string n = name.Replace(" ", "");
-			if (n.Length == 1 && char.IsDigit(n[0]))
-				n = "Alpha" + n;
-			return Enum.TryParse(n, true, out KeyCode key) && GetKeyDown(key);
+			return Enum.TryParse(name, true, out KeyCode key) && GetKeyDown(key);
 		}
 
 		public static bool GetMouseButton(int button)

@@ -35,8 +35,6 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(json))
 				return default(T);
-			if (typeof(Object).IsAssignableFrom(typeof(T)))
-				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + "'.");
 			object result = Serial.Create(typeof(T));
 			Serial.Populate(result, Parse(json), new Serial.Context(), 0);
 			return (T)result;
@@ -44,8 +42,6 @@ namespace UnityEngine
 
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
-			if (objectToOverwrite == null)
-				throw new ArgumentNullException("objectToOverwrite");
 			if (string.IsNullOrEmpty(json))
 				return;
 			Serial.Populate(objectToOverwrite, Parse(json), new Serial.Context(), 0);
@@ -66,7 +62,7 @@ namespace UnityEngine
 			}
 			JObject obj = token as JObject;
 			if (obj == null)
-				throw new ArgumentException("JSON must represent an object type.");
+				throw new ArgumentException("JSON text is not an object");
 			return obj;
 		}
 	}

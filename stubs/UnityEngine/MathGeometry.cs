@@ -28,8 +28,6 @@ namespace UnityEngine
 		{
 			return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
 		}
-
-		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
 	[Serializable]
@@ -100,8 +98,6 @@ namespace UnityEngine
 			normal[axis] = sign;
 			return true;
 		}
-
-		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", center, extents); }
 	}
 
 	[Serializable]
@@ -165,7 +161,5 @@ namespace UnityEngine
 		{
 			return m_Origin + m_Direction * distance;
 		}
-
-		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction); }
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's Vector2, Vector3 and Vector4: plain float structs with Unity's operators and helpers
-// (left-handed space: x right, y up, z forward). Public fields x, y, z, w so JSON fills them.
+// Stand-in for UnityEngine's Vector2 and Vector3: plain float structs with Unity's operators and helpers
+// (left-handed space: x right, y up, z forward). Public fields x, y, z so JSON fills them.
 using System;
 
 namespace UnityEngine
@@ -83,7 +83,7 @@ namespace UnityEngine
 					case 0: return x;
 					case 1: return y;
 					case 2: return z;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index");
+					default: throw new IndexOutOfRangeException();
 				}
 			}
 			set
@@ -93,7 +93,7 @@ namespace UnityEngine
 					case 0: x = value; break;
 					case 1: y = value; break;
 					case 2: z = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index");
+					default: throw new IndexOutOfRangeException();
 				}
 			}
 		}
@@ -197,16 +197,5 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Vector3 v && Equals(v); }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
-	}
-
-	[Serializable]
-	public struct Vector4
-	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 }

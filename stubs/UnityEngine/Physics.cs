@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine's physics queries: colliders as boxes in their local space (box, capsule, mesh bounds),
-// spheres, and mesh colliders tested triangle by triangle; raycasts nearest first, honouring distance and layer mask;
-// trigger enter/exit messages when a trigger's world bounds start or stop overlapping another collider's.
+// Stand-in for UnityEngine's physics queries: colliders as boxes in their local space (box, mesh bounds), and mesh
+// colliders tested triangle by triangle; raycasts nearest first, honouring distance and layer mask; trigger
+// enter/exit messages when a trigger's world bounds start or stop overlapping another collider's.
 // Rigidbody moves its object by its velocity under gravity (no collisions); LayerMask knows the layer names.
 using System;
 using System.Collections.Generic;
@@ -20,23 +20,22 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int AllLayers = -1;
-		public const int DefaultRaycastLayers = ~(1 << 2);
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			RaycastHit[] hits = RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers);
+			RaycastHit[] hits = RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, AllLayers);
 			hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
 			return hits.Length > 0;
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray)
 		{
-			return RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers);
+			return RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, AllLayers);
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
 		{
-			return RaycastAll(ray.origin, ray.direction, maxDistance, DefaultRaycastLayers);
+			return RaycastAll(ray.origin, ray.direction, maxDistance, AllLayers);
 		}
 
 		// Every enabled collider of an active object the ray meets within maxDistance, nearest first.
@@ -139,10 +138,10 @@ namespace UnityEngine
 		}
 	}
 
-	// Layer names: Unity's built-in ones and the project's own ("Player", "Occluder").
+	// Layer names: the default layer and the ones the game names.
 	public struct LayerMask
 	{
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Player", "Occluder" };
+		static readonly string[] names = { "Default", "Player", "Occluder" };
 
 		public static int NameToLayer(string layerName)
 		{
@@ -201,53 +200,6 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 
 		internal override Bounds LocalBox { get { return new Bounds(center, size); } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-
-		internal override Bounds LocalBox { get { return new Bounds(center, Vector3.one * (radius * 2f)); } }
-
-		// Exact sphere test in world space, the radius scaled by the largest axis scale.
-		internal override bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
-		{
-			Matrix4x4 m = transform.localToWorldMatrix;
-			Vector3 c = m.MultiplyPoint3x4(center);
-			float scale = Math.Max(m.MultiplyVector(Vector3.right).magnitude, Math.Max(m.MultiplyVector(Vector3.up).magnitude, m.MultiplyVector(Vector3.forward).magnitude));
-			float r = radius * scale;
-			Vector3 oc = origin - c;
-			float b = Vector3.Dot(oc, direction), q = oc.sqrMagnitude - r * r;
-			float disc = b * b - q;
-			distance = 0f;
-			normal = Vector3.zero;
-			if (q <= 0f || disc < 0f)
-				return false;
-			distance = -b - (float)Math.Sqrt(disc);
-			if (distance < 0f)
-				return false;
-			normal = (origin + direction * distance - c).normalized;
-			return true;
-		}
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		internal override Bounds LocalBox
-		{
-			get
-			{
-				Vector3 size = Vector3.one * (radius * 2f);
-				size[Mathf.Clamp(direction, 0, 2)] = Math.Max(height, radius * 2f);
-				return new Bounds(center, size);
-			}
-		}
 	}
 
 	// Mesh colliders test the mesh's triangles (both faces); without a mesh they act as a unit box.
@@ -327,20 +279,16 @@ namespace UnityEngine
 		}
 	}
 
+	// The game only changes velocities directly.
 	public enum ForceMode
 	{
-		Force,
-		Acceleration,
-		Impulse,
 		VelocityChange
 	}
 
-	// Forces change the velocities; each physics step the velocity moves the object and gravity pulls it down.
+	// Each physics step the velocity moves the object and gravity pulls it down; nothing turns.
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
-		public Vector3 angularVelocity;
-		public float mass = 1f;
+		Vector3 velocity;
 
 		internal void Move(float deltaTime)
 		{
@@ -348,25 +296,13 @@ namespace UnityEngine
 			transform.position += velocity * deltaTime;
 		}
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			velocity += Change(force, mode);
+			velocity += force;
 		}
 
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.VelocityChange)
 		{
-			angularVelocity += Change(torque, mode);
-		}
-
-		Vector3 Change(Vector3 v, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: return v * (Time.deltaTime / mass);
-				case ForceMode.Acceleration: return v * Time.deltaTime;
-				case ForceMode.Impulse: return v / mass;
-				default: return v;
-			}
 		}
 	}
 }

@@ -7,18 +7,13 @@ namespace UnityEngine.Rendering
 {
 	public enum AmbientMode
 	{
-		Skybox = 0,
-		Trilight = 1,
-		Flat = 3,
-		Custom = 4
+		Flat
 	}
 
 	public enum ShadowCastingMode
 	{
 		Off,
-		On,
-		TwoSided,
-		ShadowsOnly
+		On
 	}
 }
 
@@ -28,8 +23,8 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-		public bool receiveShadows = true;
-		public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
+		public bool receiveShadows;
+		public ShadowCastingMode shadowCastingMode;
 		[NonSerialized]
 		Material ownMaterial;
 
@@ -76,7 +71,6 @@ namespace UnityEngine
 
 	public enum LightType
 	{
-		Spot,
 		Directional,
 		Point
 	}
@@ -92,22 +86,20 @@ namespace UnityEngine
 
 	public enum FogMode
 	{
-		Linear = 1,
-		Exponential,
-		ExponentialSquared
+		Linear
 	}
 
 	public static class RenderSettings
 	{
 		public static bool fog { get; set; }
-		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-		public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static float fogDensity { get; set; } = 0.01f;
+		public static FogMode fogMode { get; set; }
+		public static Color fogColor { get; set; }
+		public static float fogDensity { get; set; }
 		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; } = 300f;
-		public static AmbientMode ambientMode { get; set; } = AmbientMode.Skybox;
-		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
-		public static float ambientIntensity { get; set; } = 1f;
+		public static float fogEndDistance { get; set; }
+		public static AmbientMode ambientMode { get; set; }
+		public static Color ambientLight { get; set; }
+		public static float ambientIntensity { get; set; }
 	}
 
 	// Unity's default quality levels; the current one is only remembered.

@@ -219,10 +219,6 @@ namespace UnityEngine
 		byte[] data;
 		string str;
 
-		public TextAsset() : this("")
-		{
-		}
-
 		public TextAsset(string text)
 		{
 			str = text ?? "";
@@ -257,18 +253,9 @@ namespace UnityEngine
 		}
 	}
 
-	// The stand-in's asynchronous operations finish at once.
+	// The stand-in's asynchronous operations finish at once; the game does not wait for them.
 	public class AsyncOperation
 	{
-		public bool isDone
-		{
-			get { return true; }
-		}
-
-		public float progress
-		{
-			get { return 1f; }
-		}
 	}
 
 	// Finds a type by name in the loaded assemblies (the game's assembly "Game" first, then "Stubs", then the rest):

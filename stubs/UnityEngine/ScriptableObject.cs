@@ -7,10 +7,6 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public ScriptableObject()
-		{
-		}
-
 		public static T CreateInstance<T>() where T : ScriptableObject
 		{
 			return (T)CreateInstance(typeof(T));

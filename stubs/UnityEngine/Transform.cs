@@ -82,11 +82,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.right; }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
 		internal Vector3 LossyScale
 		{
 			get { return parentT == null ? localScl : Vector3.Scale(parentT.LossyScale, localScl); }
@@ -175,11 +170,6 @@ namespace UnityEngine
 			return worldToLocalMatrix.MultiplyPoint3x4(position);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
 		public Vector3 InverseTransformDirection(Vector3 direction)
 		{
 			return Quaternion.Inverse(rotation) * direction;
@@ -188,7 +178,7 @@ namespace UnityEngine
 		// Moves along the object's own axes.
 		public void Translate(Vector3 translation)
 		{
-			position = position + TransformDirection(translation);
+			position = position + rotation * translation;
 		}
 
 		// Rotations about the object's own axes.
