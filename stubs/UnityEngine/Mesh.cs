@@ -24,16 +24,9 @@ namespace UnityEngine
 		internal Vector3[] m_Vertices = new Vector3[0];
 		internal int[] m_Triangles = new int[0];
 		Vector3[] normalsArray = new Vector3[0];
-		Vector2[] uvArray = new Vector2[0];
-		Vector2[] uv2Array = new Vector2[0];
 		Color[] colorsArray = new Color[0];
 		BoneWeight[] boneWeightsArray = new BoneWeight[0];
-		Matrix4x4[] bindposesArray = new Matrix4x4[0];
 		Bounds meshBounds;
-
-		public Mesh()
-		{
-		}
 
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 
@@ -49,11 +42,12 @@ namespace UnityEngine
 
 		public int[] triangles { get { return Copy(m_Triangles); } set { m_Triangles = Copy(value); } }
 		public Vector3[] normals { get { return Copy(normalsArray); } set { normalsArray = Copy(value); } }
-		public Vector2[] uv { get { return Copy(uvArray); } set { uvArray = Copy(value); } }
-		public Vector2[] uv2 { get { return Copy(uv2Array); } set { uv2Array = Copy(value); } }
 		public Color[] colors { get { return Copy(colorsArray); } set { colorsArray = Copy(value); } }
 		public BoneWeight[] boneWeights { get { return Copy(boneWeightsArray); } set { boneWeightsArray = Copy(value); } }
-		public Matrix4x4[] bindposes { get { return Copy(bindposesArray); } set { bindposesArray = Copy(value); } }
+		// Nothing reads these back.
+		public Vector2[] uv { get; set; }
+		public Vector2[] uv2 { get; set; }
+		public Matrix4x4[] bindposes { get; set; }
 		public int subMeshCount { get; set; } = 1;
 		public int vertexCount { get { return m_Vertices.Length; } }
 		public Bounds bounds { get { return meshBounds; } set { meshBounds = value; } }
@@ -71,21 +65,10 @@ namespace UnityEngine
 			meshBounds = b;
 		}
 
-		// Smooth normals: each vertex gets the normalized sum of its triangles' (area-weighted) normals.
+		// One normal per vertex, all zero: normals are only carried along, nothing is lit or drawn.
 		public void RecalculateNormals()
 		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-			{
-				int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			normalsArray = n;
+			normalsArray = new Vector3[m_Vertices.Length];
 		}
 
 		public void Optimize()
@@ -97,7 +80,6 @@ namespace UnityEngine
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
 			List<Vector3> verts = new List<Vector3>(), norms = new List<Vector3>();
-			List<Vector2> uvs = new List<Vector2>(), uvs2 = new List<Vector2>();
 			List<Color> cols = new List<Color>();
 			List<int> tris = new List<int>();
 			foreach (CombineInstance ci in combine)
@@ -111,8 +93,6 @@ namespace UnityEngine
 					verts.Add(useMatrices ? t.MultiplyPoint3x4(v) : v);
 				foreach (Vector3 v in m.normalsArray)
 					norms.Add(useMatrices ? t.MultiplyVector(v).normalized : v);
-				uvs.AddRange(m.uvArray);
-				uvs2.AddRange(m.uv2Array);
 				cols.AddRange(m.colorsArray);
 				foreach (int i in m.m_Triangles)
 					tris.Add(i + offset);
@@ -120,8 +100,6 @@ namespace UnityEngine
 			m_Vertices = verts.ToArray();
 			m_Triangles = tris.ToArray();
 			normalsArray = norms.Count == verts.Count ? norms.ToArray() : new Vector3[0];
-			uvArray = uvs.Count == verts.Count ? uvs.ToArray() : new Vector2[0];
-			uv2Array = uvs2.Count == verts.Count ? uvs2.ToArray() : new Vector2[0];
 			colorsArray = cols.Count == verts.Count ? cols.ToArray() : new Color[0];
 			subMeshCount = 1;
 			RecalculateBounds();

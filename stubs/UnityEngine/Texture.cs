@@ -2,38 +2,30 @@
 // (pixels, colours and textures by property name, shaders by name); nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
+		RGBA32,
+		ARGB32
 	}
 
 	public enum FilterMode
 	{
-		Point,
-		Bilinear,
-		Trilinear
+		Point
 	}
 
 	public enum RenderTextureFormat
 	{
-		ARGB32,
-		Depth,
-		Default = 7
+		ARGB32
 	}
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public FilterMode filterMode { get; set; }
 	}
 
 	// Pixels are kept row by row from the bottom left, as Unity does.
@@ -106,83 +98,27 @@ namespace UnityEngine
 		{
 		}
 
-		// A real PNG of the pixels (8-bit RGBA, no filtering).
+		// No image is encoded: nothing reads the bytes back.
 		public byte[] EncodeToPNG()
 		{
-			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-			byte[] header = new byte[13];
-			BigEndian(header, 0, (uint)w);
-			BigEndian(header, 4, (uint)h);
-			header[8] = 8;
-			header[9] = 6;
-			Chunk(png, "IHDR", header);
-			MemoryStream raw = new MemoryStream();
-			for (int y = h - 1; y >= 0; y--)
-			{
-				raw.WriteByte(0);
-				for (int x = 0; x < w; x++)
-				{
-					Color32 c = pixels[y * w + x];
-					raw.WriteByte(c.r);
-					raw.WriteByte(c.g);
-					raw.WriteByte(c.b);
-					raw.WriteByte(c.a);
-				}
-			}
-			MemoryStream packed = new MemoryStream();
-			using (ZLibStream z = new ZLibStream(packed, CompressionLevel.Optimal, true))
-				raw.WriteTo(z);
-			Chunk(png, "IDAT", packed.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		static void BigEndian(byte[] b, int at, uint v)
-		{
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
-		}
-
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			byte[] b = new byte[12 + data.Length];
-			BigEndian(b, 0, (uint)data.Length);
-			for (int i = 0; i < 4; i++)
-				b[4 + i] = (byte)type[i];
-			Array.Copy(data, 0, b, 8, data.Length);
-			uint crc = 0xFFFFFFFFu;
-			for (int i = 4; i < 8 + data.Length; i++)
-			{
-				crc ^= b[i];
-				for (int k = 0; k < 8; k++)
-					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
-			}
-			BigEndian(b, 8 + data.Length, ~crc);
-			s.Write(b, 0, b.Length);
+			return new byte[0];
 		}
 	}
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture()
-		{
-		}
-
 		public RenderTexture(int width, int height, int depth)
-			: this(width, height, depth, RenderTextureFormat.Default)
-		{
-		}
-
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			this.width = width;
 			this.height = height;
 		}
 
-		public int antiAliasing { get; set; } = 1;
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+			: this(width, height, depth)
+		{
+		}
+
+		public int antiAliasing { get; set; }
 
 		public void Release()
 		{
