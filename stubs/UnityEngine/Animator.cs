@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -94,7 +93,6 @@ namespace UnityEngine
 		public float speed = 1f;
 
 		static readonly Dictionary<string, AnimatorTable> sharedTables = new Dictionary<string, AnimatorTable>();
-		static readonly Dictionary<string, Type> behaviourTypes = new Dictionary<string, Type>();
 
 		// Runtime state (not copied by Instantiate, so a copy starts afresh).
 		class Runtime
@@ -197,7 +195,7 @@ namespace UnityEngine
 			r.stopped = false;
 			if (r.table == null || r.table.Find(stateName) == null)
 			{
-				Debug.LogWarning("Animator.Play: State could not be found: " + stateName);
+				Debug.LogWarning("Animator: no state " + stateName);
 				return;
 			}
 			r.pendingPlay = stateName;
@@ -381,7 +379,7 @@ namespace UnityEngine
 			List<StateMachineBehaviour> made = new List<StateMachineBehaviour>();
 			foreach (string name in state.behaviours ?? new string[0])
 			{
-				Type type = BehaviourType(name);
+				Type type = Types.Find(name, typeof(StateMachineBehaviour));
 				if (type == null)
 				{
 					Debug.LogError("Animator: no StateMachineBehaviour type named " + name);
@@ -392,37 +390,6 @@ namespace UnityEngine
 			list = made.ToArray();
 			r.behaviours[state] = list;
 			return list;
-		}
-
-		static Type BehaviourType(string name)
-		{
-			Type found;
-			if (behaviourTypes.TryGetValue(name, out found))
-				return found;
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try
-				{
-					types = assembly.GetTypes();
-				}
-				catch (ReflectionTypeLoadException e)
-				{
-					types = e.Types;
-				}
-				foreach (Type t in types)
-				{
-					if (t != null && (t.Name == name || t.FullName == name) && typeof(StateMachineBehaviour).IsAssignableFrom(t) && !t.IsAbstract)
-					{
-						found = t;
-						break;
-					}
-				}
-				if (found != null)
-					break;
-			}
-			behaviourTypes[name] = found;
-			return found;
 		}
 	}
 }

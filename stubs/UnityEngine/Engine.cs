@@ -148,16 +148,17 @@ namespace UnityEngine
 			return found;
 		}
 
-		// Calls a message on one behaviour if it has it; a returned IEnumerator (e.g. IEnumerator Start) runs as a coroutine.
-		internal static void Send(MonoBehaviour b, string name, params object[] args)
+		// Calls a message on one behaviour (or ScriptableObject) if it has it; a behaviour's returned IEnumerator
+		// (e.g. IEnumerator Start) runs as a coroutine.
+		internal static void Send(Object target, string name, params object[] args)
 		{
-			MethodInfo m = FindMessage(b.GetType(), name, args.Length);
+			MethodInfo m = FindMessage(target.GetType(), name, args.Length);
 			if (m == null)
 				return;
 			try
 			{
-				object result = m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null);
-				if (result is IEnumerator routine && !b.destroyed && b.owner.activeInHierarchy)
+				object result = m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+				if (result is IEnumerator routine && target is MonoBehaviour b && !b.destroyed && b.owner.activeInHierarchy)
 					b.StartCoroutine(routine);
 			}
 			catch (Exception e)
