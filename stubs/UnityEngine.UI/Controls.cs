@@ -11,7 +11,7 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		[SerializeField] bool _interactable = true;
-		Image _image;
+		[SerializeField] Image _image;
 
 		public bool interactable
 		{

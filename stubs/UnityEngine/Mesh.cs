@@ -21,12 +21,13 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		internal Vector3[] m_Vertices = new Vector3[0];
-		internal int[] m_Triangles = new int[0];
-		Vector3[] normalsArray = new Vector3[0];
-		Color[] colorsArray = new Color[0];
-		BoneWeight[] boneWeightsArray = new BoneWeight[0];
-		Bounds meshBounds;
+		// Serialized, so that Instantiate copies them.
+		[SerializeField] internal Vector3[] m_Vertices = new Vector3[0];
+		[SerializeField] internal int[] m_Triangles = new int[0];
+		[SerializeField] Vector3[] normalsArray = new Vector3[0];
+		[SerializeField] Color[] colorsArray = new Color[0];
+		[SerializeField] BoneWeight[] boneWeightsArray = new BoneWeight[0];
+		[SerializeField] Bounds meshBounds;
 
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -167,29 +166,21 @@ namespace UnityEngine
 		}
 	}
 
-	// The copying behind Instantiate. Fields of every class below the engine's own base classes are copied, public
-	// and private, except delegates and [NonSerialized] ones. Values: UnityEngine.Object references to objects of the
-	// copied tree go to their copies, others stay shared; arrays, lists and dictionaries are copied element by element;
-	// objects of the game's [Serializable] classes are copied field by field; other objects are not copied, so the
-	// copy keeps the value its constructor gave (as Unity does for what it cannot serialize).
+	// The copying behind Instantiate: the fields JsonUtility's rule serializes (Serial.Fields), as Unity copies an object
+	// by serializing it. UnityEngine.Object references to objects of the copied tree go to their copies, others stay
+	// shared; arrays and lists are copied element by element, serializable classes field by field (with their
+	// serialization callbacks). Fields the rule leaves out keep the values the copy's constructor gave them.
 	static class Cloner
 	{
-		static readonly HashSet<Type> engineBases = new HashSet<Type>
-		{
-			typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(GameObject)
-		};
-
 		internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
 		{
-			if (ReferenceEquals(original, null))
-				throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null)
 			{
-				Object asset = (Object)NewInstance(original.GetType());
+				Object asset = (Object)Serial.Create(original.GetType());
 				map[original] = asset;
-				CopyFields(original, asset, original.GetType(), map);
+				CopyFields(original, asset, map);
 				asset.name = original.name + "(Clone)";
 				return asset;
 			}
@@ -197,7 +188,7 @@ namespace UnityEngine
 			GameObject root = CopyTree(source, null, map, originals);
 			root.name = source.name + "(Clone)";
 			foreach (Component c in originals)
-				CopyFields(c, map[c], c.GetType(), map);
+				CopyFields(c, map[c], map);
 			if (place)
 			{
 				root.transform.position = position;
@@ -239,81 +230,42 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Through the parameterless constructor where there is one, so fields that are not copied keep their initial values.
-		static object NewInstance(Type type)
+		static void CopyFields(object from, object to, Dictionary<object, object> map)
 		{
-			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null)
-				return Activator.CreateInstance(type, true);
-			return RuntimeHelpers.GetUninitializedObject(type);
+			(from as ISerializationCallbackReceiver)?.OnBeforeSerialize();
+			foreach (FieldInfo f in Serial.Fields(from.GetType()))
+				f.SetValue(to, Copy(f.GetValue(from), map));
+			(to as ISerializationCallbackReceiver)?.OnAfterDeserialize();
 		}
 
-		static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
+		static object Copy(object value, Dictionary<object, object> map)
 		{
-			for (Type t = type; t != null && t != typeof(object) && !engineBases.Contains(t); t = t.BaseType)
-			{
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
-						continue;
-					if (TryCopy(f.GetValue(from), map, out object value))
-						f.SetValue(to, value);
-				}
-			}
-		}
-
-		static object Keep(object value, Dictionary<object, object> map)
-		{
-			return TryCopy(value, map, out object copy) ? copy : value;
-		}
-
-		static bool TryCopy(object value, Dictionary<object, object> map, out object copy)
-		{
-			copy = value;
 			if (value == null || value is string || value.GetType().IsValueType)
-				return true;
-			if (value is Object o)
-			{
-				if (map.TryGetValue(o, out object mapped))
-					copy = mapped;
-				return true;
-			}
-			if (value is Delegate)
-				return false;
-			if (map.TryGetValue(value, out copy))
-				return true;
-			Type type = value.GetType();
+				return value;
+			if (map.TryGetValue(value, out object copy))
+				return copy;
+			if (value is Object)
+				return value;
 			if (value is Array array)
 			{
 				Array a = (Array)array.Clone();
 				map[value] = a;
-				if (a.Rank == 1)
-					for (int i = 0; i < a.Length; i++)
-						a.SetValue(Keep(array.GetValue(i), map), i);
-				copy = a;
-				return true;
+				for (int i = 0; i < a.Length; i++)
+					a.SetValue(Copy(array.GetValue(i), map), i);
+				return a;
 			}
-			if ((value is IList || value is IDictionary) && type.GetConstructor(Type.EmptyTypes) != null)
+			if (value is IList list)
 			{
-				object c = Activator.CreateInstance(type);
+				var c = (IList)Activator.CreateInstance(value.GetType());
 				map[value] = c;
-				if (value is IDictionary dict)
-					foreach (DictionaryEntry e in dict)
-						((IDictionary)c)[Keep(e.Key, map)] = Keep(e.Value, map);
-				else
-					foreach (object e in (IList)value)
-						((IList)c).Add(Keep(e, map));
-				copy = c;
-				return true;
+				foreach (object e in list)
+					c.Add(Copy(e, map));
+				return c;
 			}
-			if (type.Assembly != typeof(object).Assembly && type.IsDefined(typeof(SerializableAttribute), false))
-			{
-				copy = NewInstance(type);
-				map[value] = copy;
-				CopyFields(value, copy, type, map);
-				return true;
-			}
-			copy = null;
-			return false;
+			copy = Serial.Create(value.GetType());
+			map[value] = copy;
+			CopyFields(value, copy, map);
+			return copy;
 		}
 	}
 }
