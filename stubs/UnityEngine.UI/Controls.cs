@@ -11,7 +11,7 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		[SerializeField] bool _interactable = true;
-		Image _image;
+		[SerializeField] Image _image;
 
 		public bool interactable
 		{
@@ -79,10 +79,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			[SerializeField] string _text;
-
-			public OptionData()
-			{
-			}
 
 			public OptionData(string text)
 			{
@@ -160,13 +156,6 @@ namespace UnityEngine.UI
 		{
 			foreach (string o in options)
 				_options.Add(new OptionData(o));
-			RefreshShownValue();
-		}
-
-		public void ClearOptions()
-		{
-			_options.Clear();
-			_value = 0;
 			RefreshShownValue();
 		}
 
