@@ -459,9 +459,9 @@ public class CombatManager : MonoBehaviour {
         if(IsSecondaryAttack()) {
             stage = CombatStage.SecondaryAttack;
         }
-        // Duel results are evaluated only while neither animator is mid-transition, so the trigger
-        // is not fired twice.
-        if(CurrentAttacker.Character.Animator.IsInTransition(0) || playerCharacter.Animator.IsInTransition(0)) {
+        // Duel results are evaluated only while no secondary attack runs and neither animator is
+        // mid-transition, so the trigger is not fired twice.
+        else if(CurrentAttacker.Character.Animator.IsInTransition(0) || playerCharacter.Animator.IsInTransition(0)) {
         }
         else {
             if(duellingStatus <= 0.0f) {

@@ -47,6 +47,7 @@ public class CombatReady_enemy : StateMachineBehaviour {
 		   && GamePlayer.Instance.CombatManager.SecondaryAttacker == null			// need spot free for secondary attacker
 		   && GamePlayer.Instance.Player.Character.CurrentStateNameHash() == StateHash.duelling			// just cus... synched with primary attack
 		   && GamePlayer.Instance.CombatManager.CurrentAttacker.Character.CurrentStateNameHash() == StateHash.duelling			// still dueling with primary attacker? just cus...
+		   && GamePlayer.Instance.CombatManager.DuellingStatus > 0.0f && GamePlayer.Instance.CombatManager.DuellingStatus < 1.0f	// the duel is not already won or lost
 		   && GameController.Instance.PlayerProfile.Level >= unlockAttackInBackLevel				// required level
 		   && !character.IsDead() ) {																// if dead, how can they attack?
 			return true;

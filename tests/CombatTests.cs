@@ -144,21 +144,26 @@ public class CombatTests
 	}
 
 	// From level 3 a second enemy attacks from behind while the player duels (here a tutorial duel with enemies that do
-	// not push, so it holds); a tap on its icon in time parries it and makes it the attacker. The parry's "Enemy attack"
-	// takes it straight into the duel (the table used to send it to a blocked state, which left the player duelling
-	// alone for good).
+	// not push, so it holds): the first attack from behind.
+	static AIAgent AttackFromBehind(out Character player)
+	{
+		Level level = CharacterTests.World(3, 5, 1, 2);
+		foreach (AIAgent enemy in new[] { CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 4), CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 0) })
+			enemy.duellingStrength = 0;
+		GameController.Instance.PlayerProfile.Level = 13;
+		GameController.Instance.PlayerProfile.BriefingComplete(PlayerBriefingType.PlayerAttack);
+		player = Begin();
+		FramesUntil(400, () => Combat.SecondaryAttacker != null);
+		return Combat.SecondaryAttacker;
+	}
+
+	// A tap on its icon in time parries it and makes it the attacker. The parry's "Enemy attack" takes it straight into
+	// the duel (the table used to send it to a blocked state, which left the player duelling alone for good).
 	[Fact]
 	public void AParriedAttackFromBehindMakesItsEnemyTheAttacker()
 	{
-		Level level = CharacterTests.World(3, 5, 1, 2);
-		AIAgent[] enemies = { CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 4), CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 0) };
-		foreach (AIAgent enemy in enemies)
-			enemy.duellingStrength = 0;
-		GameController.Instance.PlayerProfile.Level = 13;
-		Character player = Begin();
-
-		FramesUntil(400, () => Combat.SecondaryAttacker != null);
-		AIAgent behind = Combat.SecondaryAttacker;
+		Character player;
+		AIAgent behind = AttackFromBehind(out player);
 		Assert.NotSame(behind, Combat.CurrentAttacker);
 		Assert.Equal(StateHash.duelling, player.CurrentStateNameHash());
 		SwordTappingIcon icon = behind.Character.GetSwordTappingIcon();
@@ -170,6 +175,52 @@ public class CombatTests
 		Assert.Same(behind, Combat.CurrentAttacker);
 		Assert.Null(Combat.SecondaryAttacker);
 		Assert.Equal(health, player.Health);
+	}
+
+	// An attack from behind let land hits the player once, for half an enemy hit (its state and the hit state after it
+	// both dealt it, as the table put the hit behaviour on that state).
+	[Fact]
+	public void ALandedAttackFromBehindHitsOnceForHalfAHit()
+	{
+		Character player;
+		AIAgent behind = AttackFromBehind(out player);
+		FramesUntil(120, () => behind.Character.CurrentStateNameHash() == StateHash.secondaryAttackHit);
+		FramesUntil(120, () => behind.Character.CurrentStateNameHash() == StateHash.combatReady);
+
+		Assert.InRange(100 - player.Health, 36, 44);
+	}
+
+	// With every duel let go and every attack parried, an attack from behind that began as a duel was lost (on that frame,
+	// both fighters still seen duelling; or just before, the lost duel then overriding its stage) was parried during the
+	// enemy's attack: its enemy took the attacker's place, the first enemy waited in its attack for good and the fight
+	// froze. The fight keeps moving (in this run of the random sequence attacks from behind start both ways).
+	[Fact]
+	public void AFightOfLostDuelsAndParriedAttacksKeepsMoving()
+	{
+		Level level = CharacterTests.World(3, 5, 1, 2);
+		CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 4);
+		CharacterTests.Spawn(level, AIAgentType.WarriorEnemy, 1, 0);
+		PlayerProfile profile = GameController.Instance.PlayerProfile;
+		profile.Level = 13;
+		profile.BriefingComplete(PlayerBriefingType.Duelling);
+		profile.BriefingComplete(PlayerBriefingType.PlayerAttack);
+		Character player = Begin();
+		Random.seed = 2;
+		FramesUntil(150, () => GamePlayer.Instance.State == GamePlayerState.Combat);
+
+		int state = 0, since = 0;
+		for (int i = 0; i < 2400 && GamePlayer.Instance.State == GamePlayerState.Combat; i++)
+		{
+			AIAgent attacker = Combat.SecondaryAttacker ?? (player.CurrentStateNameHash() == StateHash.enemyAttackOption ? Combat.CurrentAttacker : null);
+			SwordTappingIcon icon = attacker == null ? null : attacker.Character.GetSwordTappingIcon();
+			if (icon != null && icon.IsInWindow)
+				Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
+			else
+				Harness.Frames(1);
+			since = player.CurrentStateNameHash() == state ? since + 1 : 0;
+			state = player.CurrentStateNameHash();
+			Assert.True(since < 300, "the fight froze in " + player.CurrentStateName());
+		}
 	}
 
 	[Fact]
