@@ -110,6 +110,9 @@ public class NinjaTests
 		Assert.Equal(new[] { false, true, false }, screen.pages.Select(p => p.activeSelf));
 		// The smoke of the player's figure has the profile's power (fire).
 		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name.Contains("WWExplosion Red"));
+		// The figure holds the profile's weapon in its hand (the scene's left hand shared its parent with the right, so
+		// the clean-up of an old left-hand shuriken destroyed the weapon just built).
+		Assert.Equal(WeaponType.Katana, screen.teamCharacters[0].GetWeapon()?.type);
 		Assert.Equal(NinjaScreenOpeningPage.Default, NinjaScreenController.OpeningPage);
 
 		Click("CruKai");
