@@ -119,6 +119,44 @@ public class StoryTests
 		Assert.Contains(Team.GetID(MinifigType.Nya, 0), profile.UnlockedNinjaSKUs);
 	}
 
+	// After chapter 3 each chapter's story leads to its goal on the area map: a level to finish, or in chapter 5 the node
+	// locked until chapter 7 (row 0, column 2: seed 1006) to find. Once found it stays locked, a tap on it opening
+	// nothing, until chapter 7, whose story opens the world map.
+	[Fact]
+	public void ChaptersFourToSevenLeadThroughTheLockedNodeToTheWorldMap()
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		GameController gc = GameController.Instance;
+		PlayerProfile profile = gc.PlayerProfile;
+		Vector3 lockedNode = new Vector3(1068f, 120f, 0f);
+		profile.SetChapterCursor(1, 4);
+		gc.ObjectiveController.InitiateObjective(1, 4);
+		gc.OnEndLevel(Generate(1007));
+
+		SceneManager.LoadScene(Scenes.TeaFarm);
+		Harness.Frames(2);
+		Assert.Equal((Scenes.StoryViewer, 5), (Harness.ActiveScene, profile.GetChapterCursor(1)));
+		TapUntil(() => Harness.ActiveScene == Scenes.AreaMap);
+		Harness.Frames(5);
+		Harness.Tap(lockedNode);
+		Harness.Frames(2);
+		Assert.True(profile.IsLevelDiscovered(1006));
+		Assert.Equal((Scenes.StoryViewer, 6), (Harness.ActiveScene, profile.GetChapterCursor(1)));
+
+		TapUntil(() => Harness.ActiveScene == Scenes.AreaMap);
+		Harness.Frames(5);
+		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Locked(Clone)");
+		Harness.Tap(lockedNode);
+		Harness.Frames(2);
+		Assert.Null(Object.FindObjectOfType<ConfirmPlayGUI>());
+
+		gc.OnEndLevel(Generate(1003));
+		SceneManager.LoadScene(Scenes.TeaFarm);
+		Harness.Frames(2);
+		Assert.Equal(7, profile.GetChapterCursor(1));
+		TapUntil(() => Harness.ActiveScene == Scenes.WorldMap);
+	}
+
 	[Fact]
 	public void AFinishedLevelCountsItsTalliesShowsTheStarsTransfersTheXPUnlocksTheNeighboursAndReturnsToTheMap()
 	{
