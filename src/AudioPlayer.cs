@@ -56,11 +56,14 @@ public static class AudioPlayer
 	}
 
 	/// <summary>
-	/// componentName is the path of a Fabric audio component, e.g. "Audio_Music_music_area_map".
+	/// componentName is the path of a Fabric audio component, e.g. "Audio_Music_music_area_map", which ends in its
+	/// event's name with '_' for '/' ("music/area/map"): true while a music event played here under that name has not
+	/// been stopped since.
 	/// </summary>
 	public static bool IsPlaying(string componentName)
 	{
-		return EventManager.Instance.IsEventActive(componentName, FabricManager.Instance.gameObject);
+		return playingMusic.Exists(audioEvent => componentName.EndsWith(audioEvent.Replace('/', '_'))
+			&& EventManager.Instance.IsEventActive(audioEvent, FabricManager.Instance.gameObject));
 	}
 
 	/// <summary>

@@ -113,8 +113,12 @@ public class StartTests
 		Program.Click("_creditsButton");
 		Harness.Frames(1);
 		Assert.Equal(Scenes.Credits, Harness.ActiveScene);
+		Harness.Frames(1);
+		Assert.True(Fabric.EventManager.Instance.IsEventActive("music/area/map", null));
 		Harness.Frames(30 * 61);
 		Assert.Equal(Scenes.Splash, Harness.ActiveScene);
+		// The credits asked whether their music plays (by its component's name) and stopped it.
+		Assert.False(Fabric.EventManager.Instance.IsEventActive("music/area/map", null));
 	}
 
 	[Fact]
