@@ -7,7 +7,7 @@
 //   --frames N     frames to run (default 600, 30 frames a second)
 //   --scene NAME   start in that scene instead of the boot scene
 //   --tap F:X,Y    press the mouse at screen point X,Y on frame F and release it on the next frame
-//   --click F:OBJ  on frame F, click the button on the active object named OBJ
+//   --click F:OBJ  on frame F, click the enabled button on the active object named OBJ
 //   --key F:KEY    press the key on frame F and release it on the next frame
 //   --language L   the device's system language (a UnityEngine.SystemLanguage name)
 using System;
@@ -119,10 +119,10 @@ public static class Program
 		root.SetActive(true);
 	}
 
-	// A click on the button of the active object with that name.
+	// A click on the button of the active object with that name, if a player could press it (enabled and interactable).
 	public static void Click(string objectName)
 	{
-		var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == objectName && b.interactable);
+		var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == objectName && b.enabled && b.interactable);
 		if (button == null)
 		{
 			Console.WriteLine("[Host] no button named " + objectName);

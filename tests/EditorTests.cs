@@ -103,9 +103,12 @@ public class EditorTests
 		Harness.Start("AutomatedTest");
 		Harness.Frames(1);
 		Program.Click("Begin");
+		Harness.Frames(3);
+		// The first press disables the button, so a second one does nothing.
+		Program.Click("Begin");
 		Harness.Frames(30);
 
-		Assert.True(Harness.Logged("TEST IS DONE"));
+		Assert.Single(Debug.Logged, line => line.Contains("TEST IS DONE"));
 		Assert.True(Harness.Logged("Tested 27 Levels. 0 failed!"));
 	}
 
