@@ -151,12 +151,17 @@ public class EditorTests
 		Assert.False(fps.enabled);
 		Assert.Equal("", fps.label.text);
 
-		Object.FindObjectOfType<DemoMenu>().OnLevelsDemo();
+		Program.Click("LevelsDemo");
 		Harness.Frames(2);
 		Assert.Equal("LevelGenerationOverview", Harness.ActiveScene);
 		Assert.Equal(9, Object.FindObjectsOfType<RawImage>().Count(image => image.texture is RenderTexture));
-		Object.FindObjectOfType<LevelOverview>().Generate();
+		// The seed typed into its field, then Generate.
+		InputField seed = GameObject.Find("Seed").GetComponent<InputField>();
+		seed.text = "42";
+		seed.onEndEdit.Invoke(seed.text);
+		Program.Click("Generate");
 		Harness.Frames(10);
+		Assert.Equal(42, Object.FindObjectOfType<LevelOverview>().seed);
 		Assert.Equal(9, Debug.Logged.Count(line => line.Contains("Creating Level Input")));
 
 		SceneManager.LoadScene("MinifigTest");

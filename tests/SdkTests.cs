@@ -33,16 +33,18 @@ public class SdkTests
 	}
 
 	[Fact]
-	public void LegalSceneShowsThePoliciesAndReturnsToTheSceneItCameFrom()
+	public void TheSettingsLegalButtonShowsThePoliciesAndReturnsToTheTeaFarm()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		new GameObject("LegalButton").AddComponent<LegoCoreSdkShowLegal>().ShowPolicy();
+		StartTests.StartTeaFarmAtChapter(7);
+		Program.Click("buttonQuit");
+		Harness.Frames(1);
+		Program.Click("legelButton");
 		Harness.Frames(2);
 		Assert.Equal("LegoSdkLegalPolicy", Harness.ActiveScene);
 		Assert.NotNull(Object.FindObjectOfType<LEGO.CoreSDK.Legal.Unity.PolicyBehaviour>());
 
 		Harness.Frames(3);
-		Assert.Equal(Scenes.EmptyLoadScene, Harness.ActiveScene);
+		Assert.Equal(Scenes.TeaFarm, Harness.ActiveScene);
 		Assert.True(Harness.Logged("All policies popup closed"));
 	}
 

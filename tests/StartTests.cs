@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 public class StartTests
 {
 	// A profile past the tutorial (crew briefing seen, garage shown) at the given chapter, then the tea farm loaded.
-	static void StartTeaFarmAtChapter(int chapter)
+	internal static void StartTeaFarmAtChapter(int chapter)
 	{
 		Harness.Start(Scenes.EmptyLoadScene);
 		PlayerProfile profile = GameController.Instance.PlayerProfile;

@@ -13,6 +13,11 @@
 //			  "enabled": true,              optional (Behaviours)
 //			  "fields": { "speed": 2.5, "mode": 1, "names": ["a", "b"], "db": "DB/AreaMapDB",
 //			              "target": "#Body/Head", "parts": ["#Body", "#Body/Head"] } },
+//			{ "type": "Button",             a Button's "onClick" or an InputField's "onEndEdit": the listeners the editor
+//			  "onClick": [ { "target": "#", "method": "DemoMenu.OnLevelsDemo" } ] },
+//			                                bound, each a public method of the component of that type on the object
+//			                                "target" reaches (a "#" reference, below; default "#"), called with the
+//			                                event's argument or, if it takes none, with none
 //			"AudioListener"                 a bare type name: the component with no fields given
 //		],
 //		"children": [ { same shape } ]
@@ -32,6 +37,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -41,7 +47,7 @@ namespace UnityEngine
 		internal static GameObject Build(string name, JObject data, Action<GameObject> register)
 		{
 			var nodes = new Dictionary<string, GameObject>();
-			var pending = new List<KeyValuePair<Component, JObject>>();
+			var pending = new List<KeyValuePair<Component, JObject>>();	// each component with its entry (null: a bare type name)
 			GameObject root = Node(data, null, name, "", nodes, pending);
 			register(root);
 			var context = new Serial.Context
@@ -51,10 +57,15 @@ namespace UnityEngine
 			};
 			foreach (var entry in pending)
 			{
-				Serial.Populate(entry.Key, entry.Value ?? new JObject(), context, 0);
-				if (entry.Value != null && entry.Key.GetType().Assembly == typeof(Prefab).Assembly)
-					Serial.PopulateProperties(entry.Key, entry.Value, context);
+				var fields = entry.Value?["fields"] as JObject;
+				Serial.Populate(entry.Key, fields ?? new JObject(), context, 0);
+				if (fields != null && entry.Key.GetType().Assembly == typeof(Prefab).Assembly)
+					Serial.PopulateProperties(entry.Key, fields, context);
 			}
+			foreach (var entry in pending)
+				foreach (string eventName in new[] { "onClick", "onEndEdit" })
+					foreach (JToken call in entry.Value?[eventName] as JArray ?? new JArray())
+						Listen(name, nodes, entry.Key, eventName, call);
 			Placeholders.Wire(root);
 			return root;
 		}
@@ -97,7 +108,7 @@ namespace UnityEngine
 				taken.Add(component);
 				if (entry.Type == JTokenType.Object && entry["enabled"] != null && component is Behaviour)
 					((Behaviour)component).enabled = (bool)entry["enabled"];
-				pending.Add(new KeyValuePair<Component, JObject>(component, entry.Type == JTokenType.Object ? entry["fields"] as JObject : null));
+				pending.Add(new KeyValuePair<Component, JObject>(component, entry as JObject));
 			}
 			foreach (JToken child in data["children"] as JArray ?? new JArray())
 			{
@@ -113,6 +124,18 @@ namespace UnityEngine
 			if (array != null)
 				return new Vector3(array.Count > 0 ? (float)array[0] : 0f, array.Count > 1 ? (float)array[1] : 0f, array.Count > 2 ? (float)array[2] : 0f);
 			return new Vector3((float?)token["x"] ?? 0f, (float?)token["y"] ?? 0f, (float?)token["z"] ?? 0f);
+		}
+
+		// Binds the event of that name (a Button's onClick, an InputField's onEndEdit) to "Type.Method" on the target.
+		static void Listen(string prefab, Dictionary<string, GameObject> nodes, Component component, string eventName, JToken call)
+		{
+			string method = (string)call["method"] ?? "";
+			int dot = method.LastIndexOf('.');
+			Type type = dot < 0 ? null : Types.Find(method.Substring(0, dot), typeof(Component));
+			Object target = type == null ? null : Local(prefab, nodes, (string)call["target"] ?? "#", type);
+			var unityEvent = component.GetType().GetProperty(eventName)?.GetValue(component) as UnityEventBase;
+			if (target == null || unityEvent == null || !unityEvent.AddPersistentListener(target, method.Substring(dot + 1)))
+				Debug.LogError("Prefab " + prefab + ": cannot bind " + component.GetType().Name + "." + eventName + " to " + method);
 		}
 
 		static Object Local(string prefab, Dictionary<string, GameObject> nodes, string reference, Type type)
