@@ -92,6 +92,36 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TheTeaFarmsMasterWuRemindsOfTheCurrentObjectiveWithItsProgress()
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		GameController.Instance.PlayerProfile.SetChapterCursor(1, 3);
+		GameController.Instance.ObjectiveController.InitiateObjective(1, 3);
+		SceneManager.LoadScene(Scenes.TeaFarm);
+		Harness.Frames(2);
+
+		MasterWuReminderGUI reminder = Object.FindObjectOfType<MasterWuReminderGUI>();
+		Assert.True(reminder.imageSpeechBubble.enabled);
+		Assert.Equal(Localization.Instance.Get("OBJECTIVE_S1_C3") + " (0/3)", reminder.text.text);
+	}
+
+	// The top bar's home button of the area map (chapters up to 6) and of the world map (from chapter 7).
+	[Fact]
+	public void TheMapsTopBarHomeButtonLeadsBackToTheTeaFarm()
+	{
+		foreach (var (chapter, map) in new[] { (3, Scenes.AreaMap), (7, Scenes.WorldMap) })
+		{
+			StartTeaFarmAtChapter(chapter);
+			Program.Click("buttonWorldMap");
+			Harness.Frames(1);
+			Assert.Equal(map, Harness.ActiveScene);
+			Program.Click("buttonHomeBase");
+			Harness.Frames(1);
+			Assert.Equal(Scenes.TeaFarm, Harness.ActiveScene);
+		}
+	}
+
+	[Fact]
 	public void SettingsTogglesReachTheAudioAndTheProfileAndTheCreditsEndAtTheSplash()
 	{
 		StartTeaFarmAtChapter(7);

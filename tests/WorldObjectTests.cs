@@ -255,6 +255,28 @@ public class WorldObjectTests
 	}
 
 	[Fact]
+	public void TheBackKeyAfterTheFadeOpensThePauseDialog()
+	{
+		Play(24);
+		Harness.Frames(40);
+
+		Harness.Press(KeyCode.Escape);
+		Assert.NotNull(Object.FindObjectOfType<IngamePauseGUI>());
+		Assert.Equal(0f, Time.timeScale);
+	}
+
+	[Fact]
+	public void AtAKeyDoorTheCameraTurnsToItsInterestPoint()
+	{
+		Play(24);
+		Door door = Object.FindObjectsOfType<Door>().First(d => d.doorType == Door.DoorType.KeyDoor);
+		Stand(door.levelNode, 30);
+
+		object state = typeof(InGameCam).GetField("state", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Camera.main.GetComponent<InGameCam>());
+		Assert.Equal(InGameCamState.InterestPoint, state);
+	}
+
+	[Fact]
 	public void TheCameraFollowsThePlayerAndClosesInWhileHeHides()
 	{
 		Play(24);
