@@ -103,9 +103,12 @@ public class EditorTests
 		Harness.Start("AutomatedTest");
 		Harness.Frames(1);
 		Program.Click("Begin");
+		Harness.Frames(3);
+		// The first press disables the button, so a second one does nothing.
+		Program.Click("Begin");
 		Harness.Frames(30);
 
-		Assert.True(Harness.Logged("TEST IS DONE"));
+		Assert.Single(Debug.Logged, line => line.Contains("TEST IS DONE"));
 		Assert.True(Harness.Logged("Tested 27 Levels. 0 failed!"));
 	}
 
@@ -161,12 +164,17 @@ public class EditorTests
 		Assert.False(fps.enabled);
 		Assert.Equal("", fps.label.text);
 
-		Object.FindObjectOfType<DemoMenu>().OnLevelsDemo();
+		Program.Click("LevelsDemo");
 		Harness.Frames(2);
 		Assert.Equal("LevelGenerationOverview", Harness.ActiveScene);
 		Assert.Equal(9, Object.FindObjectsOfType<RawImage>().Count(image => image.texture is RenderTexture));
-		Object.FindObjectOfType<LevelOverview>().Generate();
+		// The seed typed into its field, then Generate.
+		InputField seed = GameObject.Find("Seed").GetComponent<InputField>();
+		seed.text = "42";
+		seed.onEndEdit.Invoke(seed.text);
+		Program.Click("Generate");
 		Harness.Frames(10);
+		Assert.Equal(42, Object.FindObjectOfType<LevelOverview>().seed);
 		Assert.Equal(9, Debug.Logged.Count(line => line.Contains("Creating Level Input")));
 
 		SceneManager.LoadScene("MinifigTest");
