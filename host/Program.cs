@@ -29,7 +29,6 @@ public static class Program
 	{
 		{ BootScene, typeof(LegoCoreSdkInit) },
 		{ Scenes.Splash, typeof(SplashLoader) },
-		{ Scenes.WorldMap, typeof(WorldMapGUI) },
 		{ Scenes.Credits, typeof(CreditsControllerGUI) },
 		{ Scenes.EmptyLoadScene, null },
 		{ "LegoSdkLegalPolicy", typeof(LegoCoreSdkLegal) },
