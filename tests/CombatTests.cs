@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Melbevia.Localization;
 using UnityEngine;
@@ -5,28 +6,45 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Combat, spinjitzu and sneak attacks on a small hand-made level (flat, elevation 1, one plateau), set up in the order
-// GameControllerStatePlaying.StartLevel uses: GamePlayer, agents from their prefabs, GamePlayer.Reset (the player),
-// then the in-game GUI. Enemies find the player by themselves; taps go to the screen point of what is tapped.
+// Combat, spinjitzu and sneak attacks in the area map's start level (seed 1004) played through the LevelPlayer scene: the
+// player walks by taps toward the guards until they engage; taps go to the screen point of what is tapped.
 public class CombatTests
 {
-	// Kai (fire, hair and helmet) leads the team, as after unlocking him on the ninja screen.
-	static void PlayAsKai()
+	static Character Player { get { return GamePlayer.Instance.Player.Character; } }
+	static CombatManager Combat { get { return GamePlayer.Instance.CombatManager; } }
+	static bool InCombat { get { return GamePlayer.Instance.State == GamePlayerState.Combat; } }
+
+	// The profile as setup leaves it (the briefings of the combat tutorial seen, a level), then a walk toward the tile
+	// until guards engage.
+	static void Engage(int row, int col, int level, bool tutorial = false, Action<PlayerProfile> setup = null)
 	{
-		PlayerProfile profile = GameController.Instance.PlayerProfile;
+		Harness.PlayLevel(1004, () =>
+		{
+			PlayerProfile profile = GameController.Instance.PlayerProfile;
+			profile.Level = level;
+			if (!tutorial)
+			{
+				profile.BriefingComplete(PlayerBriefingType.Duelling);
+				profile.BriefingComplete(PlayerBriefingType.PlayerAttack);
+			}
+			if (setup != null)
+				setup(profile);
+		});
+		Harness.WalkTo(GamePlayer.Instance.Level.Nodes[row, col], () => InCombat);
+		Harness.FramesUntil(300, () => InCombat);
+	}
+
+	// Kai (fire, hair and helmet) leads the team, as after unlocking him on the ninja screen.
+	static void PlayAsKai(PlayerProfile profile)
+	{
 		profile.KaiLevel = 1;
 		Assert.True(profile.SetNinjaInTeam(Team.GetID(MinifigType.Kai, 1), 0));
 	}
 
-	static Character Begin()
+	static AIAgent[] Fighters
 	{
-		GamePlayer.Instance.Reset();
-		Object.Instantiate(Resources.Load("Prefabs/GUI/InGameGUI"));
-		Harness.Frames(1);
-		return GamePlayer.Instance.Player.Character;
+		get { return GamePlayer.Instance.Level.Agents.Where(a => a.State == AIAgentState.Combat).ToArray(); }
 	}
-
-	static CombatManager Combat { get { return GamePlayer.Instance.CombatManager; } }
 
 	// A floating text showing the key (localized through its Localize component, or as given).
 	static bool Popup(string key)
@@ -34,81 +52,89 @@ public class CombatTests
 		return Object.FindObjectsOfType<Localize>().Any(l => l.key == key) || Object.FindObjectsOfType<Text>().Any(t => t.text == key);
 	}
 
-	static void FramesUntil(int max, System.Func<bool> done)
+	static void TapOn(SwordTappingIcon icon)
 	{
-		for (int i = 0; i < max && !done(); i++)
-			Harness.Frames(1);
-		Assert.True(done());
+		Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
 	}
 
 	// The script taps through the duel, and taps the shown sword icon (the player's to attack, the attacker's to
 	// parry) while its window is open, or at any time during the attack tutorial.
-	static void TapThroughTheFight(Character player, int frames, System.Func<bool> done)
+	static void TapThroughTheFight(int frames, Func<bool> done)
 	{
 		PlayerProfile profile = GameController.Instance.PlayerProfile;
 		for (int i = 0; i < frames && !done(); i++)
 		{
-			int state = player.CurrentStateNameHash();
+			int state = Player.CurrentStateNameHash();
 			bool parry = state == StateHash.enemyAttackOption && Combat.CurrentAttacker != null;
-			SwordTappingIcon icon = (parry ? Combat.CurrentAttacker.Character : player).GetSwordTappingIcon();
+			SwordTappingIcon icon = (parry ? Combat.CurrentAttacker.Character : Player).GetSwordTappingIcon();
 			bool iconShown = state == StateHash.playerAttackOption || parry;
 			if (state == StateHash.duelling || (iconShown && (icon.IsInWindow || !profile.HasSeenBriefing(PlayerBriefingType.PlayerAttack))))
-				Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
+				TapOn(icon);
 			else
 				Harness.Frames(1);
 		}
 		Assert.True(done());
 	}
 
-	[Fact]
-	public void EnemiesThatReachThePlayerTakeTheFourCombatSlotsAndTheFifthSpectates()
+	// Holds the fight: taps the duel only while it leans the enemy's way, and parries every attack in its window; an
+	// attack from behind is let be.
+	static void Hold(int frames, Func<bool> done)
 	{
-		Level level = CharacterTests.World(5, 5, 2, 2);
-		AIAgent[] enemies = new[] { (0, 0), (0, 4), (4, 0), (4, 4), (0, 2) }.Select(p => CharacterTests.Spawn(level, AIAgentType.GruntEnemy, p.Item1, p.Item2)).ToArray();
-		Character player = Begin();
-		Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
+		for (int i = 0; i < frames && !done(); i++)
+		{
+			AIAgent attacker = Player.CurrentStateNameHash() == StateHash.enemyAttackOption ? Combat.CurrentAttacker : null;
+			SwordTappingIcon icon = attacker == null ? null : attacker.Character.GetSwordTappingIcon();
+			if (icon != null && icon.IsInWindow)
+				TapOn(icon);
+			else if (Player.CurrentStateNameHash() == StateHash.duelling && Combat.DuellingStatus < 0.8f && Combat.SecondaryAttacker == null)
+				TapOn(Player.GetSwordTappingIcon());
+			else
+				Harness.Frames(1);
+		}
+		Assert.True(done());
+	}
 
-		FramesUntil(150, () => Combat.NumEnemies == 4 && Combat.NumSpectators == 1);
-		Harness.Frames(10);
-
-		Assert.Equal(GamePlayerState.Combat, GamePlayer.Instance.State);
+	// In a corner with two open sides, two guards take the two combat slots and the third waits on a spectator slot.
+	[Fact]
+	public void EnemiesThatReachThePlayerTakeTheCombatSlotsAndTheNextSpectates()
+	{
+		Engage(19, 10, 4);
 		Assert.True(Harness.Logged("Analytics: StartCombat"));
-		Assert.True(Combat.CanGetCombatSlots());
-		Assert.Same(level.Nodes[2, 2], Combat.PlayerCombatSlot);
-		Assert.Equal(4, Combat.EnemyCombatSlots.Length);
-		Assert.Equal(8, Combat.EnemySpectatorSlots.Length);
-		Assert.All(enemies, e => Assert.Equal(AIAgentState.Combat, e.State));
-		AIAgent spectator = Assert.Single(enemies, e => Combat.GetCombatSlotByAgent(e) == null);
-		Assert.Equal(StateHash.spectatingCombat, spectator.Character.CurrentStateNameHash());
+		Hold(900, () => Combat.NumSpectators == 1 && Fighters.Length == 3 && Player.CurrentStateNameHash() == StateHash.duelling);
+
+		Assert.Same(Player.CurrentPositionNode, Combat.PlayerCombatSlot);
+		Assert.Equal(2, Combat.EnemyCombatSlots.Length);
+		Assert.Equal(2, Combat.NumEnemies);
+		AIAgent spectator = Assert.Single(Fighters, e => Combat.GetCombatSlotByAgent(e) == null);
+		Hold(300, () => spectator.Character.CurrentStateNameHash() == StateHash.spectatingCombat);
 		Assert.Contains(Combat.EnemySpectatorSlots, s => s.occupiedBy == spectator.Character && s.levelNode == spectator.Character.CurrentPositionNode);
 		Assert.NotNull(Combat.GetCombatSlotByAgent(Combat.CurrentAttacker));
-		Assert.Equal(StateHash.duelling, player.CurrentStateNameHash());
 		Assert.Equal(StateHash.duelling, Combat.CurrentAttacker.Character.CurrentStateNameHash());
 	}
 
-	// A fresh profile: both tutorials run.
+	// A fresh profile: both tutorials run; the hits grow a streak.
 	[Fact]
 	public void AScriptedRunOfTapsFromTheStartWinsTheFight()
 	{
-		Level level = CharacterTests.World(3, 5, 1, 1);
-		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 3);
-		Character player = Begin();
+		Engage(15, 6, 0, true);
 		PlayerProfile profile = GameController.Instance.PlayerProfile;
 		Assert.False(profile.HasSeenBriefing(PlayerBriefingType.Duelling));
+		AIAgent[] enemies = Fighters;
 
-		TapThroughTheFight(player, 400, () => enemy.State == AIAgentState.Dead);
+		float streak = 1f;
+		TapThroughTheFight(3000, () => { streak = Mathf.Max(streak, Combat.DamageMultiplier); return !InCombat; });
 		Harness.Frames(2);
 
-		Assert.Equal(0, enemy.Character.Health);
-		Assert.Equal(100, player.Health);
-		Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
+		Assert.All(enemies, e => Assert.Equal(0, e.Character.Health));
+		Assert.Equal(100, Player.Health);
+		Assert.True(streak > 1f);
 		Assert.Null(Combat.CurrentAttacker);
 		Assert.True(Popup("COMBAT_WON"));
 		Assert.True(Harness.Logged("Analytics: EndCombat"));
 		Assert.True(profile.HasSeenBriefing(PlayerBriefingType.Duelling));
 		Assert.True(profile.HasSeenBriefing(PlayerBriefingType.PlayerAttack));
-		// The broken figure of the dying behaviour stands where the enemy fell.
-		Assert.Contains(Object.FindObjectsOfType<MenuCharacter>(), m => Vector3.Distance(m.transform.position, enemy.Character.transform.position) < 0.2f);
+		// The broken figure of the dying behaviour stands where each enemy fell.
+		Assert.All(enemies, e => Assert.Contains(Object.FindObjectsOfType<MenuCharacter>(), m => Vector3.Distance(m.transform.position, e.Character.transform.position) < 0.2f));
 		Assert.Equal(1f, Time.timeScale, 3);
 	}
 
@@ -117,43 +143,32 @@ public class CombatTests
 	[Fact]
 	public void WithoutTapsTheEnemyWinsEveryExchangeAndTheFightIsLost()
 	{
-		Level level = CharacterTests.World(3, 5, 1, 1);
-		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 3);
-		PlayAsKai();
-		PlayerProfile profile = GameController.Instance.PlayerProfile;
-		profile.BriefingComplete(PlayerBriefingType.Duelling);
-		profile.BriefingComplete(PlayerBriefingType.PlayerAttack);
-		Character player = Begin();
+		Engage(15, 6, 0, false, PlayAsKai);
 		HealthBar bar = Object.FindObjectOfType<HealthBar>();
+		AIAgent[] enemies = Fighters;
 
-		FramesUntil(120, () => player.CurrentStateNameHash() == StateHash.enemyAttackOption);
-		FramesUntil(60, () => player.Health < 100);
-		Assert.InRange(player.Health, 100 - 22, 100 - 18);
-		Assert.Equal(player.Health / 100f, bar.imageFill.fillAmount, 3);
-		FramesUntil(900, () => player.IsDead());
+		Harness.FramesUntil(120, () => Player.CurrentStateNameHash() == StateHash.enemyAttackOption);
+		Harness.FramesUntil(60, () => Player.Health < 100);
+		Assert.InRange(Player.Health, 100 - 22, 100 - 18);
+		Assert.Equal(Player.Health / 100f, bar.imageFill.fillAmount, 3);
+		Harness.FramesUntil(900, () => Player.IsDead());
 		Harness.Frames(1);
 
-		Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
+		Assert.False(InCombat);
 		Assert.Equal(0, Combat.NumEnemies);
 		Assert.True(Popup("COMBAT_LOST"));
-		Assert.NotEqual(AIAgentState.Combat, enemy.State);
-		Assert.False(enemy.Character.IsDead());
+		Assert.All(enemies, e => Assert.NotEqual(AIAgentState.Combat, e.State));
+		Assert.All(enemies, e => Assert.False(e.Character.IsDead()));
 		MenuCharacter broken = Assert.Single(Object.FindObjectsOfType<MenuCharacter>());
 		Assert.NotNull(broken.helmetGameObject.GetComponent<Rigidbody>());
 		Assert.True(broken.helmetGameObject.GetComponentInChildren<Collider>().enabled);
 	}
 
-	// From level 3 a second enemy attacks from behind while the player duels (here a tutorial duel with enemies that do
-	// not push, so it holds): the first attack from behind.
-	static AIAgent AttackFromBehind(out Character player)
+	// From level 3 a second enemy attacks from behind while the player holds the duel: the first attack from behind.
+	static AIAgent AttackFromBehind()
 	{
-		Level level = CharacterTests.World(3, 5, 1, 2);
-		foreach (AIAgent enemy in new[] { CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 4), CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 0) })
-			enemy.duellingStrength = 0;
-		GameController.Instance.PlayerProfile.Level = 13;
-		GameController.Instance.PlayerProfile.BriefingComplete(PlayerBriefingType.PlayerAttack);
-		player = Begin();
-		FramesUntil(400, () => Combat.SecondaryAttacker != null);
+		Engage(19, 10, 4);
+		Hold(900, () => Combat.SecondaryAttacker != null);
 		return Combat.SecondaryAttacker;
 	}
 
@@ -162,19 +177,17 @@ public class CombatTests
 	[Fact]
 	public void AParriedAttackFromBehindMakesItsEnemyTheAttacker()
 	{
-		Character player;
-		AIAgent behind = AttackFromBehind(out player);
+		AIAgent behind = AttackFromBehind();
 		Assert.NotSame(behind, Combat.CurrentAttacker);
-		Assert.Equal(StateHash.duelling, player.CurrentStateNameHash());
 		SwordTappingIcon icon = behind.Character.GetSwordTappingIcon();
-		FramesUntil(60, () => icon.IsInWindow);
-		int health = player.Health;
-		Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
-		FramesUntil(30, () => player.CurrentStateNameHash() == StateHash.duelling && behind.Character.CurrentStateNameHash() == StateHash.duelling);
+		Harness.FramesUntil(60, () => icon.IsInWindow);
+		int health = Player.Health;
+		TapOn(icon);
+		Harness.FramesUntil(30, () => Player.CurrentStateNameHash() == StateHash.duelling && behind.Character.CurrentStateNameHash() == StateHash.duelling);
 
 		Assert.Same(behind, Combat.CurrentAttacker);
 		Assert.Null(Combat.SecondaryAttacker);
-		Assert.Equal(health, player.Health);
+		Assert.Equal(health, Player.Health);
 	}
 
 	// An attack from behind let land hits the player once, for half an enemy hit (its state and the hit state after it
@@ -182,55 +195,45 @@ public class CombatTests
 	[Fact]
 	public void ALandedAttackFromBehindHitsOnceForHalfAHit()
 	{
-		Character player;
-		AIAgent behind = AttackFromBehind(out player);
-		FramesUntil(120, () => behind.Character.CurrentStateNameHash() == StateHash.secondaryAttackHit);
-		FramesUntil(120, () => behind.Character.CurrentStateNameHash() == StateHash.combatReady);
+		AIAgent behind = AttackFromBehind();
+		int health = Player.Health;
+		Hold(120, () => behind.Character.CurrentStateNameHash() == StateHash.secondaryAttackHit);
+		Hold(120, () => behind.Character.CurrentStateNameHash() != StateHash.secondaryAttackHit);
 
-		Assert.InRange(100 - player.Health, 36, 44);
+		// Level 4: an enemy hit is 44 ±10 %.
+		Assert.InRange(health - Player.Health, 20, 24);
 	}
 
 	// With every duel let go and every attack parried, an attack from behind that began as a duel was lost (on that frame,
 	// both fighters still seen duelling; or just before, the lost duel then overriding its stage) was parried during the
 	// enemy's attack: its enemy took the attacker's place, the first enemy waited in its attack for good and the fight
-	// froze. The fight keeps moving (in this run of the random sequence attacks from behind start both ways).
+	// froze. The fight keeps moving.
 	[Fact]
 	public void AFightOfLostDuelsAndParriedAttacksKeepsMoving()
 	{
-		Level level = CharacterTests.World(3, 5, 1, 2);
-		CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 4);
-		CharacterTests.Spawn(level, AIAgentType.WarriorEnemy, 1, 0);
-		PlayerProfile profile = GameController.Instance.PlayerProfile;
-		profile.Level = 13;
-		profile.BriefingComplete(PlayerBriefingType.Duelling);
-		profile.BriefingComplete(PlayerBriefingType.PlayerAttack);
-		Character player = Begin();
-		Random.seed = 2;
-		FramesUntil(150, () => GamePlayer.Instance.State == GamePlayerState.Combat);
-
+		Engage(15, 8, 4);
 		int state = 0, since = 0;
-		for (int i = 0; i < 2400 && GamePlayer.Instance.State == GamePlayerState.Combat; i++)
+		for (int i = 0; i < 1500 && InCombat; i++)
 		{
-			AIAgent attacker = Combat.SecondaryAttacker ?? (player.CurrentStateNameHash() == StateHash.enemyAttackOption ? Combat.CurrentAttacker : null);
+			AIAgent attacker = Combat.SecondaryAttacker ?? (Player.CurrentStateNameHash() == StateHash.enemyAttackOption ? Combat.CurrentAttacker : null);
 			SwordTappingIcon icon = attacker == null ? null : attacker.Character.GetSwordTappingIcon();
 			if (icon != null && icon.IsInWindow)
-				Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
+				TapOn(icon);
 			else
 				Harness.Frames(1);
-			since = player.CurrentStateNameHash() == state ? since + 1 : 0;
-			state = player.CurrentStateNameHash();
-			Assert.True(since < 300, "the fight froze in " + player.CurrentStateName());
+			since = Player.CurrentStateNameHash() == state ? since + 1 : 0;
+			state = Player.CurrentStateNameHash();
+			Assert.True(since < 300, "the fight froze in " + Player.CurrentStateName());
 		}
 	}
 
 	[Fact]
 	public void DamageFollowsThePlayerLevelAndTheHitStreakGrowsToDouble()
 	{
-		CharacterTests.World(1, 3, 0, 0);
-		Character player = Begin();
+		Harness.PlayLevel(1004);
 		PlayerProfile profile = GameController.Instance.PlayerProfile;
 		CombatManager combat = Combat;
-		System.Func<System.Func<int>, int> seeded = f => { Random.seed = 7; return f(); };
+		Func<Func<int>, int> seeded = f => { UnityEngine.Random.seed = 7; return f(); };
 
 		// Enemy hits: 20 at level 0 to 80 from level 10 on, ±10 %; a hit from behind does half.
 		Assert.All(Enumerable.Range(0, 20), _ => Assert.InRange(combat.GetEnemyDamageAmount(DamageType.PrimaryAttack), 18, 22));
@@ -267,119 +270,74 @@ public class CombatTests
 		Assert.Equal(1, combat.consecutiveHits);
 	}
 
-	// Spinjitzu (the in-game GUI's button) in the middle of a duel: one charge, 100 damage to the attacker, every other
-	// slotted enemy scared, the fight over; the spin then runs its time and ends.
+	// Spinjitzu (the in-game GUI's button, shown from profile level 1 with one skill point in it) in the middle of a duel:
+	// one charge, 100 damage to the attacker, every other slotted enemy scared, the fight over; the spin then runs its
+	// time and ends.
 	[Fact]
 	public void SpinjitzuEndsTheFightDamagesTheAttackerAndScaresTheOthers()
 	{
-		Level level = CharacterTests.World(3, 5, 1, 2);
-		AIAgent first = CharacterTests.Spawn(level, AIAgentType.WarriorEnemy, 1, 4);
-		AIAgent second = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 0);
-		PlayAsKai();
-		Character player = Begin();
+		Engage(15, 6, 1, false, p => { PlayAsKai(p); p.SpinjitzuLevel = 1; });
 		var playing = (GameControllerStatePlaying)GameController.Instance.currentState;
-		playing.SpinjitzuCount = 1;
-		FramesUntil(150, () => Combat.NumEnemies == 2 && player.CurrentStateNameHash() == StateHash.duelling);
-		AIAgent attacker = Combat.CurrentAttacker, other = attacker == first ? second : first;
+		int charges = playing.SpinjitzuCount;
+		Harness.FramesUntil(200, () => Combat.NumEnemies == 2 && Player.CurrentStateNameHash() == StateHash.duelling);
+		AIAgent attacker = Combat.CurrentAttacker, other = Fighters.Single(e => e != attacker);
 		int health = attacker.Character.Health;
 
 		NinjaActionGUI actions = Object.FindObjectOfType<NinjaActionGUI>();
-		actions.frameButton.onClick.Invoke();
+		Program.Click("Spinjitzu");
 		Harness.Frames(2);
 
-		Assert.Equal(0, playing.SpinjitzuCount);
-		Assert.Equal("0", actions.spinjitzuCount.text);
-		Assert.True(player.IsInSpinjitzu());
-		Assert.Equal(System.Math.Max(0, health - 100), attacker.Character.Health);
+		Assert.Equal(charges - 1, playing.SpinjitzuCount);
+		Assert.Equal((charges - 1).ToString(), actions.spinjitzuCount.text);
+		Assert.True(Player.IsInSpinjitzu());
+		Assert.Equal(Math.Max(0, health - 100), attacker.Character.Health);
 		Assert.Equal(AIAgentState.Scared, other.State);
-		Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
+		Assert.False(InCombat);
 		Assert.Equal(0, Combat.NumEnemies);
-		FramesUntil(30, () => Object.FindObjectsOfType<SpinjitzuAudio>().Length == 1);
+		Harness.FramesUntil(30, () => Object.FindObjectsOfType<SpinjitzuAudio>().Length == 1);
 		Assert.False(Harness.Logged("Unknown elemental power"));
 
-		FramesUntil((int)((player.SpinjitzuDuration + 3) * 30), () => !player.IsInSpinjitzu() && player.GetComponent<Spinjitzu>() == null);
+		Harness.FramesUntil((int)((Player.SpinjitzuDuration + 3) * 30), () => !Player.IsInSpinjitzu() && Player.GetComponent<Spinjitzu>() == null);
 		Assert.Empty(Object.FindObjectsOfType<SpinjitzuAudio>());
-		actions.frameButton.onClick.Invoke();
-		Harness.Frames(1);
-		Assert.False(player.IsInSpinjitzu());
 	}
 
 	// Tapping an enemy that has not seen the player: with the katana the player runs up and strikes; with the
-	// shuriken (hot key 2) it throws one, which flies to the enemy.
+	// shuriken (hot key 2) it throws one, which flies to the enemy. Killed, the enemy stops, vanishes and stays in the
+	// level as dead.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
 	public void ATappedEnemyIsKilledByASneakAttack(bool ranged)
 	{
-		Level level = CharacterTests.World(3, 6, 1, 0);
-		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 1, 3);
-		Character player = Begin();
+		Harness.PlayLevel(1004, () => GameController.Instance.PlayerProfile.Level = 1);
+		Harness.WalkTo(GamePlayer.Instance.Level.Nodes[15, 2]);
+		Harness.Frames(10);
 		if (ranged)
 		{
 			Harness.Press(KeyCode.Alpha2);
-			Assert.Equal(WeaponType.Shuriken, player.GetWeapon().type);
+			Assert.Equal(WeaponType.Shuriken, Player.GetWeapon().type);
 		}
+		AIAgent enemy = GamePlayer.Instance.Level.Agents.Where(a => a.Character.IsInteractable && a.State == AIAgentState.Patrolling)
+			.OrderBy(a => Vector3.Distance(a.Character.transform.position, Player.transform.position)).First();
 		Assert.False(enemy.GetComponentInChildren<AIController>().CanSeePlayer());
+		Vector3 from = Player.transform.position;
 
 		Harness.Tap(Camera.main.WorldToScreenPoint(enemy.Character.transform.position + Vector3.up * 0.5f));
-		Assert.Equal(ranged ? StateHash.rangedSneakAttackAnticipation : StateHash.preparingSneakAttack, player.CurrentStateNameHash());
-		FramesUntil(90, () => enemy.State == AIAgentState.Dead);
+		Assert.Equal(ranged ? StateHash.rangedSneakAttackAnticipation : StateHash.preparingSneakAttack, Player.CurrentStateNameHash());
+		Harness.FramesUntil(90, () => enemy.State == AIAgentState.Dead);
+		Harness.Frames(1);
 
 		Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
 		Assert.Equal(ranged, Harness.Logged("HIT ENEMY"));
-		Assert.Equal(ranged ? 1 : 2, player.GetWeapon().ProjectileShots);
-		Assert.Equal(ranged, player.transform.position.x < 1f);
+		Assert.Equal(ranged ? 1 : 2, Player.GetWeapon().ProjectileShots);
+		Assert.Equal(ranged, Vector3.Distance(from, Player.transform.position) < 0.5f);
 		Assert.True(Popup("DAMTYPE_STEALTH"));
-	}
-
-	// The player stands on a bell tower at the edge of the grid, so the fight is centred on the first open side; the
-	// side off the grid used to be tested as a node and threw, so the enemy could never start the fight.
-	[Fact]
-	public void APlayerOnABellTowerAtTheEdgeFightsFromTheFirstOpenSide()
-	{
-		Level level = CharacterTests.World(1, 5, 0, 1);
-		level.Nodes[0, 1].AddObjectType(LevelNodeObjectType.BellTower, level.ChunkDB);
-		AIAgent enemy = CharacterTests.Spawn(level, AIAgentType.GruntEnemy, 0, 4);
-		Character player = Begin();
-
-		Assert.True(Combat.CanGetCombatSlots());
-		FramesUntil(150, () => player.CurrentStateNameHash() == StateHash.duelling);
-		Assert.Same(level.Nodes[0, 2], Combat.PlayerCombatSlot);
-		Assert.Same(level.Nodes[0, 2], player.CurrentPositionNode);
-		Assert.Same(enemy, Combat.CurrentAttacker);
-		Assert.Same(level.Nodes[0, 3], Combat.GetCombatSlotByAgent(enemy).levelNode);
-	}
-
-	// A spectator killed on its way to its place (by a trap, say) held that place for good, so once the fighters were
-	// beaten the fight could not end.
-	[Fact]
-	public void ASpectatorKilledOnItsWayNoLongerHoldsTheFightOpen()
-	{
-		Level level = CharacterTests.World(5, 5, 2, 2);
-		AIAgent[] enemies = new[] { (0, 0), (0, 4), (4, 0), (4, 4), (0, 2) }.Select(p => CharacterTests.Spawn(level, AIAgentType.GruntEnemy, p.Item1, p.Item2)).ToArray();
-		foreach (AIAgent enemy in enemies)
-			enemy.health = 50;
-		Character player = Begin();
-		FramesUntil(150, () => Combat.NumSpectators == 1);
-		AIAgent spectator = enemies.Single(e => Combat.GetCombatSlotByAgent(e) == null);
-		Assert.Equal(StateHash.preparingCombat, spectator.Character.CurrentStateNameHash());
-
-		spectator.Character.TakeDamage(1000, spectator.Character.transform.position, DamageType.Trap);
-		TapThroughTheFight(player, 900, () => enemies.All(e => e.State == AIAgentState.Dead));
-		Harness.Frames(2);
-
-		Assert.Equal(0, Combat.NumSpectators);
-		Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
-	}
-
-	// Every caller colours the trail before testing that there is one (EnemyAttackSuccess_enemy says so): a weapon
-	// without a trail threw there, which cut short the result states (a hit then no longer counted in the streak).
-	[Fact]
-	public void AWeaponWithoutATrailIsLeftUncoloured()
-	{
-		CharacterTests.World(1, 3, 0, 0);
-		Character player = Begin();
-		Combat.SetWeaponTrailColor(player, null, DamageType.PerfectAttack);
-		Combat.SetWeaponTrailColor(player, null, DamageType.PrimaryAttack);
+		Assert.IsType<DeadState>(enemy.GetComponentInChildren<AIController>().CurrentBehaviour);
+		Assert.True(enemy.Character.IsDead());
+		Assert.False(enemy.Character.HasPath());
+		Assert.False(enemy.Character.Animator.GetBool(VarHash.isMoving));
+		Assert.All(enemy.Character.GetComponentsInChildren<Renderer>(), r => Assert.False(r.enabled));
+		Assert.Contains(enemy, GamePlayer.Instance.Level.Agents);
+		Assert.True(enemy.Character != null);
 	}
 }

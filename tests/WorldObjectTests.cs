@@ -10,17 +10,17 @@ public class WorldObjectTests
 {
 	static Character Player { get { return GamePlayer.Instance.Player.Character; } }
 
-	// A level from the seed, played as the area map starts it: the player's ninja has a power and the chapter's objective
-	// gathers studs dropped by crystal shards. The guards are sent away unless a test needs them.
+	// A level from the seed, played as the area map starts it: the player's ninja has a power and chapter 2's objective
+	// is current. The guards are sent away unless a test needs them.
 	static Level Play(int seed, Action<PlayerProfile> setup = null)
 	{
 		Harness.PlayLevel(seed, () =>
 		{
 			GameController.Instance.PlayerProfile.ElementalPower = ElementalPower.Fire;
+			GameController.Instance.PlayerProfile.SetChapterCursor(1, 2);
+			GameController.Instance.ObjectiveController.InitiateObjective(1, 2);
 			if (setup != null)
 				setup(GameController.Instance.PlayerProfile);
-			GameController.Instance.ObjectiveController.CurrentObjective = ObjectiveData.Generate(new List<string>
-				{ "1\t3\tS1A1\tGather\t100\tStuds\tCrystalShard\t1\t-1\t-1\tNone\tOBJECTIVE_S1_C3\tFALSE\tNone\t" });
 		});
 		Level level = GameController.Instance.CurrentLevel;
 		foreach (AIAgent agent in level.Agents)
@@ -154,24 +154,29 @@ public class WorldObjectTests
 	}
 
 	[Fact]
-	public void ASprungTrapHurtsThePlayerAndTheHealthBarFollows()
+	public void ASprungTrapHoldsAndHurtsThePlayerAndTheHealthBarFollows()
 	{
 		Play(11);
 		BearTrap trap = Object.FindObjectsOfType<BearTrap>().First();
 
-		Stand(trap.levelNode, 60);
+		Harness.WalkTo(trap.levelNode, () => CharacterTests.State(Player) == "Trapped");
+		Harness.Frames(38);
+		Assert.Equal("Trapped", CharacterTests.State(Player));
+		Harness.FramesUntil(30, () => CharacterTests.State(Player) == "Idle");
+		Harness.Frames(20);
 
 		Assert.InRange(Player.MaxHealth - Player.Health, 22, 28);
 		Assert.Equal((float)Player.Health / Player.MaxHealth, Object.FindObjectOfType<HealthBar>().imageFill.fillAmount, 3);
 		Assert.False(trap.transform.parent.gameObject.activeSelf);
 	}
 
-	// The shard's loot (here the objective's studs) lands on the shard's node, so it can be attracted and collected.
+	// The shard's loot (here Kai's orb, for a shard of his power smashed by him) lands on the shard's node, so it can be
+	// attracted and collected.
 	[Fact]
-	public void ACrystalShardSmashedThroughTheSwingMeterDropsTheObjectivesLoot()
+	public void ACrystalShardSmashedThroughTheSwingMeterDropsItsLoot()
 	{
-		Level level = Play(11);
-		CrystalShard shard = Object.FindObjectOfType<CrystalShard>();
+		Level level = Play(11, p => { p.KaiLevel = 1; p.SetNinjaInTeam(Team.GetID(MinifigType.Kai, 1), 0); });
+		CrystalShard shard = Object.FindObjectsOfType<CrystalShard>().First(s => s.elementalPower == ElementalPower.Fire);
 		LevelNodeObjectType type = shard.levelNode.ObjectTypes[0];
 		Stand(shard.levelNode, 30);
 
@@ -181,8 +186,8 @@ public class WorldObjectTests
 
 		Assert.True(shard == null);
 		Assert.Equal(1, level.ChunkDB.GetNumObjectOfTypePicked(type));
-		Assert.Equal(1, GameController.Instance.ObjectiveController.CurrentObjective.lines[0].objectCounter);
-		Assert.Equal(1, Object.FindObjectOfType<StudsCounter>().StudsCollected);
+		Assert.Equal(1, GameController.Instance.PlayerProfile.KaiTokens);
+		Assert.Null(Object.FindObjectOfType<NinjaOrb>());
 		Assert.True(Harness.Logged("Analytics: CrystalSmash success=True"));
 		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("[Error]"));
 	}
@@ -197,9 +202,7 @@ public class WorldObjectTests
 		Stand(Beside(node), 60);
 
 		Assert.True(stud == null);
-		int collected = Object.FindObjectOfType<StudsCounter>().StudsCollected;
-		Assert.True(collected >= 1);
-		Assert.Equal(collected, GameController.Instance.ObjectiveController.CurrentObjective.lines[0].objectCounter);
+		Assert.True(Object.FindObjectOfType<StudsCounter>().StudsCollected >= 1);
 	}
 
 	[Fact]
@@ -290,6 +293,7 @@ public class WorldObjectTests
 		Stand(bush.levelNode, 90);
 
 		Assert.True(Player.IsHiding());
+		Assert.Equal("Hiding", CharacterTests.State(Player));
 		Assert.True(Vector3.Distance(cam.position, Player.transform.position) < toPlayer.magnitude - 1f);
 	}
 
@@ -310,17 +314,20 @@ public class WorldObjectTests
 		Assert.False(Harness.Logged("No renderers in DoorTrigger"));
 	}
 
-	// The arrow's pixel position used to go to ViewportToWorldPoint as if it were a viewport point.
+	// The arrow's pixel position used to go to ViewportToWorldPoint as if it were a viewport point. The lever opens the
+	// timed gate; the player walks on to the left, so the gate closing behind is off the right of the screen.
 	[Fact]
 	public void TheOffscreenArrowPointsTowardADoorOffTheRightOfTheScreen()
 	{
 		Play(24);
-		Harness.Frames(40);
-		Door door = Object.FindObjectsOfType<Door>().First(d => Camera.main.WorldToViewportPoint(d.transform.position).x > 1f);
-		door.OpenDoor();
-		door.StartCloseDoorTimer();
+		Door door = Object.FindObjectsOfType<Door>().Single(d => d.doorType == Door.DoorType.TriggeredDoor);
+		Harness.WalkTo(Object.FindObjectOfType<DoorTrigger>().levelNode);
+		LevelNode here = Player.CurrentPositionNode;
+		Harness.WalkTo(GameController.Instance.CurrentLevel.Nodes.Cast<LevelNode>()
+			.Where(n => Player.PathFinding.GetPathIgnoreDoors(here, n) is PathFinding.Node[] p && p.Length <= 8).OrderBy(n => n.Col).First());
 		Harness.Frames(3);
 
+		Assert.True(Camera.main.WorldToViewportPoint(door.transform.position).x > 1f);
 		EmoticonGUI emoticon = door.GetComponentInChildren<EmoticonGUI>();
 		Assert.Equal(EmoticonGUIType.Door, emoticon.CurrentType);
 		Assert.True(emoticon.offscreenImage.enabled);
