@@ -138,12 +138,12 @@ public class CombatTests
 		Assert.Equal(1f, Time.timeScale, 3);
 	}
 
-	// With the tutorials done and no taps, the enemy wins every duel and every attack lands; Kai falls apart, helmet
-	// and hair loose, and the fight ends as lost.
+	// With the tutorials done and no taps, the enemy wins every duel and every attack lands; Kai, the whole team, falls
+	// apart, helmet and hair loose, and the fight ends as lost; game over returns to the area map once.
 	[Fact]
-	public void WithoutTapsTheEnemyWinsEveryExchangeAndTheFightIsLost()
+	public void WithoutTapsTheEnemyWinsEveryExchangeTheFightIsLostAndGameOverReturnsToTheAreaMapOnce()
 	{
-		Engage(15, 6, 0, false, PlayAsKai);
+		Engage(15, 6, 0, false, p => { StartTests.AtChapter(2); PlayAsKai(p); });
 		HealthBar bar = Object.FindObjectOfType<HealthBar>();
 		AIAgent[] enemies = Fighters;
 
@@ -162,6 +162,14 @@ public class CombatTests
 		MenuCharacter broken = Assert.Single(Object.FindObjectsOfType<MenuCharacter>());
 		Assert.NotNull(broken.helmetGameObject.GetComponent<Rigidbody>());
 		Assert.True(broken.helmetGameObject.GetComponentInChildren<Collider>().enabled);
+
+		Harness.FramesUntil(300, () => Object.FindObjectOfType<GameOverGUI>() != null);
+		Debug.ClearLog();
+		for (int i = 0; i < 3; i++)
+			Harness.Tap(new Vector3(100f, 100f, 0f));
+		Harness.Frames(5);
+		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
+		Assert.Single(Debug.Logged, l => l.Contains("LoadScene sceneName=AreaMap"));
 	}
 
 	// From level 3 a second enemy attacks from behind while the player holds the duel: the first attack from behind.
@@ -213,8 +221,10 @@ public class CombatTests
 	{
 		Engage(15, 8, 4);
 		int state = 0, since = 0;
+		bool behind = false;
 		for (int i = 0; i < 1500 && InCombat; i++)
 		{
+			behind |= Combat.SecondaryAttacker != null;
 			AIAgent attacker = Combat.SecondaryAttacker ?? (Player.CurrentStateNameHash() == StateHash.enemyAttackOption ? Combat.CurrentAttacker : null);
 			SwordTappingIcon icon = attacker == null ? null : attacker.Character.GetSwordTappingIcon();
 			if (icon != null && icon.IsInWindow)
@@ -225,6 +235,7 @@ public class CombatTests
 			state = Player.CurrentStateNameHash();
 			Assert.True(since < 300, "the fight froze in " + Player.CurrentStateName());
 		}
+		Assert.True(behind);
 	}
 
 	[Fact]

@@ -11,16 +11,6 @@ using Xunit;
 public class SdkTests
 {
 	[Fact]
-	public void BootGoesOnToSplashWhenNoKillSwitchArrives()
-	{
-		Harness.Start(Program.BootScene);
-		Harness.Frames(5);
-
-		Assert.Equal(Scenes.Splash, Harness.ActiveScene);
-		Assert.True(Harness.Logged("LEGO SDK initialized, switch to scene 'Splash'"));
-	}
-
-	[Fact]
 	public void KillSwitchKeepsTheBootSceneWithItsWarning()
 	{
 		Harness.Start(Program.BootScene);
@@ -86,19 +76,11 @@ public class SdkTests
 		Assert.True(Harness.Logged("Endpoints setup failed") && Harness.Logged("Endpoints setup successful"));
 	}
 
-	// A WuCru panel as TeaFarm holds it, started as TeaFarmGUI.Start does.
+	// The WuCru panel of the tea farm (a profile past the story's start).
 	static WuCruGUI StartWuCru()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		var go = new GameObject("WuCru");
-		go.SetActive(false);
-		go.AddComponent<LegoIdSdkCallbackHandler>();
-		var wuCru = go.AddComponent<WuCruGUI>();
-		Placeholders.Wire(go);
-		go.SetActive(true);
-		wuCru.Initialize();
-		Harness.Frames(1);
-		return wuCru;
+		StartTests.StartTeaFarmAtChapter(7);
+		return Object.FindObjectOfType<WuCruGUI>();
 	}
 
 	[Fact]
@@ -126,12 +108,11 @@ public class SdkTests
 		Assert.Equal(Mission.mission1ID, missions.CurrentMission.MissionID);
 		Assert.NotNull(Object.FindObjectOfType<MissionPopupGUI>());
 
-		var tracker = new GameObject("MissionGUI");
-		tracker.SetActive(false);
-		tracker.AddComponent<MissionGUI>();
-		Placeholders.Wire(tracker);
-		tracker.SetActive(true);
-		Harness.Frames(1);
+		// The in-game GUI of a level played next tracks it.
+		GameController.Instance.seed = 1004;
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.LevelPlayer);
+		Harness.Frames(3);
+		Transform tracker = Object.FindObjectOfType<MissionGUI>().transform;
 		var chests = new GameObject("Chests");
 		chests.SetActive(false);
 		var metal = chests.AddComponent<Chest>();
@@ -144,6 +125,9 @@ public class SdkTests
 		missions.OnInteractableInteract(null, metal);
 		Assert.True(tracker.transform.Find("imageCheckmark").gameObject.activeSelf);
 
+		// Back at the tea farm it is sent as completed.
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.TeaFarm);
+		Harness.Frames(2);
 		missions.SyncMissionCompleted(Mission.mission1ID, false);
 		Assert.True(Harness.Logged("POST request failed"));
 		Assert.Null(missions.CurrentMission);

@@ -13,22 +13,19 @@ public class StartTests
 	// A profile past the tutorial (crew briefing seen, garage shown) at the given chapter, then the tea farm loaded.
 	internal static void StartTeaFarmAtChapter(int chapter)
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		PlayerProfile profile = GameController.Instance.PlayerProfile;
-		profile.SetChapterCursor(1, chapter);
-		profile.BriefingComplete(PlayerBriefingType.EquipCruMember);
-		profile.ShowGarageInTopBar = true;
-		SceneManager.LoadScene(Scenes.TeaFarm);
-		Harness.Frames(2);
+		Harness.Load(Scenes.TeaFarm, () =>
+		{
+			AtChapter(chapter);
+			GameController.Instance.PlayerProfile.BriefingComplete(PlayerBriefingType.EquipCruMember);
+			GameController.Instance.PlayerProfile.ShowGarageInTopBar = true;
+		});
 	}
 
-	// A profile whose chapter 1 was played: chapter 2 and its objective are current; then the scene is loaded.
-	static void LoadAtChapterTwo(string scene)
+	// The profile as the chapters before left it: the chapter and its objective are current.
+	internal static void AtChapter(int chapter)
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.PlayerProfile.SetChapterCursor(1, 2);
-		GameController.Instance.ObjectiveController.InitiateObjective(1, 2);
-		SceneManager.LoadScene(scene);
+		GameController.Instance.PlayerProfile.SetChapterCursor(1, chapter);
+		GameController.Instance.ObjectiveController.InitiateObjective(1, chapter);
 	}
 
 	[Fact]
@@ -47,6 +44,7 @@ public class StartTests
 		}
 
 		Assert.Equal(Scenes.Splash, Harness.ActiveScene);
+		Assert.True(Harness.Logged("LEGO SDK initialized, switch to scene 'Splash'"));
 		Assert.True(GameAudioManager.Instance.MusicMuted);
 		Assert.False(GameAudioManager.Instance.FxMuted);
 		Assert.Equal("de-DE", Localization.Instance.CurrentLanguage);
@@ -58,22 +56,9 @@ public class StartTests
 	}
 
 	[Fact]
-	public void TeaFarmSendsAFreshProfileToTheStory()
-	{
-		Harness.Start(Scenes.TeaFarm);
-		Harness.Frames(1);
-
-		Assert.Equal(Scenes.StoryViewer, Harness.ActiveScene);
-		Assert.Equal(1, GameController.Instance.PlayerProfile.GetChapterCursor(1));
-		Assert.Equal(1, GameController.Instance.ObjectiveController.CurrentObjective.chapter);
-		Assert.True(File.Exists(Paths.saveGameFilename));
-	}
-
-	[Fact]
 	public void TeaFarmSendsAPlayedChapterToTheAreaMap()
 	{
-		LoadAtChapterTwo(Scenes.TeaFarm);
-		Harness.Frames(2);
+		Harness.Load(Scenes.TeaFarm, () => AtChapter(2));
 
 		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
 	}
@@ -94,11 +79,7 @@ public class StartTests
 	[Fact]
 	public void TheTeaFarmsMasterWuRemindsOfTheCurrentObjectiveWithItsProgress()
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.PlayerProfile.SetChapterCursor(1, 3);
-		GameController.Instance.ObjectiveController.InitiateObjective(1, 3);
-		SceneManager.LoadScene(Scenes.TeaFarm);
-		Harness.Frames(2);
+		Harness.Load(Scenes.TeaFarm, () => AtChapter(3));
 
 		MasterWuReminderGUI reminder = Object.FindObjectOfType<MasterWuReminderGUI>();
 		Assert.True(reminder.imageSpeechBubble.enabled);
@@ -207,8 +188,7 @@ public class StartTests
 	[Fact]
 	public void AreaMapUnlocksTheStartNodeAndATapOnItOpensTheConfirmDialog()
 	{
-		LoadAtChapterTwo(Scenes.AreaMap);
-		Harness.Frames(5);
+		Harness.Load(Scenes.AreaMap, () => AtChapter(2), 5);
 		AreaMapMetaLayer area = GameController.Instance.areaMapMetaLayer;
 		Assert.True(area.IsUnlocked(1004));
 		var fog = (Texture2D)Object.FindObjectOfType<AreaMap>().fowImage.texture;

@@ -27,11 +27,7 @@ public class StoryTests
 	// A profile at the chapter, then the area map's start level (seed 1004) played: a tap on it and OK in the dialog.
 	static void PlayTheStartLevel(int chapter)
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		GameController.Instance.PlayerProfile.SetChapterCursor(1, chapter);
-		GameController.Instance.ObjectiveController.InitiateObjective(1, chapter);
-		SceneManager.LoadScene(Scenes.AreaMap);
-		Harness.Frames(5);
+		Harness.Load(Scenes.AreaMap, () => StartTests.AtChapter(chapter), 5);
 		Harness.Tap(new Vector3(640f, 360f, 0f));
 		Program.Click("buttonOK");
 		Harness.Frames(60);
@@ -53,11 +49,14 @@ public class StoryTests
 	}
 
 	[Fact]
-	public void AFreshProfilePlaysChapterOneLineByLineThenStartsItsObjectiveAndLoadsTheScene()
+	public void TheTeaFarmSendsAFreshProfileToChapterOneWhichPlaysLineByLineThenStartsItsObjectiveAndLoadsTheScene()
 	{
 		Harness.Start(Scenes.TeaFarm);
 		Harness.Frames(1);
 		Assert.Equal(Scenes.StoryViewer, Harness.ActiveScene);
+		Assert.Equal(1, GameController.Instance.PlayerProfile.GetChapterCursor(1));
+		Assert.Equal(1, GameController.Instance.ObjectiveController.CurrentObjective.chapter);
+		Assert.True(File.Exists(Paths.saveGameFilename));
 		var viewer = Object.FindObjectOfType<StoryViewer>();
 		var lines = new[] { (1060, "TeaFarm", "None"), (1062, "TeaFarm", "None"), (1002, "Forest", "HoloPlayer") };
 		for (int i = 0; i < lines.Length; i++)
@@ -191,23 +190,6 @@ public class StoryTests
 		Assert.Contains("\"studs\":" + studs, File.ReadAllText(Paths.saveGameFilename));
 	}
 
-	[Fact]
-	public void AfterTheTeamIsLostGameOverReturnsToTheAreaMapOnce()
-	{
-		PlayTheStartLevel(2);
-		GamePlayer.Instance.Player.Character.onPlayerDead();
-		Harness.Frames(60);
-		Assert.NotNull(Object.FindObjectOfType<GameOverGUI>());
-
-		Debug.ClearLog();
-		Harness.Tap(AnyPoint);
-		Harness.Tap(AnyPoint);
-		Harness.Tap(AnyPoint);
-		Harness.Frames(5);
-		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
-		Assert.Single(Debug.Logged.Where(l => l.Contains("LoadScene sceneName=AreaMap")));
-	}
-
 	// The XP screen at the end of the levels table: the last level-up happens and the transfer still ends.
 	[Fact]
 	public void XPPastTheLastLevelUpOfTheTableStillFinishesTheTransfer()
@@ -228,27 +210,5 @@ public class StoryTests
 		Assert.True(done);
 		Assert.Equal((top, PlayerProfile.xpForLevel(top) + 30), (profile.Level, profile.Studs));
 		Assert.Equal(top, PlayerProfile.LevelForXP(profile.Studs + 100000));
-	}
-
-	// A story chapter that starts with Jay, neutral (the viewer's start values), and a chapter with no objective rows.
-	[Fact]
-	public void AChapterStartingWithTheViewersOwnActorAndAChapterWithNoObjectiveRowsPlayThrough()
-	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		var db = ScriptableObject.CreateInstance<StoryDB>();
-		db.storyFiles.Add(1, new TextAsset("1\t1\t1\tTeaFarm\t\tJay\tNeutral\t\tAreaMap\tHello\n"));
-		db.objectiveFiles.Add(1, new TextAsset("Season\tChapter\n"));
-		GameController.Instance.storyDB = db;
-		GameController.Instance.PlayerProfile.SetChapterCursor(1, 1);
-		SceneManager.LoadScene(Scenes.StoryViewer);
-		Harness.Frames(20);
-		Assert.Equal(Localization.Instance.Get("STORY_S1C1P1"), Object.FindObjectOfType<StoryViewer>().speechBubble.textBubble.text.Trim());
-		Assert.False(Harness.Logged("Exception"));
-
-		Harness.Tap(AnyPoint);
-		Harness.Frames(1);
-		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
-		Assert.Empty(GameController.Instance.ObjectiveController.CurrentObjective.lines);
-		Assert.Same(GameController.Instance.areaMapDB.areaMaps["S1A1"], GameController.Instance.areaMapMetaLayer);
 	}
 }

@@ -219,12 +219,6 @@ namespace UnityEngine
 		byte[] data;
 		string str;
 
-		public TextAsset(string text)
-		{
-			str = text ?? "";
-			data = Encoding.UTF8.GetBytes(str);
-		}
-
 		internal TextAsset(byte[] bytes)
 		{
 			data = bytes;

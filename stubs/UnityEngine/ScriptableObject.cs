@@ -6,11 +6,6 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
-
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject instance = Make(type);
