@@ -76,6 +76,30 @@ public class CombatTests
 		Assert.True(done());
 	}
 
+	// The player stands on a crystal shard at the grid's north edge (level 298; the two scouts met on the way beaten
+	// first), where no fight can be centred, so the next fight is centred on the first open side; the side off the grid
+	// used to be tested as a node and threw, so the enemy could never start the fight.
+	[Fact]
+	public void APlayerOnACrystalShardAtTheEdgeFightsFromTheFirstOpenSide()
+	{
+		Harness.PlayLevel(298);
+		LevelNode[,] nodes = GamePlayer.Instance.Level.Nodes;
+		for (int i = 0; i < 3 && Player.CurrentPositionNode != nodes[0, 9]; i++)
+		{
+			Harness.WalkTo(nodes[0, 9], () => InCombat);
+			TapThroughTheFight(3000, () => !InCombat);
+		}
+		Assert.Contains(LevelNodeObjectType.CrystalShard_ice, nodes[0, 9].ObjectTypes);
+		Harness.FramesUntil(300, () => InCombat);
+		AIAgent enemy = Assert.Single(Fighters);
+
+		Harness.FramesUntil(150, () => Player.CurrentStateNameHash() == StateHash.duelling);
+		Assert.Same(nodes[1, 9], Combat.PlayerCombatSlot);
+		Assert.Same(nodes[1, 9], Player.CurrentPositionNode);
+		Assert.Same(enemy, Combat.CurrentAttacker);
+		Assert.NotSame(nodes[0, 9], Combat.GetCombatSlotByAgent(enemy).levelNode);
+	}
+
 	// Holds the fight: taps the duel only while it leans the enemy's way, and parries every attack in its window; an
 	// attack from behind is let be.
 	static void Hold(int frames, Func<bool> done)

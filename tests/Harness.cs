@@ -66,8 +66,8 @@ public static class Harness
 		for (int f = 0; f < frames && !done(); f += 30)
 		{
 			PathFinding.Node[] path = player.PathFinding.GetPathIgnoreDoors(player.CurrentPositionNode, target, player);
-			if (path == null)
-				return false;
+			if (path == null || path.Length < 2)
+				return done();
 			LevelNode step = path.Skip(1).Take(8).Reverse().Select(n => n.levelNode).FirstOrDefault(n => GroundUnder(n) == n) ?? path[1].levelNode;
 			Tap(Camera.main.WorldToScreenPoint(LevelHelper.NodeToVector3(step)));
 			for (int i = 0; i < 28 && player.CurrentPositionNode != step && !done(); i++)
