@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -13,16 +12,16 @@ public class NinjaTests
 	// A fresh profile with a created ninja, changed by setup, then the scene loaded.
 	static PlayerProfile Load(string scene, System.Action<PlayerProfile> setup = null)
 	{
-		Harness.Start(Scenes.EmptyLoadScene);
-		// Static lists that outlive a profile: unlocks of earlier tests.
-		PlayerProfile.newlyUnlockedVehicles.Clear();
-		PlayerProfile profile = GameController.Instance.PlayerProfile;
-		profile.Weapon = WeaponType.Katana;
-		profile.ElementalPower = ElementalPower.Fire;
-		setup?.Invoke(profile);
-		SceneManager.LoadScene(scene);
-		Harness.Frames(2);
-		return profile;
+		Harness.Load(scene, () =>
+		{
+			// Static lists that outlive a profile: unlocks of earlier tests.
+			PlayerProfile.newlyUnlockedVehicles.Clear();
+			PlayerProfile profile = GameController.Instance.PlayerProfile;
+			profile.Weapon = WeaponType.Katana;
+			profile.ElementalPower = ElementalPower.Fire;
+			setup?.Invoke(profile);
+		});
+		return GameController.Instance.PlayerProfile;
 	}
 
 	static void Click(string button)

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Melbevia.Localization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
