@@ -364,6 +364,7 @@ public class LevelEngine
 				queue.Enqueue(border.Key);
 			}
 		}
+		KeepSideQuestsDeadEnds(ladders, regionOf, startNode, endNode);
 		for (int i = 0; i < regions.Count; i++)
 		{
 			bool dangling = ladders[i].Count == 1 && regions[i].Count >= 3 && regions[i].Count <= 12
@@ -375,6 +376,51 @@ public class LevelEngine
 				chunkDB.LevelIslands.Add(new LevelIsland { islandNodes = regions[i].ToArray(), originalType = regions[i][0].Type });
 			}
 		}
+	}
+
+	// Side quests hang on the main path and rooms as dead ends (an elemental door may lock one):
+	// where the ladders above join the start to the end only through a side quest, the fewest new
+	// ladders that join them over the main path and rooms are added.
+	void KeepSideQuestsDeadEnds(List<KeyValuePair<LevelNode, LevelDirection>>[] ladders, int[,] regionOf, LevelNode startNode, LevelNode endNode)
+	{
+		int[,] climbs = new int[nodes.GetLength(0), nodes.GetLength(1)];
+		LevelNode[,] cameFrom = new LevelNode[nodes.GetLength(0), nodes.GetLength(1)];
+		foreach (LevelNode node in nodes)
+			climbs[node.Row, node.Col] = int.MaxValue;
+		climbs[startNode.Row, startNode.Col] = 0;
+		var open = new LinkedList<LevelNode>();
+		open.AddFirst(startNode);
+		while (open.Count > 0)
+		{
+			LevelNode node = open.First.Value;
+			open.RemoveFirst();
+			foreach (LevelNode other in LevelHelper.GetNeighbours(node.Location, nodes, true))
+			{
+				int cost = node.Elevation == other.Elevation || LadderBetween(node, other) ? 0 : 1;
+				if (other.Type == LevelNodeType.SideQuest || Mathf.Abs(node.Elevation - other.Elevation) > 4 || climbs[node.Row, node.Col] + cost >= climbs[other.Row, other.Col])
+					continue;
+				climbs[other.Row, other.Col] = climbs[node.Row, node.Col] + cost;
+				cameFrom[other.Row, other.Col] = node;
+				if (cost == 0)
+					open.AddFirst(other);
+				else
+					open.AddLast(other);
+			}
+		}
+		for (LevelNode node = endNode; cameFrom[node.Row, node.Col] != null; node = cameFrom[node.Row, node.Col])
+		{
+			LevelNode previous = cameFrom[node.Row, node.Col];
+			if (node.Elevation == previous.Elevation || LadderBetween(node, previous))
+				continue;
+			LevelNode lower = node.Elevation < previous.Elevation ? node : previous;
+			PlaceLadder(new KeyValuePair<LevelNode, LevelDirection>(lower, LevelHelper.GetDirectionForNeighbor(lower, lower == node ? previous : node).Value),
+				ladders, regionOf[node.Row, node.Col], regionOf[previous.Row, previous.Col]);
+		}
+	}
+
+	bool LadderBetween(LevelNode a, LevelNode b)
+	{
+		return a.HasLadderAnySize(LevelHelper.GetDirectionForNeighbor(a, b).Value) || b.HasLadderAnySize(LevelHelper.GetDirectionForNeighbor(b, a).Value);
 	}
 
 	void PlaceLadder(KeyValuePair<LevelNode, LevelDirection> step, List<KeyValuePair<LevelNode, LevelDirection>>[] ladders, int a, int b)

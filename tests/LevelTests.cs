@@ -83,6 +83,23 @@ public class LevelTests
 		Assert.Equal(LevelNodeType.EndBossArea, last.Nodes[last.EndPoint.row, last.EndPoint.col].Type);
 	}
 
+	// Elemental doors lock side quests only: on every level of the area map the start reaches the end without passing one.
+	[Fact]
+	public void OnTheAreaMapsLevelsTheStartReachesTheEndWithoutPassingAnElementalDoor()
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		AreaMapMetaLayer map = GameController.Instance.areaMapMetaLayer;
+		for (int row = 0; row < map.rowArray.Length; row++)
+			for (int col = 0; col < map.rowArray[row].colArray.Length; col++)
+				for (int part = 0; part < Collection.themes.Count; part++)
+				{
+					Level level = new LevelEngine().GenerateLevel(Collection, Collection.themes.values[part], Style, map.GetSeedFromPosition(row, col),
+						map.GetPrimaryPowerForPosition(row, col), map.GetSecondaryPowerForPosition(row, col));
+					LevelNode start = level.Nodes[level.StartPoint.row, level.StartPoint.col], end = level.Nodes[level.EndPoint.row, level.EndPoint.col];
+					Assert.True(new PathFinding(level.Nodes).GetPathWithKey(start, end) != null, "level " + level.Seed + " part " + part);
+				}
+	}
+
 	[Fact]
 	public void TheLevelPlayerSceneBuildsTheLevelAndPutsThePlayerOnTheStart()
 	{
