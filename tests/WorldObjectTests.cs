@@ -101,6 +101,26 @@ public class WorldObjectTests
 		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("[Error]"));
 	}
 
+	// An enter counts only when the player stands on the object's elevation, so the player's box first meets an
+	// interactable's zone on its own tile (a door's: on either tile beside it), never on a tile below or above it.
+	[Fact]
+	public void ThePlayerMeetsAnInteractablesZoneOnlyOnItsOwnTile()
+	{
+		Level level = Play(24);
+		Vector3 reach = Player.GetComponent<BoxCollider>().bounds.extents;
+		InteractableObject[] objects = Object.FindObjectsOfType<InteractableObject>().Where(o => !(o is Ladder)).ToArray();
+		Assert.Contains(objects, o => o is Door);
+		foreach (InteractableObject o in objects)
+		{
+			Bounds zone = o.GetComponent<Collider>().bounds;
+			// The tile across a door's edge; an object standing on its tile mirrors onto that tile.
+			LevelNode across = LevelHelper.Vector3ToNode(2 * o.transform.position - LevelHelper.NodeToVector3(o.levelNode), level.Nodes);
+			foreach (float x in new[] { zone.min.x - reach.x, zone.max.x + reach.x })
+				foreach (float z in new[] { zone.min.z - reach.z, zone.max.z + reach.z })
+					Assert.Contains(LevelHelper.Vector3ToNode(new Vector3(x, 0, z), level.Nodes), new[] { o.levelNode, across });
+		}
+	}
+
 	[Fact]
 	public void AChestHeldThroughItsBarOpensAndItsStudsAreCollected()
 	{
