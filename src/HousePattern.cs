@@ -225,6 +225,8 @@ public class HousePattern : GameplayPattern
 				//bottom right corner
 				LevelNode waypoint4 = level.Nodes[center.row + (rows / 2), center.col + (cols / 2)];
 				
+				waypoint1.AddObjectType(LevelNodeObjectType.GruntEnemy, level.ChunkDB);
+				
 				//agent id
 				int agentId = level.ChunkDB.RegisterAIAgent(AIAgentType.GruntEnemy, waypoint1, level.Nodes, AIPathMode.PingPong);
 				

@@ -103,11 +103,11 @@ public class LevelTests
 	[Fact]
 	public void TheLevelPlayerSceneBuildsTheLevelAndPutsThePlayerOnTheStart()
 	{
-		Harness.PlayLevel(1234);
+		Harness.PlayLevel(1004);
 
 		Assert.True(Harness.Logged("BootStrapper: First sequence"));
 		Level level = GameController.Instance.CurrentLevel;
-		Assert.Equal(1234, level.Seed);
+		Assert.Equal(1004, level.Seed);
 		LevelVisualizer visualizer = GameController.Instance.LevelVisualizer;
 		// One terrain segment per 5x5 block of the grid.
 		Assert.Equal(((level.Nodes.GetLength(0) + 4) / 5) * ((level.Nodes.GetLength(1) + 4) / 5), visualizer.LevelMeshGO.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("LevelMesh ")));
@@ -115,6 +115,8 @@ public class LevelTests
 		Assert.Equal(level.ChunkDB.objectTypeCounter[LevelNodeObjectType.LampPost], level.Nodes.Cast<LevelNode>().Count(n => n.ObjectTypes.Contains(LevelNodeObjectType.LampPost) && n.Objects.Count > 0));
 		Assert.Equal(level.Nodes.Cast<LevelNode>().Count(n => n.GetCustomHashCode(level.Nodes) is int id && level.ChunkDB.AIAgents.ContainsKey(id)
 			&& n.ObjectTypes.Any(t => t.ToString().EndsWith("Enemy") || t.ToString().EndsWith("Friend"))), level.Agents.Length);
+		// Every agent a pattern registers is placed (the area map's start level has a house with its grunt).
+		Assert.Equal(level.ChunkDB.AIAgents.Count, level.Agents.Length);
 		Assert.Equal("Forest Day", visualizer.environmentName);
 		Vector3 start = GamePlayer.Instance.Player.Character.transform.position;
 		Assert.Equal(new LevelPoint(level.StartPoint.row, level.StartPoint.col), LevelHelper.PositionToPoint(start));
