@@ -207,6 +207,28 @@ public class WorldObjectTests
 		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("[Error]"));
 	}
 
+	// A fight that starts while the player prepares a swing hit at a crystal closes the meter and takes the player into
+	// the fight.
+	[Fact]
+	public void AFightStartingAtTheSwingMeterTakesThePlayerIntoIt()
+	{
+		Level level = Play(11);
+		CrystalShard shard = Object.FindObjectOfType<CrystalShard>();
+		Stand(shard.levelNode, 30);
+		Harness.Tap(OnScreen(shard));
+		Assert.Equal(StateHash.preparingSwingHit, Player.CurrentStateNameHash());
+
+		AIAgent guard = level.Agents[0];
+		guard.gameObject.SetActive(true);
+		LevelNode beside = Beside(shard.levelNode);
+		guard.Character.ForceMove(beside.Row, beside.Col);
+		for (int i = 0; i < 300 && Player.CurrentStateNameHash() == StateHash.preparingSwingHit; i++)
+			Harness.Frames(1);
+
+		Assert.False(shard.GetComponentInChildren<SwingMeter>(true).Visible);
+		Assert.Contains(Player.CurrentStateNameHash(), new[] { StateHash.preparingCombat, StateHash.combatReady, StateHash.duelling });
+	}
+
 	[Fact]
 	public void StudsNearThePlayerAreDrawnInAndCounted()
 	{
