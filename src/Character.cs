@@ -1525,8 +1525,9 @@ public GameObject weaponGameObject;
             }
         }
 
-        // The climb target becomes the new standing node.
-        currentPathNode = currentPathTarget;
+        // The climb target becomes the new standing node (the node reached, when the path was reset
+        // during the climb).
+        currentPathNode = currentPathTarget != null ? currentPathTarget : pathFinding.Nodes[CurrentPositionNode.Row, CurrentPositionNode.Col];
         currentPathTarget = null;
     }
 

@@ -229,6 +229,31 @@ public class WorldObjectTests
 		Assert.Contains(Player.CurrentStateNameHash(), new[] { StateHash.preparingCombat, StateHash.combatReady, StateHash.duelling });
 	}
 
+	// An alarm (a bell, a campfire) that calls a guard while it climbs a ladder drops its way; at the top the guard stands
+	// on the node reached (it stood on no node, so it found no way to a combat slot and a fight it started ended and
+	// started again every frame).
+	[Fact]
+	public void AGuardCalledWhileItClimbsStandsOnTheNodeItReached()
+	{
+		Level level = Play(24);
+		LevelNode lower = level.Nodes.Cast<LevelNode>().First(n => n.Type != LevelNodeType.None && n.HasLadderAnySize(LevelDirection.North));
+		LevelNode upper = lower.GetNeighbour(level.Nodes, LevelDirection.North);
+		AIAgent guard = level.Agents[0];
+		guard.gameObject.SetActive(true);
+		guard.Character.ForceMove(lower.Row, lower.Col);
+		guard.GetComponentInChildren<AIController>().WalkTo(upper);
+		for (int i = 0; i < 60 && !guard.Character.IsClimbing(); i++)
+			Harness.Frames(1);
+		Assert.True(guard.Character.IsClimbing());
+
+		AIBeacon.Instance.ReportEvent(null, upper, LevelHelper.NodeToVector3(upper), 8f, 1f);
+		for (int i = 0; i < 120 && guard.Character.IsClimbing(); i++)
+			Harness.Frames(1);
+
+		Assert.Same(upper, guard.Character.CurrentPositionNode);
+		Assert.Same(upper, guard.Character.CurrentPathNode);
+	}
+
 	[Fact]
 	public void StudsNearThePlayerAreDrawnInAndCounted()
 	{
