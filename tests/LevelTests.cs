@@ -117,6 +117,8 @@ public class LevelTests
 			&& n.ObjectTypes.Any(t => t.ToString().EndsWith("Enemy") || t.ToString().EndsWith("Friend"))), level.Agents.Length);
 		// Every agent a pattern registers is placed (the area map's start level has a house with its grunt).
 		Assert.Equal(level.ChunkDB.AIAgents.Count, level.Agents.Length);
+		// Besides its terrain and ground, the style's decoration stands around the level.
+		Assert.Contains(visualizer.levelRoot.GetComponentsInChildren<Transform>(), t => t.name == level.LevelStyle.backDecorationInsertsHuge[0].name + "(Clone)");
 		Assert.Equal("Forest Day", visualizer.environmentName);
 		Vector3 start = GamePlayer.Instance.Player.Character.transform.position;
 		Assert.Equal(new LevelPoint(level.StartPoint.row, level.StartPoint.col), LevelHelper.PositionToPoint(start));
