@@ -83,14 +83,31 @@ public class LevelTests
 		Assert.Equal(LevelNodeType.EndBossArea, last.Nodes[last.EndPoint.row, last.EndPoint.col].Type);
 	}
 
+	// Elemental doors lock side quests only: on every level of the area map the start reaches the end without passing one.
+	[Fact]
+	public void OnTheAreaMapsLevelsTheStartReachesTheEndWithoutPassingAnElementalDoor()
+	{
+		Harness.Start(Scenes.EmptyLoadScene);
+		AreaMapMetaLayer map = GameController.Instance.areaMapMetaLayer;
+		for (int row = 0; row < map.rowArray.Length; row++)
+			for (int col = 0; col < map.rowArray[row].colArray.Length; col++)
+				for (int part = 0; part < Collection.themes.Count; part++)
+				{
+					Level level = new LevelEngine().GenerateLevel(Collection, Collection.themes.values[part], Style, map.GetSeedFromPosition(row, col),
+						map.GetPrimaryPowerForPosition(row, col), map.GetSecondaryPowerForPosition(row, col));
+					LevelNode start = level.Nodes[level.StartPoint.row, level.StartPoint.col], end = level.Nodes[level.EndPoint.row, level.EndPoint.col];
+					Assert.True(new PathFinding(level.Nodes).GetPathWithKey(start, end) != null, "level " + level.Seed + " part " + part);
+				}
+	}
+
 	[Fact]
 	public void TheLevelPlayerSceneBuildsTheLevelAndPutsThePlayerOnTheStart()
 	{
-		Harness.PlayLevel(1234);
+		Harness.PlayLevel(1004);
 
 		Assert.True(Harness.Logged("BootStrapper: First sequence"));
 		Level level = GameController.Instance.CurrentLevel;
-		Assert.Equal(1234, level.Seed);
+		Assert.Equal(1004, level.Seed);
 		LevelVisualizer visualizer = GameController.Instance.LevelVisualizer;
 		// One terrain segment per 5x5 block of the grid.
 		Assert.Equal(((level.Nodes.GetLength(0) + 4) / 5) * ((level.Nodes.GetLength(1) + 4) / 5), visualizer.LevelMeshGO.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("LevelMesh ")));
@@ -98,6 +115,10 @@ public class LevelTests
 		Assert.Equal(level.ChunkDB.objectTypeCounter[LevelNodeObjectType.LampPost], level.Nodes.Cast<LevelNode>().Count(n => n.ObjectTypes.Contains(LevelNodeObjectType.LampPost) && n.Objects.Count > 0));
 		Assert.Equal(level.Nodes.Cast<LevelNode>().Count(n => n.GetCustomHashCode(level.Nodes) is int id && level.ChunkDB.AIAgents.ContainsKey(id)
 			&& n.ObjectTypes.Any(t => t.ToString().EndsWith("Enemy") || t.ToString().EndsWith("Friend"))), level.Agents.Length);
+		// Every agent a pattern registers is placed (the area map's start level has a house with its grunt).
+		Assert.Equal(level.ChunkDB.AIAgents.Count, level.Agents.Length);
+		// Besides its terrain and ground, the style's decoration stands around the level.
+		Assert.Contains(visualizer.levelRoot.GetComponentsInChildren<Transform>(), t => t.name == level.LevelStyle.backDecorationInsertsHuge[0].name + "(Clone)");
 		Assert.Equal("Forest Day", visualizer.environmentName);
 		Vector3 start = GamePlayer.Instance.Player.Character.transform.position;
 		Assert.Equal(new LevelPoint(level.StartPoint.row, level.StartPoint.col), LevelHelper.PositionToPoint(start));

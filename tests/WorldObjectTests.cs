@@ -101,6 +101,26 @@ public class WorldObjectTests
 		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("[Error]"));
 	}
 
+	// An enter counts only when the player stands on the object's elevation, so the player's box first meets an
+	// interactable's zone on its own tile (a door's: on either tile beside it), never on a tile below or above it.
+	[Fact]
+	public void ThePlayerMeetsAnInteractablesZoneOnlyOnItsOwnTile()
+	{
+		Level level = Play(24);
+		Vector3 reach = Player.GetComponent<BoxCollider>().bounds.extents;
+		InteractableObject[] objects = Object.FindObjectsOfType<InteractableObject>().Where(o => !(o is Ladder)).ToArray();
+		Assert.Contains(objects, o => o is Door);
+		foreach (InteractableObject o in objects)
+		{
+			Bounds zone = o.GetComponent<Collider>().bounds;
+			// The tile across a door's edge; an object standing on its tile mirrors onto that tile.
+			LevelNode across = LevelHelper.Vector3ToNode(2 * o.transform.position - LevelHelper.NodeToVector3(o.levelNode), level.Nodes);
+			foreach (float x in new[] { zone.min.x - reach.x, zone.max.x + reach.x })
+				foreach (float z in new[] { zone.min.z - reach.z, zone.max.z + reach.z })
+					Assert.Contains(LevelHelper.Vector3ToNode(new Vector3(x, 0, z), level.Nodes), new[] { o.levelNode, across });
+		}
+	}
+
 	[Fact]
 	public void AChestHeldThroughItsBarOpensAndItsStudsAreCollected()
 	{
@@ -185,6 +205,53 @@ public class WorldObjectTests
 		Assert.Equal(1, Object.FindObjectOfType<StudsCounter>().StudsCollected);
 		Assert.True(Harness.Logged("Analytics: CrystalSmash success=True"));
 		Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("[Error]"));
+	}
+
+	// A fight that starts while the player prepares a swing hit at a crystal closes the meter and takes the player into
+	// the fight.
+	[Fact]
+	public void AFightStartingAtTheSwingMeterTakesThePlayerIntoIt()
+	{
+		Level level = Play(11);
+		CrystalShard shard = Object.FindObjectOfType<CrystalShard>();
+		Stand(shard.levelNode, 30);
+		Harness.Tap(OnScreen(shard));
+		Assert.Equal(StateHash.preparingSwingHit, Player.CurrentStateNameHash());
+
+		AIAgent guard = level.Agents[0];
+		guard.gameObject.SetActive(true);
+		LevelNode beside = Beside(shard.levelNode);
+		guard.Character.ForceMove(beside.Row, beside.Col);
+		for (int i = 0; i < 300 && Player.CurrentStateNameHash() == StateHash.preparingSwingHit; i++)
+			Harness.Frames(1);
+
+		Assert.False(shard.GetComponentInChildren<SwingMeter>(true).Visible);
+		Assert.Contains(Player.CurrentStateNameHash(), new[] { StateHash.preparingCombat, StateHash.combatReady, StateHash.duelling });
+	}
+
+	// An alarm (a bell, a campfire) that calls a guard while it climbs a ladder drops its way; at the top the guard stands
+	// on the node reached (it stood on no node, so it found no way to a combat slot and a fight it started ended and
+	// started again every frame).
+	[Fact]
+	public void AGuardCalledWhileItClimbsStandsOnTheNodeItReached()
+	{
+		Level level = Play(24);
+		LevelNode lower = level.Nodes.Cast<LevelNode>().First(n => n.Type != LevelNodeType.None && n.HasLadderAnySize(LevelDirection.North));
+		LevelNode upper = lower.GetNeighbour(level.Nodes, LevelDirection.North);
+		AIAgent guard = level.Agents[0];
+		guard.gameObject.SetActive(true);
+		guard.Character.ForceMove(lower.Row, lower.Col);
+		guard.GetComponentInChildren<AIController>().WalkTo(upper);
+		for (int i = 0; i < 60 && !guard.Character.IsClimbing(); i++)
+			Harness.Frames(1);
+		Assert.True(guard.Character.IsClimbing());
+
+		AIBeacon.Instance.ReportEvent(null, upper, LevelHelper.NodeToVector3(upper), 8f, 1f);
+		for (int i = 0; i < 120 && guard.Character.IsClimbing(); i++)
+			Harness.Frames(1);
+
+		Assert.Same(upper, guard.Character.CurrentPositionNode);
+		Assert.Same(upper, guard.Character.CurrentPathNode);
 	}
 
 	[Fact]
