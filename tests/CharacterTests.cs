@@ -23,14 +23,14 @@ public class CharacterTests
 		return frames;
 	}
 
-	// The grunt's PingPong patrol holds its start (rest 0.53 s), a waypoint passed through (rest 0) and the far end
+	// The grunt at row 9, col 14: its PingPong patrol holds its start (rest 0.53 s), a waypoint passed through (rest 0) and the far end
 	// (rest 0.86 s): it spawns on its first waypoint, rests there, walks through the middle one and rests at the end.
 	[Fact]
 	public void AGuardSpawnsOnItsNodeAndWalksItsPatrolRestingAtEachWaypointForItsRestTime()
 	{
 		Harness.PlayLevel(1004);
 		Level level = GamePlayer.Instance.Level;
-		AIAgent guard = level.Agents.Single(a => a is GruntEnemy);
+		AIAgent guard = level.Agents.Single(a => a is GruntEnemy && a.Character.CurrentPositionNode == level.Nodes[9, 14]);
 		AIController controller = guard.GetComponentInChildren<AIController>();
 		var patrol = level.ChunkDB.GetAIAgentPath(guard.AgentId).ToArray();
 		Character character = guard.Character;

@@ -118,18 +118,19 @@ public class CombatTests
 		Assert.True(done());
 	}
 
-	// In a corner with two open sides, two guards take the two combat slots and the third waits on a spectator slot.
+	// Beside the first ledge five guards come: four take the combat slots and the fifth spectates.
 	[Fact]
-	public void EnemiesThatReachThePlayerTakeTheCombatSlotsAndTheNextSpectates()
+	public void EnemiesThatReachThePlayerTakeTheFourCombatSlotsAndTheFifthSpectates()
 	{
-		Engage(19, 10, 4);
+		Engage(15, 6, 1);
 		Assert.True(Harness.Logged("Analytics: StartCombat"));
-		Hold(900, () => Combat.NumSpectators == 1 && Fighters.Length == 3 && Player.CurrentStateNameHash() == StateHash.duelling);
+		Hold(300, () => Combat.NumEnemies == 4 && Combat.NumSpectators == 1 && Player.CurrentStateNameHash() == StateHash.duelling);
+		AIAgent[] enemies = Fighters;
 
 		Assert.Same(Player.CurrentPositionNode, Combat.PlayerCombatSlot);
-		Assert.Equal(2, Combat.EnemyCombatSlots.Length);
-		Assert.Equal(2, Combat.NumEnemies);
-		AIAgent spectator = Assert.Single(Fighters, e => Combat.GetCombatSlotByAgent(e) == null);
+		Assert.Equal(4, Combat.EnemyCombatSlots.Length);
+		Assert.Equal(5, enemies.Length);
+		AIAgent spectator = Assert.Single(enemies, e => Combat.GetCombatSlotByAgent(e) == null);
 		Hold(300, () => spectator.Character.CurrentStateNameHash() == StateHash.spectatingCombat);
 		Assert.Contains(Combat.EnemySpectatorSlots, s => s.occupiedBy == spectator.Character && s.levelNode == spectator.Character.CurrentPositionNode);
 		Assert.NotNull(Combat.GetCombatSlotByAgent(Combat.CurrentAttacker));
@@ -314,8 +315,9 @@ public class CombatTests
 		Engage(15, 6, 1, false, p => { PlayAsKai(p); p.SpinjitzuLevel = 1; });
 		var playing = (GameControllerStatePlaying)GameController.Instance.currentState;
 		int charges = playing.SpinjitzuCount;
-		Harness.FramesUntil(200, () => Combat.NumEnemies == 2 && Player.CurrentStateNameHash() == StateHash.duelling);
-		AIAgent attacker = Combat.CurrentAttacker, other = Fighters.Single(e => e != attacker);
+		Harness.FramesUntil(200, () => Combat.NumEnemies >= 2 && Player.CurrentStateNameHash() == StateHash.duelling);
+		AIAgent attacker = Combat.CurrentAttacker;
+		AIAgent[] others = Fighters.Where(e => e != attacker && Combat.GetCombatSlotByAgent(e) != null).ToArray();
 		int health = attacker.Character.Health;
 
 		NinjaActionGUI actions = Object.FindObjectOfType<NinjaActionGUI>();
@@ -326,7 +328,7 @@ public class CombatTests
 		Assert.Equal((charges - 1).ToString(), actions.spinjitzuCount.text);
 		Assert.True(Player.IsInSpinjitzu());
 		Assert.Equal(Math.Max(0, health - 100), attacker.Character.Health);
-		Assert.Equal(AIAgentState.Scared, other.State);
+		Assert.All(others, e => Assert.Equal(AIAgentState.Scared, e.State));
 		Assert.False(InCombat);
 		Assert.Equal(0, Combat.NumEnemies);
 		Harness.FramesUntil(30, () => Object.FindObjectsOfType<SpinjitzuAudio>().Length == 1);

@@ -388,6 +388,7 @@ public class WorldObjectTests
 		Play(24);
 		Door door = Object.FindObjectsOfType<Door>().Single(d => d.doorType == Door.DoorType.TriggeredDoor);
 		Harness.WalkTo(Object.FindObjectOfType<DoorTrigger>().levelNode);
+		Harness.FramesUntil(60, () => door.State == Door.DoorState.Open);
 		LevelNode here = Player.CurrentPositionNode;
 		Harness.WalkTo(GameController.Instance.CurrentLevel.Nodes.Cast<LevelNode>()
 			.Where(n => Player.PathFinding.GetPathIgnoreDoors(here, n) is PathFinding.Node[] p && p.Length <= 8).OrderBy(n => n.Col).First());
