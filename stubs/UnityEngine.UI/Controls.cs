@@ -181,7 +181,7 @@ namespace UnityEngine.UI
 			set { _text = value ?? ""; }
 		}
 
-		// Raised by whoever finishes an edit (the host, when it types into the field) with the final text.
+		// Raised by whoever finishes an edit (a driver or test that types into the field) with the final text.
 		public SubmitEvent onEndEdit
 		{
 			get { return _onEndEdit; }
