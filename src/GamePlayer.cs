@@ -168,9 +168,10 @@ public class GamePlayer : MonoBehaviour
             {           
                 yield return new WaitForEndOfFrame(); 
                 
-                // A newer SetTimeScale call changed the target, so this run stops and leaves the
-                // scale where it is.
-                if(timeScaleTarget != localTarget) 
+                // A newer SetTimeScale call changed the target, or the quit dialog paused the game
+                // (time stays stopped until it closes), so this run stops and leaves the scale where
+                // it is.
+                if(timeScaleTarget != localTarget || (GameController.Instance.currentState as GameControllerStatePlaying)?.IsConfirmingQuit == true) 
                 {
                     break;
                 }

@@ -197,6 +197,24 @@ public class CombatTests
 		Assert.Single(Debug.Logged, l => l.Contains("LoadScene sceneName=AreaMap"));
 	}
 
+	// The exit button stops time in a fight too: the slow-down the enemy's attack begins ran on under the pause dialog
+	// (the blow landed on a paused game, and a quit then faded out at a tenth of the speed).
+	[Fact]
+	public void ThePauseDialogStopsTimeWhileAnAttacksSlowDownRuns()
+	{
+		Engage(15, 6, 0);
+		Harness.FramesUntil(120, () => Player.CurrentStateNameHash() == StateHash.enemyAttackOption);
+		Harness.Frames(2);
+		int health = Player.Health;
+		Program.Click("ButtonExit");
+		Harness.Frames(30);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(health, Player.Health);
+		Program.Click("buttonCancel");
+		Harness.Frames(1);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
 	// From level 3 a second enemy attacks from behind while the player holds the duel: the first attack from behind.
 	static AIAgent AttackFromBehind()
 	{
