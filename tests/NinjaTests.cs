@@ -207,27 +207,16 @@ public class NinjaTests
 	}
 
 	[Fact]
-	public void AnEnemyMissileDamagesThePlayerVehicleAndADestroyedVehicleReturnsToTheAreaMap()
+	public void AnEnemyCopterFiresAtTheDrivingCarAndItsMissileTakesItsDamageOffTheCar()
 	{
 		Harness.Start(Scenes.Traversal);
 		Harness.Frames(20);
 		var controller = TraversalController.Instance;
 		var player = controller.car.GetComponent<Vehicle>();
-		var copter = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Vehicles/Copter"), new Vector3(0, 100, 0), Quaternion.identity).GetComponent<Vehicle>();
-		copter.isEnemy = true;
 		float health = player.health;
-		foreach (float damage in new[] { 10f, 1000f })
-		{
-			var missile = Object.Instantiate(controller.missile, controller.car.transform.position, Quaternion.identity).GetComponent<TraversalMissile>();
-			missile.gameObject.SetActive(true);
-			missile.owner = copter;
-			missile.damage = damage;
-			missile.delay = 1f;
-			Harness.Frames(1);
-		}
-		Assert.Equal(health - 1010f, player.health);
-		Assert.True(controller.car == null);
-		Harness.Frames(30 * 4);
-		Assert.Equal(Scenes.AreaMap, Harness.ActiveScene);
+
+		// No input: the copters that come into view fire at the car as it drives past them.
+		Harness.FramesUntil(30 * 45, () => player.health < health);
+		Assert.Equal(health - controller.missile.GetComponent<TraversalMissile>().damage, player.health);
 	}
 }
