@@ -52,30 +52,6 @@ public class CombatTests
 		return Object.FindObjectsOfType<Localize>().Any(l => l.key == key) || Object.FindObjectsOfType<Text>().Any(t => t.text == key);
 	}
 
-	static void TapOn(SwordTappingIcon icon)
-	{
-		Harness.Tap(Camera.main.WorldToScreenPoint(icon.transform.position));
-	}
-
-	// The script taps through the duel, and taps the shown sword icon (the player's to attack, the attacker's to
-	// parry) while its window is open, or at any time during the attack tutorial.
-	static void TapThroughTheFight(int frames, Func<bool> done)
-	{
-		PlayerProfile profile = GameController.Instance.PlayerProfile;
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			int state = Player.CurrentStateNameHash();
-			bool parry = state == StateHash.enemyAttackOption && Combat.CurrentAttacker != null;
-			SwordTappingIcon icon = (parry ? Combat.CurrentAttacker.Character : Player).GetSwordTappingIcon();
-			bool iconShown = state == StateHash.playerAttackOption || parry;
-			if (state == StateHash.duelling || (iconShown && (icon.IsInWindow || !profile.HasSeenBriefing(PlayerBriefingType.PlayerAttack))))
-				TapOn(icon);
-			else
-				Harness.Frames(1);
-		}
-		Assert.True(done());
-	}
-
 	// The player stands on a crystal shard at the grid's north edge (level 298; the two scouts met on the way beaten
 	// first), where no fight can be centred, so the next fight is centred on the first open side; the side off the grid
 	// used to be tested as a node and threw, so the enemy could never start the fight.
@@ -87,7 +63,7 @@ public class CombatTests
 		for (int i = 0; i < 3 && Player.CurrentPositionNode != nodes[0, 9]; i++)
 		{
 			Harness.WalkTo(nodes[0, 9], () => InCombat);
-			TapThroughTheFight(3000, () => !InCombat);
+			Harness.TapThroughTheFight(3000, () => !InCombat);
 		}
 		Assert.Contains(LevelNodeObjectType.CrystalShard_ice, nodes[0, 9].ObjectTypes);
 		Harness.FramesUntil(300, () => InCombat);
@@ -109,9 +85,9 @@ public class CombatTests
 			AIAgent attacker = Player.CurrentStateNameHash() == StateHash.enemyAttackOption ? Combat.CurrentAttacker : null;
 			SwordTappingIcon icon = attacker == null ? null : attacker.Character.GetSwordTappingIcon();
 			if (icon != null && icon.IsInWindow)
-				TapOn(icon);
+				Harness.TapOn(icon);
 			else if (Player.CurrentStateNameHash() == StateHash.duelling && Combat.DuellingStatus < 0.8f && Combat.SecondaryAttacker == null)
-				TapOn(Player.GetSwordTappingIcon());
+				Harness.TapOn(Player.GetSwordTappingIcon());
 			else
 				Harness.Frames(1);
 		}
@@ -147,7 +123,7 @@ public class CombatTests
 		AIAgent[] enemies = Fighters;
 
 		float streak = 1f;
-		TapThroughTheFight(3000, () => { streak = Mathf.Max(streak, Combat.DamageMultiplier); return !InCombat; });
+		Harness.TapThroughTheFight(3000, () => { streak = Mathf.Max(streak, Combat.DamageMultiplier); return !InCombat; });
 		Harness.Frames(2);
 
 		Assert.All(enemies, e => Assert.Equal(0, e.Character.Health));
@@ -215,7 +191,7 @@ public class CombatTests
 		SwordTappingIcon icon = behind.Character.GetSwordTappingIcon();
 		Harness.FramesUntil(60, () => icon.IsInWindow);
 		int health = Player.Health;
-		TapOn(icon);
+		Harness.TapOn(icon);
 		Harness.FramesUntil(30, () => Player.CurrentStateNameHash() == StateHash.duelling && behind.Character.CurrentStateNameHash() == StateHash.duelling);
 
 		Assert.Same(behind, Combat.CurrentAttacker);
@@ -253,7 +229,7 @@ public class CombatTests
 			AIAgent attacker = Combat.SecondaryAttacker ?? (Player.CurrentStateNameHash() == StateHash.enemyAttackOption ? Combat.CurrentAttacker : null);
 			SwordTappingIcon icon = attacker == null ? null : attacker.Character.GetSwordTappingIcon();
 			if (icon != null && icon.IsInWindow)
-				TapOn(icon);
+				Harness.TapOn(icon);
 			else
 				Harness.Frames(1);
 			since = Player.CurrentStateNameHash() == state ? since + 1 : 0;

@@ -73,7 +73,12 @@ public class EditorTests
 			Assert.Equal(part, editor.level.LevelTheme.index);
 			Assert.Equal(GamePlayerState.Exploring, GamePlayer.Instance.State);
 			Harness.Frames(2);
-			GamePlayer.Instance.Player.Character.OnCharacterReachEndFlag();
+			// The last theme ends at a dark crystal, which the editor cannot strike (its game state is not Playing, so
+			// entering the crystal throws and its swing meter takes no tap); that end is reached as a strike reaches it.
+			if (part < 2)
+				Harness.PlayToTheEndFlag();
+			else
+				GamePlayer.Instance.Player.Character.OnCharacterReachEndFlag();
 		}
 		Harness.Frames(1);
 		Assert.Equal("Mission Accomplished!", Object.FindObjectOfType<MessageBox>().textElement.text);

@@ -161,12 +161,17 @@ public class StoryTests
 	{
 		PlayTheStartLevel(3);
 		MissionStats stats = GameController.Instance.MissionStats;
-		// Each part: one wooden chest opened, then the end flag reached; the last part ends the level.
-		for (int part = 0; part < 3 && !(GameController.Instance.currentState is GameControllerStateLevelCompleted); part++)
+		// Each part: the nearest wooden chest opened, then the end flag reached; the last part ends the level.
+		for (int part = 0; part < 3; part++)
 		{
-			GamePlayer.Instance.Level.ChunkDB.PickupLoot(LevelNodeObjectType.WoodChest);
-			GamePlayer.Instance.Player.Character.OnCharacterReachEndFlag();
-			Harness.Frames(80);
+			Character player = GamePlayer.Instance.Player.Character;
+			Chest chest = Object.FindObjectsOfType<Chest>().Where(c => c.chestType == ChestType.Wood)
+				.OrderBy(c => player.PathFinding.GetPathIgnoreDoors(player.CurrentPositionNode, c.levelNode, player)?.Length ?? int.MaxValue).First();
+			Harness.PlayTo(chest.levelNode, () => chest.IsInteractable);
+			Harness.HoldUntilInWindow(chest, chest.GetComponentInChildren<PressAndHoldBar>());
+			Harness.PlayToTheEndFlag();
+			Harness.FramesUntil(150, () => GamePlayer.Instance != null && GamePlayer.Instance.Player != null && GamePlayer.Instance.Level.LevelTheme.index > part
+				|| GameController.Instance.currentState is GameControllerStateLevelCompleted);
 		}
 		Assert.IsType<GameControllerStateLevelCompleted>(GameController.Instance.currentState);
 		Assert.Equal(3, stats.NumChestsWoodCollected);

@@ -46,30 +46,6 @@ public class WorldObjectTests
 		Harness.Frames(frames);
 	}
 
-	static Vector3 OnScreen(Component c)
-	{
-		return Camera.main.WorldToScreenPoint(c.transform.position);
-	}
-
-	// Presses on the object from the tile beside it and holds until the bar the player walks into reaches its window.
-	static void HoldUntilInWindow(Component target, PressAndHoldBar bar)
-	{
-		Stand(Beside(target.GetComponent<InteractableObject>().levelNode), 30);
-		Vector3 point = OnScreen(target);
-		Input.SimulateMouse(0, true, point);
-		for (int i = 0; i < 400 && !bar.IsInWindow; i++)
-			Harness.Frames(1);
-		Input.SimulateMouse(0, false, point);
-	}
-
-	// Clicks the swing meter once its pointer is past the middle of its sweep.
-	static void Swing(SwingMeter meter)
-	{
-		for (int i = 0; i < 100 && meter.imagePointer.transform.localPosition.x < 150f; i++)
-			Harness.Frames(1);
-		Harness.Tap(new Vector3(640, 100, 0));
-	}
-
 	[Fact]
 	public void ALevelStandsItsObjectsOnTheirNodesUnderTheGameGUI()
 	{
@@ -126,7 +102,8 @@ public class WorldObjectTests
 		Level level = Play(24);
 		Chest chest = Object.FindObjectsOfType<Chest>().First(c => c.chestType == ChestType.Wood);
 
-		HoldUntilInWindow(chest, chest.GetComponentInChildren<PressAndHoldBar>());
+		Stand(Beside(chest.levelNode), 30);
+		Harness.HoldUntilInWindow(chest, chest.GetComponentInChildren<PressAndHoldBar>());
 		Harness.Frames(150);
 
 		Assert.Equal(Chest.ChestState.Opened, chest.State);
@@ -163,7 +140,8 @@ public class WorldObjectTests
 		Play(11);
 		BearTrap trap = Object.FindObjectsOfType<BearTrap>().First(t => Beside(t.levelNode) != null);
 
-		HoldUntilInWindow(trap, trap.transform.parent.GetComponentInChildren<PressAndHoldBar>());
+		Stand(Beside(trap.levelNode), 30);
+		Harness.HoldUntilInWindow(trap, trap.transform.parent.GetComponentInChildren<PressAndHoldBar>());
 		Harness.Frames(60);
 
 		Assert.Equal(Player.MaxHealth, Player.Health);
@@ -199,8 +177,8 @@ public class WorldObjectTests
 		LevelNodeObjectType type = shard.levelNode.ObjectTypes[0];
 		Stand(shard.levelNode, 30);
 
-		Harness.Tap(OnScreen(shard));
-		Swing(shard.GetComponentInChildren<SwingMeter>(true));
+		Harness.TapOn(shard);
+		Harness.Swing(shard.GetComponentInChildren<SwingMeter>(true));
 		Harness.Frames(120);
 
 		Assert.True(shard == null);
@@ -219,7 +197,7 @@ public class WorldObjectTests
 		Level level = Play(11);
 		CrystalShard shard = Object.FindObjectOfType<CrystalShard>();
 		Stand(shard.levelNode, 30);
-		Harness.Tap(OnScreen(shard));
+		Harness.TapOn(shard);
 		Assert.Equal(StateHash.preparingSwingHit, Player.CurrentStateNameHash());
 
 		AIAgent guard = level.Agents[0];
@@ -289,9 +267,9 @@ public class WorldObjectTests
 		BellTower tower = Object.FindObjectOfType<BellTower>();
 		Stand(Beside(tower.levelNode), 30);
 
-		Harness.Tap(OnScreen(tower));
+		Harness.TapOn(tower);
 		Harness.Frames(30);
-		Swing(Object.FindObjectsOfType<SwingMeter>().Single(m => m.Visible));
+		Harness.Swing(Object.FindObjectsOfType<SwingMeter>().Single(m => m.Visible));
 		Harness.Frames(5);
 
 		Assert.True(tower.animator.GetBool("Triggered"));
