@@ -202,8 +202,10 @@ public class NinjaTests
 		Harness.Tap(BehindTheCar);
 		Assert.True(Harness.Logged("Player Pew!"));
 		Assert.NotNull(Object.FindObjectOfType<TraversalMissile>());
-		Harness.Frames(30 * 50);
-		Assert.Equal(Scenes.LevelPlayer, Harness.ActiveScene);
+		// Most copters come into view (each leaves Enter only once the camera shows it) before the end line loads the level.
+		var copters = Object.FindObjectsOfType<EnemyCopter>();
+		Harness.FramesUntil(30 * 50, () => Harness.ActiveScene == Scenes.LevelPlayer);
+		Assert.True(copters.Count(c => c.copterState != EnemyCopter.CopterState.Enter) * 2 > copters.Length);
 	}
 
 	[Fact]
