@@ -128,8 +128,7 @@ public class StoryTests
 		GameController gc = GameController.Instance;
 		PlayerProfile profile = gc.PlayerProfile;
 		Vector3 lockedNode = new Vector3(1068f, 120f, 0f);
-		profile.SetChapterCursor(1, 4);
-		gc.ObjectiveController.InitiateObjective(1, 4);
+		StartTests.AtChapter(4);
 		gc.OnEndLevel(Generate(1007));
 
 		SceneManager.LoadScene(Scenes.TeaFarm);

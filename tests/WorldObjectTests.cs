@@ -204,8 +204,7 @@ public class WorldObjectTests
 		guard.gameObject.SetActive(true);
 		LevelNode beside = Beside(shard.levelNode);
 		guard.Character.ForceMove(beside.Row, beside.Col);
-		for (int i = 0; i < 300 && Player.CurrentStateNameHash() == StateHash.preparingSwingHit; i++)
-			Harness.Frames(1);
+		Harness.FramesUntil(300, () => Player.CurrentStateNameHash() != StateHash.preparingSwingHit);
 
 		Assert.False(shard.GetComponentInChildren<SwingMeter>(true).Visible);
 		Assert.Contains(Player.CurrentStateNameHash(), new[] { StateHash.preparingCombat, StateHash.combatReady, StateHash.duelling });
@@ -224,13 +223,10 @@ public class WorldObjectTests
 		guard.gameObject.SetActive(true);
 		guard.Character.ForceMove(lower.Row, lower.Col);
 		guard.GetComponentInChildren<AIController>().WalkTo(upper);
-		for (int i = 0; i < 60 && !guard.Character.IsClimbing(); i++)
-			Harness.Frames(1);
-		Assert.True(guard.Character.IsClimbing());
+		Harness.FramesUntil(60, () => guard.Character.IsClimbing());
 
 		AIBeacon.Instance.ReportEvent(null, upper, LevelHelper.NodeToVector3(upper), 8f, 1f);
-		for (int i = 0; i < 120 && guard.Character.IsClimbing(); i++)
-			Harness.Frames(1);
+		Harness.FramesUntil(120, () => !guard.Character.IsClimbing());
 
 		Assert.Same(upper, guard.Character.CurrentPositionNode);
 		Assert.Same(upper, guard.Character.CurrentPathNode);
