@@ -303,9 +303,9 @@ public class CamSettingsManager : MonoBehaviour
     /// </summary>
     public void Transition (InGameCamState state, float duration)
     {
-        // Compares against the new duration argument, not the running one; a running blend shorter
-        // than the new duration can be snapshotted mid-way rather than treated as finished.
-        if ((Time.time - startTime) >= duration)
+        // Compares against the running blend's duration, so a blend still in progress is
+        // snapshotted mid-way rather than treated as finished.
+        if ((Time.time - startTime) >= this.duration)
         {
             old = current;
         }
