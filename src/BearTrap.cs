@@ -54,6 +54,7 @@ public class BearTrap : InteractableObject
                 isDismantled = false;
                 
                 AnalyticsEvents.LogTrapDismantling(false);
+                AudioPlayer.StopSound("props/trap/hold", gameObject);
             }
             if(!Input.GetMouseButton (0))
             {

@@ -65,6 +65,7 @@ public class Chest : InteractableObject {
             GamePlayer.Instance.SelectedObject = null;
 
             AnalyticsEvents.LogChestOpen(false);
+            AudioPlayer.StopSound("props/trap/hold", gameObject);
             return;
         }
 
