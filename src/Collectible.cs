@@ -59,13 +59,13 @@ public abstract class Collectible : MonoBehaviour {
     }
     /// <summary>
     /// t is elapsed time over attractionDuration, clamped to 1; with 1.2 s, t reaches 0.5 after 0.6
-    /// s. The loop ends on the frame after t reaches 1.
+    /// s. The loop ends on the frame t reaches 1.
     /// </summary>
     IEnumerator DoAttractBase(){
         float startTime = Time.time;
         float t = 0f;
 
-        while(t <= 1f){
+        while(t < 1f){
         	yield return null;
         	t = (Time.time - startTime) / attractionDuration;
         	if(t > 1f){
