@@ -54,7 +54,7 @@ public class CreateLevel : EditorState
 
             // Seeding from the play count makes the environment choice repeat for the same count.
             Random.seed = GameController.Instance.PlayerProfile.TotalLevelsPlayed;
-            int environmentIndex = Random.Range(0, EditorStateMachine.Instance.level.LevelStyle.environmentSettings.Count - 1);
+            int environmentIndex = Random.Range(0, EditorStateMachine.Instance.level.LevelStyle.environmentSettings.Count);
 
             EditorStateMachine.Instance.levelVisualizer.BuildLevel(
                 EditorStateMachine.Instance.level,

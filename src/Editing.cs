@@ -358,7 +358,7 @@ public class Editing : EditorState
         NewGamePlayer();
 
         Random.seed = GameController.Instance.PlayerProfile.TotalLevelsPlayed;
-        int environmentIndex = Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count - 1);
+        int environmentIndex = Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count);
         EditorStateMachine.Instance.levelVisualizer.BuildLevel(EditorStateMachine.Instance.level, dropdownStyle.value, environmentIndex, true);
         Debug.Log("Loaded level with " + EditorStateMachine.Instance.level.ChunkDB.Chunks.Count + " chunks");
     }

@@ -397,10 +397,9 @@ public class GameControllerStatePlaying : GameControllerState
         GamePlayer gamePlayer = gamePlayerGO.AddComponent<GamePlayer>();
         gamePlayer.Initialize(GameController.Instance.CurrentLevel);
 
-        // Seeding from levels played gives each play a fixed environment choice; Range with an int
-        // max excludes Count - 1, so the last setting is never picked.
+        // Seeding from levels played gives each play a fixed environment choice.
         UnityEngine.Random.seed = GameController.Instance.PlayerProfile.TotalLevelsPlayed;
-        this.environmentSettingsIndex = UnityEngine.Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count - 1);
+        this.environmentSettingsIndex = UnityEngine.Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count);
         GameController.Instance.LevelVisualizer.BuildLevel(GameController.Instance.CurrentLevel, GameController.Instance.StyleDB.datasets.values[GameController.Instance.StyleIndex], this.environmentSettingsIndex, true);
 
         // reset the level

@@ -102,7 +102,7 @@ public class LevelVisualizer : MonoBehaviour
 				// Seeding with the player's total levels played makes the random environment pick
 				// repeat for the same count, instead of depending on time.
 				Random.seed = GameController.Instance.PlayerProfile.TotalLevelsPlayed;
-				environmentSettingsIndex = Random.Range(0, style.environmentSettings.Count - 1);
+				environmentSettingsIndex = Random.Range(0, style.environmentSettings.Count);
 			}
 			else if (environmentSettingOverwrite > -1)
 			{

@@ -85,9 +85,7 @@ public class PlayingSequence : EditorState {
 		// Seeding with the total levels played makes the environment pick repeat for the same
 		// profile count.
 		UnityEngine.Random.seed = GameController.Instance.PlayerProfile.TotalLevelsPlayed;
-		// Range with int bounds excludes the max, so with Count-1 the last environment is never
-		// chosen; with 3 settings the index is 0 or 1.
-		int editorEnvironmentIndex = UnityEngine.Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count-1);
+		int editorEnvironmentIndex = UnityEngine.Random.Range(0, GameController.Instance.CurrentLevel.LevelStyle.environmentSettings.Count);
 
 		//Build new level
 		EditorStateMachine.Instance.levelVisualizer.BuildLevel(EditorStateMachine.Instance.level, styleIndex, editorEnvironmentIndex, true);
