@@ -112,16 +112,18 @@ public class CruStatsGUI : MonoBehaviour {
 
 	public void RefreshContainers()
 	{
-		// Adds the handler again on every call, so each refresh adds one more subscription per
-		// container.
+		// Removes the handler before adding it, so each container keeps a single subscription
+		// however often this is called.
 		for (int i = 0; i < CruContainers.Length; i++) {
 			CruContainerGUI cc = CruContainers[i].GetComponent<CruContainerGUI>();
+			cc.OnButtonClick -= OnButtonClick;
 			cc.OnButtonClick += OnButtonClick;
 			cc.Refresh();
 		}
 
 		for (int i = 0; i < CruButtonContainers.Length; i++) {
 			CruButtonContainerGUI cbc = CruButtonContainers[i].GetComponent<CruButtonContainerGUI>();
+			cbc.OnButtonClick -= OnButtonClick;
 			cbc.OnButtonClick += OnButtonClick;
 			cbc.Refresh();
 		}
