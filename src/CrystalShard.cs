@@ -73,8 +73,8 @@ public class CrystalShard : InteractableObject
         {
             activeCharacter = character;
             if (character.IsInSpinjitzu()) {
-                // Spinjitzu smashes at strength 10, giving a 100-unit range. hasExploded is not
-                // set on this path.
+                // Spinjitzu smashes at strength 10, giving a 100-unit range.
+                hasExploded = true;
                 StartCoroutine(DoExplode(10));
                 HasTriggered = true;
             } else if(!swingMeter.Visible) {
