@@ -326,31 +326,16 @@ public class Door : InteractableObject
 				var step = doorSpeed * Time.deltaTime;
 				// Snaps to the target when less than one frame's step is left, so the door never
 				// overshoots; State changes only after this break.
-				if (delta.sqrMagnitude < step * step) {
-					transform.localPosition = position;
+				bool arrived = delta.sqrMagnitude < step * step;
+				transform.localPosition = arrived ? position : currentPosition + Vector3.Normalize(delta) * step;
+				
+				// Door part 2 slides the other way by as much as part 1 moved, so both pieces
+				// reach their ends together.
+				if (otherPiece != null)
+					otherPiece.localPosition -= transform.localPosition - currentPosition;
+				
+				if (arrived)
 					break;
-				}
-				
-				transform.localPosition = currentPosition + Vector3.Normalize(delta) * step;
-			}
-			
-			if (otherPiece != null) { // Door part 2
-				// Offsets the second piece by how far the first piece still is from its target, so
-				// both reach their ends together.
-				var otherPosition = otherPiece.position - (transform.position - position);
-				
-				var currentPosition = otherPiece.localPosition;
-				// The distance test uses the first piece's target, but the end snap uses the
-				// offset position, so the two can differ.
-				var delta = position - currentPosition;
-				
-				var step = doorSpeed * Time.deltaTime;
-				if (delta.sqrMagnitude < step * step) {
-					otherPiece.localPosition = otherPosition;
-				}
-				else {
-					otherPiece.localPosition = currentPosition - Vector3.Normalize(delta) * step;
-				}
 			}
 			
 			yield return null;
