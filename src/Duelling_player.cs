@@ -44,8 +44,8 @@ public class Duelling_player : StateMachineBehaviour {
 		hasSeenBriefing = GameController.Instance.PlayerProfile.HasSeenBriefing(PlayerBriefingType.Duelling);
 		// Both times become absolute deadlines: the hand shows 0.2 s after entry and taps count
 		// after 0.8 s.
-		animatedHandShowDelay += Time.time;
-		animatedHandGracePeriod += Time.time;
+		animatedHandShowDelay = Time.time + 0.2f;
+		animatedHandGracePeriod = Time.time + 0.8f;
 		
 	}
 	

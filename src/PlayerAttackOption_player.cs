@@ -52,7 +52,7 @@ public class PlayerAttackOption_player : StateMachineBehaviour {
 		}
 
 		//add delay to the timer that show the "press hand" when the tapping icon is presented
-		animatedHandStartDelay += Time.time;
+		animatedHandStartDelay = Time.time + 0.2f;
 		
 		// Slows time while the icon is up; every way out of the state restores the scale to 1.
 		GamePlayer.Instance.SetTimeScale(0.2f, 1.0f);
