@@ -90,6 +90,7 @@ public class Editing : EditorState
         {
             dropdownThemeIndices.options.Add(new Dropdown.OptionData(key));
         }
+        dropdownThemeIndices.value = 0;
         dropdownThemeIndices.captionText.text = EditorStateMachine.Instance.themeDB.themeCollections.values[dropdownThemeCollection.value].themes.keys[0];
     }
 
