@@ -38,8 +38,9 @@ public class EditorStateMachine : MonoBehaviour
     {
         if (CurrentState != null)
         {
-            CurrentState.End();
-            CurrentState.enabled = false;
+            EditorState top = states.Pop();
+            top.End();
+            top.enabled = false;
         }
         foreach (EditorState state in states)
         {
