@@ -15,7 +15,7 @@ public class EnableCameraDepthInForward : MonoBehaviour
 
     void Set()
     {
-        // Sets the camera's depth texture mode to None at start.
-        GetComponent<Camera>().depthTextureMode = DepthTextureMode.None;
+        // Enables the camera's depth texture at start.
+        GetComponent<Camera>().depthTextureMode |= DepthTextureMode.Depth;
     }
 }

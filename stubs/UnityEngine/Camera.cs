@@ -13,7 +13,8 @@ namespace UnityEngine
 
 	public enum DepthTextureMode
 	{
-		None
+		None,
+		Depth
 	}
 
 	public class Camera : Behaviour
