@@ -168,13 +168,18 @@ public class GameControllerStateAreaMap : GameControllerState
 			// The size is divided by the canvas scale because sizeDelta is in canvas units while
 			// tileWidth is in world units; e.g. 3 columns x 40 px at scale 0.5 gives a width of
 			// 240.
+			Vector3[] addonCorners = new Vector3[4];
+			mapImage.rectTransform.GetWorldCorners (addonCorners);
+			lowerLeftCorner = addonCorners [0];
+			tileHeight = Mathf.RoundToInt ((addonCorners [1].y - addonCorners [0].y) / rows);
+			tileWidth = Mathf.RoundToInt ((addonCorners [3].x - addonCorners [0].x) / cols);
 			float scaleX = addonImage.gameObject.GetComponentInParent<Canvas> ().GetComponent<RectTransform> ().transform.localScale.x;
 			float scaleY = addonImage.gameObject.GetComponentInParent<Canvas>().GetComponent<RectTransform>().transform.localScale.y;
 			addonImage.rectTransform.sizeDelta = new Vector2 (
 				(metaLayer.addonEndCol - metaLayer.addonStartCol + 1) * tileWidth * (1f / scaleX),
 				(metaLayer.addonEndRow - metaLayer.addonStartRow + 1) * tileHeight * (1f / scaleY));
-			// tileWidth, tileHeight and lowerLeftCorner are only computed further down, so on the
-			// first build this uses zero or the values left from the previous visit.
+			// tileWidth, tileHeight and lowerLeftCorner are computed above from the map corners,
+			// the same way as further down.
 			addonImage.rectTransform.position = new Vector3 (lowerLeftCorner.x + tileWidth * metaLayer.addonStartCol,
 			                                                 lowerLeftCorner.y + tileHeight * metaLayer.addonStartRow);
 			
@@ -216,6 +221,9 @@ public class GameControllerStateAreaMap : GameControllerState
 		fowImage.enabled = true;
 		// A previous zoom-out may have left the shared material faded to zero alpha.
 		mapImage.material.color = new Color (1f, 1f, 1f, 1f); // reset fade in, if we spam the button to go back
+		gridImage.material.color = new Color (1f, 1f, 1f, 1f);
+		cloudImage.material.color = new Color (1f, 1f, 1f, 1f);
+		addonImage.material.color = new Color (1f, 1f, 1f, 1f);
 		
 		// Create emitters
 		float emitterCamOffsetX = -880f; // copied value from camera local x
