@@ -60,8 +60,7 @@ public class GameControllerStateLevelCompleted : GameControllerState
             starCount++;
         }
 
-        // Called on every CountStarsToGive call, so each call logs the result again, including the
-        // per-frame check in UpdateState.
+        // Called on every CountStarsToGive call, so each call logs the result again.
         AnalyticsEvents.LogLevelResult(
             GameController.Instance.CurrentLevel.Seed,
             GameController.Instance.MissionStats.NumChestsToCollect,
@@ -195,7 +194,7 @@ public class GameControllerStateLevelCompleted : GameControllerState
         {
             // A click is only required when stars were shown; with zero stars the accomplished
             // screen opens on the next frame.
-            if (Input.GetMouseButtonDown(0) || CountStarsToGive() == 0)
+            if (Input.GetMouseButtonDown(0) || guiRoot == null)
             {
                 GameObject.Destroy(guiRoot);
                 guiRoot = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GUI/MissionAccomplishedGUI"));
