@@ -146,16 +146,16 @@ public abstract class GameplayPattern
 		{
 			if (rect.chokePoint.dir == LevelDirection.North)
 			{
-				// This tests against RectangleRoom, not the chunkType argument.
-				if (level.ChunkDB.GetChunk(level.Nodes[rect.chokePoint.startPoint.row + i, rect.chokePoint.startPoint.col].ChunkId).ChunkType != LevelChunkType.RectangleRoom)
+				// This tests against the chunkType argument.
+				if (level.ChunkDB.GetChunk(level.Nodes[rect.chokePoint.startPoint.row + i, rect.chokePoint.startPoint.col].ChunkId).ChunkType != chunkType)
 				{
 					notCtScore++;
 				}
 			}
 			if (rect.chokePoint.dir == LevelDirection.East)
 			{
-				// The East branch reads column col+1 on every pass rather than col+i.
-				if (level.ChunkDB.GetChunk(level.Nodes[rect.chokePoint.startPoint.row, rect.chokePoint.startPoint.col + 1].ChunkId).ChunkType != LevelChunkType.RectangleRoom)
+				// The East branch reads column col+i on each pass.
+				if (level.ChunkDB.GetChunk(level.Nodes[rect.chokePoint.startPoint.row, rect.chokePoint.startPoint.col + i].ChunkId).ChunkType != chunkType)
 				{
 					notCtScore++;
 				}
@@ -368,12 +368,14 @@ public abstract class GameplayPattern
 
 		public bool DoesCross(AIPathSegment other)
 		{
-			// Two parallel segments count as crossing only when they start on the same column or
-			// row, whatever their spans.
+			// Two parallel segments count as crossing only when they lie on the same row or
+			// column and their spans overlap.
 			if (from.row == to.row                  //next is horizontal
 			    && other.from.row == other.to.row)  //other is horizontal
 			{
-				if (from.col == other.from.col)
+				if (from.row == other.from.row
+				    && Mathf.Max(Mathf.Min(from.col, to.col), Mathf.Min(other.from.col, other.to.col))
+				       <= Mathf.Min(Mathf.Max(from.col, to.col), Mathf.Max(other.from.col, other.to.col)))
 				{
 					return true;
 				}
@@ -385,7 +387,9 @@ public abstract class GameplayPattern
 			if (from.col == to.col                  //next is vertical
 			    && other.from.col == other.to.col)  //other is vertical
 			{
-				if (from.row == other.from.row)
+				if (from.col == other.from.col
+				    && Mathf.Max(Mathf.Min(from.row, to.row), Mathf.Min(other.from.row, other.to.row))
+				       <= Mathf.Min(Mathf.Max(from.row, to.row), Mathf.Max(other.from.row, other.to.row)))
 				{
 					return true;
 				}
@@ -879,8 +883,7 @@ public abstract class GameplayPattern
 			for (int i = 2 ; i <= bestPathLength ; i++)
 			{
 				previousSegment = AIPathSegment.GetNextSegment(previousSegment, level, segments, maxNextSegmentLength);
-				// Rebuilt segments are not added to the list, so later crossing checks here see
-				// only the first segment.
+				segments.Add(previousSegment);
 				waypoints[i] = level.Nodes[previousSegment.to.row, previousSegment.to.col];
 			}
 
