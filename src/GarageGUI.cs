@@ -135,7 +135,10 @@ public class GarageGUI : MonoBehaviour
         
         unlockVehicleButton.onClick.AddListener(() =>
         {
-            StartCoroutine(Unlock());
+            if (!upgradeInProgress)
+            {
+                StartCoroutine(Unlock());
+            }
         });
         upgradeVehicleButton.onClick.AddListener(() =>
         {
