@@ -258,13 +258,29 @@ public class GuardedChokepoint : GameplayPattern
         // east/west choke-point
         else if(rect.chokePoint.dir == LevelDirection.East) 
         {
-            // East choke-points wall the north edge of one row and clear every node's objects with
-            // no exclusion check.
+            // East choke-points wall the north edge of one row and clear each node's objects,
+            // skipping nodes that hold the end flag, a grunt, a key or a door trigger.
             int row = rect.chokePoint.startPoint.row;
             for (int col = rect.chokePoint.startPoint.col; col < rect.chokePoint.startPoint.col + rect.chokePoint.numNodes; col++)
             {
-                level.Nodes[row, col].ClearObjectTypes(level.ChunkDB);
-                level.Nodes[row, col].SetNodeEdgeValue(LevelDirection.North, LevelNodeEdgeValue.AltWall);
+                bool canSetNode = true;
+                foreach (LevelNodeObjectType ot in level.Nodes[row, col].ObjectTypes)
+                {
+                    if (ot == LevelNodeObjectType.EndFlag ||
+                        ot == LevelNodeObjectType.GruntEnemy ||
+                        ot == LevelNodeObjectType.Key ||
+                        ot == LevelNodeObjectType.DoorTrigger)
+                    {
+                        canSetNode = false;
+                        break;
+                    }
+                }
+
+                if (canSetNode)
+                {
+                    level.Nodes[row, col].ClearObjectTypes(level.ChunkDB);
+                    level.Nodes[row, col].SetNodeEdgeValue(LevelDirection.North, LevelNodeEdgeValue.AltWall);
+                }
             }
 
             List<LevelPoint> choicePoints = new List<LevelPoint>();
@@ -310,9 +326,13 @@ public class GuardedChokepoint : GameplayPattern
                 //  make a gap in the wall
                 int col2 = loc.col;
                 level.Nodes[row, col2].SetNodeEdgeValue(LevelDirection.North, LevelNodeEdgeValue.Empty);
-                level.Nodes[row, col2].AddObjectType(LevelNodeObjectType.ScoutEnemy, level.ChunkDB);
-                int aiAgentId = level.ChunkDB.RegisterAIAgent(AIAgentType.ScoutEnemy, level.Nodes[row, col2], level.Nodes, AIPathMode.PingPong);
-                level.ChunkDB.RegisterAIPathWaypoint(aiAgentId, level.Nodes[row, col2], 2, level.Nodes);
+                // A node kept above for its end flag, grunt, key or door trigger gets no scout.
+                if (level.Nodes[row, col2].ObjectTypes.Count == 0)
+                {
+                    level.Nodes[row, col2].AddObjectType(LevelNodeObjectType.ScoutEnemy, level.ChunkDB);
+                    int aiAgentId = level.ChunkDB.RegisterAIAgent(AIAgentType.ScoutEnemy, level.Nodes[row, col2], level.Nodes, AIPathMode.PingPong);
+                    level.ChunkDB.RegisterAIPathWaypoint(aiAgentId, level.Nodes[row, col2], 2, level.Nodes);
+                }
 
                 return rect.chokePoint.numNodes + aiAgentGameplayPointCost;
             }
