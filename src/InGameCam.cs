@@ -197,9 +197,8 @@ public class InGameCam : MonoBehaviour
         startTime = Time.time;
         while ((Time.time - startTime) <= transitionDuration)
         {
-            // This divides by duration instead of transitionDuration, so the fade rate depends on
-            // the hold time.
-            float t = 1 - (Time.time - startTime) / duration;
+            // Fades over transitionDuration; a zero transition ends the zoom at once.
+            float t = transitionDuration > 0.0f ? 1 - (Time.time - startTime) / transitionDuration : 0.0f;
             zoomAmount = Mathf.Lerp(0.0f, amount, t);
             
             yield return 0;
