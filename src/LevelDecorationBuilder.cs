@@ -1744,23 +1744,20 @@ public class LevelDecorationBuilder : MonoBehaviour
 
 				BuildWater(level, style, levelRoot);
 
-				// The starting values are replaced by the smallest and largest first filled rows,
-				// but only when the style has inserts; otherwise they stay at int.MaxValue and 0.
+				// The starting values are replaced by the smallest and largest first filled rows
+				// found across the level columns.
 				int firstfilledrowBegin = int.MaxValue;
 				int firstfilledrowEnd = 0;
 
 				//Looking for the start row
-				if (style.decorationInserts.Count > 0)
+				for (int i = 0; i < level.Nodes.GetLength(1); i++)
 				{
-					for (int i = 0; i < level.Nodes.GetLength(1); i++)
-					{
-						int firstFilledRow = LevelHelper.GetFirstFilledRowAtCol(level.Nodes, i);
-						if (firstFilledRow < firstfilledrowBegin)
-							firstfilledrowBegin = firstFilledRow;
-						if (firstFilledRow > firstfilledrowEnd)
-							firstfilledrowEnd = firstFilledRow;
+					int firstFilledRow = LevelHelper.GetFirstFilledRowAtCol(level.Nodes, i);
+					if (firstFilledRow < firstfilledrowBegin)
+						firstfilledrowBegin = firstFilledRow;
+					if (firstFilledRow > firstfilledrowEnd)
+						firstfilledrowEnd = firstFilledRow;
 
-					}
 				}
 
 				// The shore starts one row before the middle of the front edge; first rows from 2
