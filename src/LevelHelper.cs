@@ -562,7 +562,7 @@ public static class LevelHelper {
             List<LevelNode> newlyVisitedNodes = new List<LevelNode>();
             // A run stops after 8 tiles, or at a change of plateau or elevation, a bounded edge,
             // or a tile already taken by an earlier leg.
-            for (currentNode = GetNeighbourAt(startingNode.Location, directions[i], nodes); 
+            for (currentNode = NodeHasBoundary(startingNode, nodes, directions[i]) ? null : GetNeighbourAt(startingNode.Location, directions[i], nodes); 
                  count < 8 && currentNode != null && 
                  currentNode.levelPlateau == startingNode.levelPlateau && 
                  currentNode.Elevation == startingNode.Elevation && 
