@@ -144,7 +144,8 @@ public class LevelIsland {
                 score += Mathf.Clamp(4-eDif, 0, 3);
             }
         }
-        else if (eastNode != null) {
+        else if (eastNode != null && (eastNode.Elevation < node.Elevation && eastNode.WestEdgeValue == LevelNodeEdgeValue.Empty ||
+                eastNode.Elevation > node.Elevation && node.EastEdgeValue == LevelNodeEdgeValue.Empty)) {
             if (eastNode.Elevation < node.Elevation && eastNode.WestEdgeValue == LevelNodeEdgeValue.Empty ||
                 eastNode.Elevation > node.Elevation && node.EastEdgeValue == LevelNodeEdgeValue.Empty) {
                 if (!IsNodeInIsland (eastNode)) {
