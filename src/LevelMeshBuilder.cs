@@ -307,7 +307,7 @@ public class LevelMeshBuilder
                     {
                         CollectTriangles(houseFloorVertices, currentIndex);
                     }
-                    else
+                    else if ((int)elevation > 0)
                     {
                         // The elevation list index is the integer elevation minus one. Example:
                         // elevation 2 goes into floorVertices[1] and later gets floor colour 2.
