@@ -247,14 +247,22 @@ public class LockAndKey : GameplayPattern
             }
             else
             {
+                level.Nodes[row2, col].SetNodeEdgeValue(LevelDirection.East, LevelNodeEdgeValue.Empty);
                 return rect.chokePoint.numNodes;
             }
         }
         else
         {
-            // The walls stay in place here even though no door was set.
+            // No door location, so the walls set above are removed again and no points are spent.
             Debug.LogWarning("Could not find door/key location. Not the best rect! Should fix in CalcRectScore (and delete wall before bailing out if it ever occur again)");
-            return rect.chokePoint.numNodes;
+            for (int row = rect.chokePoint.startPoint.row; row < rect.chokePoint.startPoint.row + rect.chokePoint.numNodes; row++)
+            {
+                if (level.Nodes[row, col].EastEdgeValue == LevelNodeEdgeValue.AltWall)
+                {
+                    level.Nodes[row, col].EastEdgeValue = LevelNodeEdgeValue.Empty;
+                }
+            }
+            return 0;
         }
     }
 
