@@ -22,9 +22,8 @@ namespace Melbevia.LegoSdk.Core.View
 	    
         public void Show(Func<Locale, LegalPolicies> getPolicies, Locale currentLocale, IEnumerable<Locale> supportedLocales, PolicyType? policyType, Action completionHandler)
         {
-            // The caller's completion handler is not passed on; a logging callback is used
-            // instead.
-            Implementation.Show(getPolicies, currentLocale, supportedLocales, policyType, () => Debug.Log("All policies popup closed") );
+            // A logging callback is used that also invokes the caller's completion handler.
+            Implementation.Show(getPolicies, currentLocale, supportedLocales, policyType, () => { Debug.Log("All policies popup closed"); completionHandler?.Invoke(); } );
         }
 
         public void Close ()
