@@ -75,7 +75,8 @@ namespace Melbevia.LegoSdk.Id {
 			SanityCheckIdConfig(Config);
 
 			// Setting the language sends the setup request. Its reply arrives in
-			// DispatchSetupEvent, which is what ends Initializing.
+			// DispatchSetupEvent, which is what ends Initializing. If the facade is not set up
+			// yet, no request is sent and Initializing ends at once so a later access retries.
 			CurrentLanguage = "en-us";
 		}
 
@@ -504,6 +505,7 @@ namespace Melbevia.LegoSdk.Id {
 
 				if (!LEGOSDKFacade.Instance.IsSetUp) {
 					Debug.LogError ("Lego ID SDK callbacks have not been set up. Are you missing the LEGOIDCallbackHandler component?");
+					Initializing = false;
 					return;
 				}
 
