@@ -78,8 +78,9 @@ namespace Melbevia.Localization
         {
             get
             {
-                // The test language has no font row, so it borrows the default language's font.
-                if (CurrentLanguage == TestLanguage) return _fontResources[_fontMappings[DefaultLanguage]];
+                // The test language has no font row, and after an unknown language none is
+                // selected, so both borrow the default language's font.
+                if (_currentLanguageIndex == -1 || CurrentLanguage == TestLanguage) return _fontResources[_fontMappings[DefaultLanguage]];
                 return _fontResources[_fontMappings[CurrentLanguage]];
             }
         }
@@ -87,7 +88,7 @@ namespace Melbevia.Localization
         public Directionality Direction
         {
             // Only "ar-AE" is treated as right-to-left.
-            get { return CurrentLanguage == "ar-AE" ? Directionality.RightToLeft : Directionality.LeftToRight; }
+            get { return _currentLanguageIndex != -1 && CurrentLanguage == "ar-AE" ? Directionality.RightToLeft : Directionality.LeftToRight; }
         }
 
         #endregion
@@ -377,7 +378,7 @@ namespace Melbevia.Localization
         /// <returns>Localized text or key, past into function</returns>
         public string Get(string key)
         {
-            if (CurrentLanguage == TestLanguage)
+            if (_currentLanguageIndex != -1 && CurrentLanguage == TestLanguage)
             {
                 // Every key yields the same placeholder text, uppercased like real entries.
                 return _testLanguageString.ToUpper();
@@ -397,9 +398,9 @@ namespace Melbevia.Localization
             }
 
             // Key-language pair not found, try and grab the string with our fallback language
-            if (csvStrings != null && csvStrings.Length > 0 && (DefaultLanguageIndex < csvStrings.Length) && !string.IsNullOrEmpty(csvStrings[DefaultLanguageIndex]))
+            if (csvStrings != null && csvStrings.Length > 0 && DefaultLanguageIndex >= 0 && (DefaultLanguageIndex < csvStrings.Length) && !string.IsNullOrEmpty(csvStrings[DefaultLanguageIndex]))
             {
-                Debug.LogWarning("Using default language fallback for key-language pair (" + key + ", " + CurrentLanguage + ")");
+                Debug.LogWarning("Using default language fallback for key-language pair (" + key + ", " + (_currentLanguageIndex != -1 ? CurrentLanguage : "-") + ")");
                 return csvStrings[DefaultLanguageIndex].ToUpper();
             }
 
