@@ -95,6 +95,7 @@ namespace Melbevia.Localization
                 if (isMultiline)
                 {
                     // Inside a quoted field blank lines are kept, since they belong to the text.
+                    if (mOffset > 0 && mOffset < mBuffer.Length && mBuffer[mOffset] == '\n' && mBuffer[mOffset - 1] == '\r') ++mOffset;
                     string next = ReadLine(false);
                     if (next == null) return null;
                     next = next.Replace("\\n", "\n");
