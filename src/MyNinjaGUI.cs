@@ -82,15 +82,13 @@ public class MyNinjaGUI : MonoBehaviour
             }
         	
             DecalDefinition other = (DecalDefinition) obj;
-            // RequiredLevel is part of equality, so the profile lookup, which leaves it at 0, only
-            // matches decals whose required level is 0.
+            // RequiredLevel is part of equality.
             return RequiredLevel == other.RequiredLevel && Torso == other.Torso && Pelvis == other.Pelvis && Legs == other.Legs;
         }
 
         public override int GetHashCode() 
 		{
-            // Throws if any texture name is null; the profile lookup below builds instances whose
-            // names come from the saved profile.
+            // Throws if any texture name is null.
             return RequiredLevel.GetHashCode() ^ Torso.GetHashCode() ^ Pelvis.GetHashCode() ^ Legs.GetHashCode();
         }
 	}
@@ -272,9 +270,8 @@ public class MyNinjaGUI : MonoBehaviour
 		if(firstNinja){
 			this.hairIndex = UnityEngine.Random.Range(0, hair.Count);
 			this.faceIndex = UnityEngine.Random.Range(0, faces.Count);
-			// Unlike the spinners, this picks from every decal, including suits above the player's
-			// level.
-			this.suitIndex = UnityEngine.Random.Range(0, decals.Count);
+			// Like the spinners, this picks only from the suits the player's level allows.
+			this.suitIndex = UnityEngine.Random.Range(0, maxSuitCount);
 			this.helmetIndex = UnityEngine.Random.Range(0, helmets.Count);
 			this.powerIndex = UnityEngine.Random.Range(0, powers.Length);
             this.weaponIndex = UnityEngine.Random.Range(0, weapons.Length - nonPlayerWeaponCount);
@@ -293,7 +290,7 @@ public class MyNinjaGUI : MonoBehaviour
 			if (this.helmetIndex == -1) { // Ignore the texture from old color scheme and set a valid texture
 				this.helmetIndex = 0;
 			}
-			this.suitIndex = this.decals.IndexOf(new DecalDefinition { Torso = profile.TorsoTexture, Pelvis = profile.PelvisTexture, Legs = profile.LegsTexture });
+			this.suitIndex = this.decals.FindIndex(d => d.Torso == profile.TorsoTexture && d.Pelvis == profile.PelvisTexture && d.Legs == profile.LegsTexture);
 	        if (this.suitIndex == -1) { // Ignore the texture from old color scheme and set a valid texture
 	            this.suitIndex = 0;
 	        }
