@@ -45,9 +45,9 @@ public class NinjaStatsGUI : MonoBehaviour {
 		
 		ninjaScreenController = FindObjectOfType<NinjaScreenController>();
 		// The level-up sequence only runs when the screen opens on the Overview page. Its
-		// coroutine is tracked so a later progress-bar refill can stop it.
+		// coroutine is not tracked, so progress-bar refills leave it running.
 		if(NinjaScreenController.OpeningPagePreReset == NinjaScreenController.Page.Overview){
-			activeCoroutines.Add(StartCoroutine(LevelUp()));
+			StartCoroutine(LevelUp());
 		}
 
 		// Each unlocked level adds up to three stars, one per flag. For example, completion plus
