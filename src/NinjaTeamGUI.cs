@@ -102,10 +102,10 @@ public class NinjaTeamGUI : MonoBehaviour {
 
 		// If less desired characters exist than allocated slots in team
 		// show not existing characters with the hidden material
+		int buttonNo = 0;
 		foreach (int ninjaID in GameController.Instance.PlayerProfile.NinjaTeam) {
-			int buttonNo = 0;
-			if (ninjaID == -1) {
-				buttons[buttonNo].GetComponentInChildren<RawImage>().material = hiddenMaterial;
+			if (ninjaID == -1 && buttonNo < portraits.Length - 1) {
+				portraits[buttonNo + 1].button.GetComponentInChildren<RawImage>().material = hiddenMaterial;
 			}
 			buttonNo++;
 		}
