@@ -290,8 +290,8 @@ public class ObjectiveController : MonoBehaviour {
 			string line = reader.ReadLine();
 			while (line!=null) {
 				string[] temp = line.Split('\t');
-				// A row with no tab throws here when temp[1] is read.
-				if (temp[0] == season.ToString() && temp[1] == chapter.ToString()) {
+				// A row with no tab is skipped.
+				if (temp.Length > 1 && temp[0] == season.ToString() && temp[1] == chapter.ToString()) {
 					lines.Add (line);
 				}
 				line = reader.ReadLine();
