@@ -123,7 +123,7 @@ public class ObjectiveData {
 				objective.objectSpawnType = (ObjectiveObjectSpawnType)System.Enum.Parse(typeof(ObjectiveObjectSpawnType), split[6]);
 			
 			if(split[7].Length > 0)
-				objective.spawnChance = Convert.ToSingle(split[7]);
+				objective.spawnChance = Convert.ToSingle(split[7], System.Globalization.CultureInfo.InvariantCulture);
 			
 			if(split[8].Length > 0)
 				objective.seed = Convert.ToInt32(split[8]);
