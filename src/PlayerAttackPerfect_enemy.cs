@@ -17,9 +17,9 @@ public class PlayerAttackPerfect_enemy : StateMachineBehaviour {
 	// Depending on when the move is through (as defined by the animation clip), apply damage to the Enemy
 	
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-		// normalizedTime is in loops while length is in seconds; the check holds once the loop
-		// count passes half the clip length.
-		if(stateInfo.normalizedTime > stateInfo.length / 2.0f && !transition) {
+		// normalizedTime is in loops; the check holds once the loop
+		// count passes half of one loop.
+		if(stateInfo.normalizedTime > 0.5f && !transition) {
 			// we hit the half-way mark, inform enemy of hit
 
 			var attacker = GamePlayer.Instance.CombatManager.CurrentAttacker;
