@@ -33,7 +33,7 @@ public class PlayerAttackSuccess_enemy : StateMachineBehaviour {
 	
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		// The transition flag keeps the damage to one hit even though this runs every frame.
-		if(stateInfo.normalizedTime > stateInfo.length / 2.0f && !transition) {
+		if(stateInfo.normalizedTime > 0.5f && !transition) {
 			// we hit the half-way mark, inform enemy of hit
 			
 			var attacker = GamePlayer.Instance.CombatManager.CurrentAttacker;
