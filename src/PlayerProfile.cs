@@ -303,9 +303,9 @@ public class PlayerProfile
             return false;
         }
 
-        // The check above already rejects slots at or beyond NinjaTeamSlotCount, which can be 5,
-        // yet the clamp caps the slot at 3. A negative slot becomes 0 here.
-        slotPosition = Mathf.Clamp(slotPosition, 0, 3);
+        // The check above already rejects slots at or beyond NinjaTeamSlotCount, and the clamp
+        // keeps the slot below that count. A negative slot becomes 0 here.
+        slotPosition = Mathf.Clamp(slotPosition, 0, NinjaTeamSlotCount - 1);
         // A slot past the end of the list appends, so the ninja lands at the next free index and
         // not at the slot asked for, and the list never has gaps.
         if (slotPosition >= ninjaTeam.Count)
@@ -483,9 +483,8 @@ public class PlayerProfile
         if (!UnlockedVehicles.Contains(id)) 
         { 
             UnlockedVehicles.Add(id);
-            // Add on a key that is already present may throw in a Dictionary-based type, for
-            // example when tokens were granted before the unlock.
-            VehicleTokens.Add(id, 0);
+            // Tokens may have been granted before the unlock, so an existing token entry is kept.
+            if (!VehicleTokens.ContainsKey(id)) VehicleTokens.Add(id, 0);
             VehicleLevels.Add(id, 0);
             newlyUnlockedVehicles.Add(id);
         }
