@@ -18,11 +18,11 @@ public class Running : StateMachineBehaviour {
 	
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		// This and the next lines use character before the null check below, so a null character
-		// throws first.
-		animator.SetFloat(VarHash.movementSpeed, character.Speed);
+		// This and the next lines skip a null character, which the check below handles.
+		if(character != null)
+			animator.SetFloat(VarHash.movementSpeed, character.Speed);
 
-		if(character.isPlayer && character.IsRunning())
+		if(character != null && character.isPlayer && character.IsRunning())
 		{
 			(character.Controller as PlayerController).HandlePicking();
 		}
