@@ -30,9 +30,9 @@ public class SecondaryAttackHit_enemy : StateMachineBehaviour {
 		
 	// OnStateUpdate is called on each Update frame between OnStateEnter and OnStateExit callbacks
 	override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-		// normalizedTime counts loops, so it is compared with half the clip length; for a 1.2 s
-		// clip damage lands once normalizedTime passes 0.6.
-		if (stateInfo.normalizedTime > (stateInfo.length / 2) && !hasDealtDamage) {
+		// normalizedTime runs from 0 to 1 over one pass of the clip, so the middle is at 0.5
+		// whatever the clip length.
+		if (stateInfo.normalizedTime > 0.5f && !hasDealtDamage) {
 
 			hasDealtDamage = true;
 			
