@@ -46,6 +46,7 @@ public class SneakAttack : StateMachineBehaviour
 			if (character.Controller.CurrentEnemy.CurrentPositionNode.Elevation != character.CurrentPositionNode.Elevation) {
 				animator.SetTrigger(TriggerHash.reset);
 				hasReachedDestination = true;
+				hasFired = true;
 				return;
 			}
 			
