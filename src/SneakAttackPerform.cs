@@ -66,10 +66,11 @@ public class SneakAttackPerform : StateMachineBehaviour {
 
 			if ( GameController.Instance.PlayerProfile.WeaponLevel >= 3 ) {
 				// Area damage hits every agent on the player's elevation within 2.5 units; the
-				// main target is likely in that list too, so it can be damaged twice.
+				// main target is skipped, as it was already damaged above.
 				foreach (AIAgent a in GameController.Instance.CurrentLevel.Agents)
 				{
-					if (a.Character.CurrentPositionNode.Elevation == character.CurrentPositionNode.Elevation
+					if (a.Character != enemy
+						&& a.Character.CurrentPositionNode.Elevation == character.CurrentPositionNode.Elevation
 						&& Vector3.Distance(a.Character.transform.position, character.transform.position) <= areaDamageRadius)
 						a.Character.TakeDamage(GamePlayer.Instance.CombatManager.GetPlayerDamageAmount(DamageType.SneakAttack), character.transform.position, DamageType.SneakAttack);
 				}
