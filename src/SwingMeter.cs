@@ -59,6 +59,7 @@ public class SwingMeter : MonoBehaviour {
 		if (GamePlayer.Instance.State != GamePlayerState.Exploring)
 		{
             canvas.gameObject.SetActive(false);
+			AudioPlayer.StopSound("ui/swingmeter");
 
 			if (OnClick != null)
 			{
@@ -98,11 +99,8 @@ public class SwingMeter : MonoBehaviour {
 			if (GamePlayer.Instance.State == GamePlayerState.Combat)
 			{
 				Debug.Log("Hide, due to combat");
+				// Show reports the failed click outside Exploring.
 				Show(false);
-				if (OnClick != null)
-				{
-					OnClick(false, 0);
-				}
 				return;
 			}
 			
