@@ -171,7 +171,9 @@ public class TimedGate : GameplayPattern
         for (int i = rect.chokePoint.startPoint.row; i < rect.chokePoint.startPoint.row + rect.chokePoint.numNodes; i++)
         {
             bool valid = true;
-            // The end flag tile is never walled, so the level end stays open.
+            bool canClear = true;
+            // The end flag tile is never walled, so the level end stays open; a key or door
+            // trigger keeps its objects but still gets the wall.
             if (level.Nodes[i,col].ObjectTypes.Count > 0)
             {
                 foreach(LevelNodeObjectType type in level.Nodes[i,col].ObjectTypes)
@@ -181,11 +183,16 @@ public class TimedGate : GameplayPattern
                         valid = false;
                         break;
                     }
+                    if (type == LevelNodeObjectType.Key || type == LevelNodeObjectType.DoorTrigger)
+                    {
+                        canClear = false;
+                    }
                 }
             }
             if (valid)
             {
-                level.Nodes[i,col].ClearObjectTypes(level.ChunkDB);
+                if (canClear)
+                    level.Nodes[i,col].ClearObjectTypes(level.ChunkDB);
                 level.Nodes[i, col].SetNodeEdgeValue(LevelDirection.East, LevelNodeEdgeValue.AltWall);
             }
         }
@@ -247,6 +254,7 @@ public class TimedGate : GameplayPattern
             {
                 Debug.LogWarning("Could not place trigger, removing door");
                 level.Nodes[doorPoint.row, doorPoint.col].ClearObjectTypes(level.ChunkDB);
+                level.Nodes[doorPoint.row, doorPoint.col].SetNodeEdgeValue(LevelDirection.East, LevelNodeEdgeValue.Empty);
                 // Trigger failed: returns a reduced cost, one less than the choke width.
                 return rect.chokePoint.numNodes - 1;
             } 
@@ -254,6 +262,14 @@ public class TimedGate : GameplayPattern
         else
         {
             Debug.LogWarning("No potential locations for Door!");
+            for (int i = rect.chokePoint.startPoint.row; i < rect.chokePoint.startPoint.row + rect.chokePoint.numNodes; i++)
+            {
+                if (level.Nodes[i, col].EastEdgeValue == LevelNodeEdgeValue.AltWall)
+                {
+                    level.Nodes[i, col].EastEdgeValue = LevelNodeEdgeValue.Empty;
+                }
+            }
+            return 0;
         }
         return rect.chokePoint.numNodes + this.triggerGameplayPointCost;
     }
