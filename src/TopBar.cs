@@ -69,12 +69,19 @@ public class TopBar : MonoBehaviour
 	}
 
     /// <summary>
-    /// Public so the home screen can call it again once the briefing is seen. Each call adds
-    /// listeners again without removing old ones in that branch.
+    /// Public so the home screen can call it again once the briefing is seen. Each call clears
+    /// earlier listeners before adding new ones.
     /// </summary>
     public void EnableTopbarButtons()
     {
         ShowAlertIcons();
+
+        this.buttonWorldMap.onClick.RemoveAllListeners();
+        this.buttonHomeBase.onClick.RemoveAllListeners();
+        this.buttonNinja.onClick.RemoveAllListeners();
+        this.buttonGarage.onClick.RemoveAllListeners();
+        this.buttonBack.onClick.RemoveAllListeners();
+        this.buttonQuit.onClick.RemoveAllListeners();
 
         // New player with no levels and no briefing: navigation handlers are cleared and those
         // buttons dimmed to half alpha.
