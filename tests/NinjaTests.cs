@@ -92,6 +92,14 @@ public class NinjaTests
 		Assert.Equal(2, profile.KaiLevel);
 		Assert.Contains(Team.GetID(MinifigType.Kai, 2), profile.UnlockedNinjaSKUs);
 		Assert.Equal(new[] { 1, 2, 3, 3, 4, 5 }, new[] { 0, 1, 2, 7, 8, 15 }.Select(l => { profile.Level = l; return profile.NinjaTeamSlotCount; }));
+		// At level 15 the fifth slot takes its own ninja.
+		int[] ids = new[] { MinifigType.Jay, MinifigType.Cole, MinifigType.Zane, MinifigType.Nya }.Select(type => Team.GetID(type, 0)).ToArray();
+		for (int slot = 1; slot <= 4; slot++)
+		{
+			profile.UnlockNinja(ids[slot - 1]);
+			Assert.True(profile.SetNinjaInTeam(ids[slot - 1], slot));
+		}
+		Assert.Equal(new[] { 0 }.Concat(ids), profile.NinjaTeam);
 	}
 
 	[Fact]
@@ -114,7 +122,10 @@ public class NinjaTests
 		Assert.Equal(WeaponType.Katana, screen.teamCharacters[0].GetWeapon()?.type);
 		Assert.Equal(NinjaScreenOpeningPage.Default, NinjaScreenController.OpeningPage);
 
+		Debug.ClearLog();
 		Click("CruKai");
+		// One click rebuilds the team's figures once.
+		Assert.Single(Debug.Logged, line => line.Contains("Build character 0:"));
 		Assert.Equal(new[] { 0, Team.GetID(MinifigType.Kai, 0) }, profile.NinjaTeam);
 		Assert.True(screen.teamCharacters[1].gameObject.activeSelf);
 		Assert.Contains("\"ninjaTeam\":[0,101]", Saved());
@@ -157,9 +168,12 @@ public class NinjaTests
 	[Fact]
 	public void GarageUnlocksWithBlueprintsUpgradesWithTokensSelectsAndDrivesToTheTraversalGame()
 	{
-		PlayerProfile profile = Load(Scenes.Garage, p => { p.UnlockVehicle(0); p.BlueprintCount = 4; });
+		// A token won for the next vehicle before it is unlocked.
+		PlayerProfile profile = Load(Scenes.Garage, p => { p.UnlockVehicle(0); p.BlueprintCount = 4; p.AddVehicleTokenForID(1); });
 		Click("nextVehicleButton");
 		Assert.True(Find("unlockVehicleButton").gameObject.activeSelf);
+		// A second tap while the blueprints fly unlocks nothing more.
+		Click("unlockVehicleButton");
 		Click("unlockVehicleButton");
 		Harness.Frames(60);
 		Assert.Contains(1, profile.UnlockedVehicles);

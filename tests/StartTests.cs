@@ -85,6 +85,22 @@ public class StartTests
 		Assert.Equal(Localization.Instance.Get("OBJECTIVE_S1_C3") + " (0/3)", reminder.text.text);
 	}
 
+	// A language that the text table lacks: the tea farm's texts fall back to the default language.
+	[Fact]
+	public void ALanguageTheTextTableLacksShowsTheDefaultLanguagesText()
+	{
+		try
+		{
+			Harness.Load(Scenes.TeaFarm, () => { AtChapter(3); Localization.Instance.SelectLanguage("pt-BR"); });
+			string english = Localization.Instance.GetAll("OBJECTIVE_S1_C3")[Localization.Instance.DefaultLanguageIndex].ToUpper();
+			Assert.Equal(english + " (0/3)", Object.FindObjectOfType<MasterWuReminderGUI>().text.text);
+		}
+		finally
+		{
+			Localization.Instance.SelectLanguage("en-US");
+		}
+	}
+
 	// The top bar's home button of the area map (chapters up to 6) and of the world map (from chapter 7).
 	[Fact]
 	public void TheMapsTopBarHomeButtonLeadsBackToTheTeaFarm()
@@ -92,9 +108,11 @@ public class StartTests
 		foreach (var (chapter, map) in new[] { (3, Scenes.AreaMap), (7, Scenes.WorldMap) })
 		{
 			StartTeaFarmAtChapter(chapter);
+			Debug.ClearLog();
 			Program.Click("buttonWorldMap");
 			Harness.Frames(1);
 			Assert.Equal(map, Harness.ActiveScene);
+			Assert.Single(Debug.Logged, line => line.Contains("Loading WorldMap") || line.Contains("Loading AreadMap"));
 			Program.Click("buttonHomeBase");
 			Harness.Frames(1);
 			Assert.Equal(Scenes.TeaFarm, Harness.ActiveScene);

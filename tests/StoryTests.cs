@@ -187,6 +187,7 @@ public class StoryTests
 		Assert.Equal(stats.NumStudsCollected + (objects ? 150 : 100), studs);
 
 		TapUntil(() => Harness.ActiveScene == Scenes.AreaMap);
+		Assert.Single(Debug.Logged, line => line.Contains("Analytics: LevelResult"));
 		PlayerProfile profile = GameController.Instance.PlayerProfile;
 		Assert.Equal((studs, PlayerProfile.LevelForXP(studs), 1), (profile.Studs, profile.Level, profile.TotalLevelsPlayed));
 		Assert.True(profile.LevelUnlocked[1004].starCompletion && profile.LevelUnlocked[1004].starNinjas);
