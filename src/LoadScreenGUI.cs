@@ -14,9 +14,9 @@ public class LoadScreenGUI : MonoBehaviour
 	{
 		// Shows the full-body ninja image only when the profile's chapter cursor returns a value
 		// other than -1.
-		int ninjaID = GameController.Instance.PlayerProfile.GetChapterCursor(1);
+		int chapterCursor = GameController.Instance.PlayerProfile.GetChapterCursor(1);
 		
-		if (ninjaID != -1)
+		if (chapterCursor != -1)
 		{
 			ninjaImage.enabled = true;
 			
