@@ -224,7 +224,7 @@ public class AIPerception : MonoBehaviour
 		}
 		
 
-		// On the same or next node, a player behind the guard (dot not above 0) counts as visible.
+		// On the same or next node, a player in front of or beside the guard (dot not above 0) counts as visible.
 		if (agent.PlayerCharacter.CurrentPositionNode == agent.Character.CurrentPositionNode ||
 		    agent.PlayerCharacter.CurrentPositionNode == agent.Character.CurrentPathNode)
 		{
