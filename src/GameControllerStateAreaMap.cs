@@ -168,11 +168,11 @@ public class GameControllerStateAreaMap : GameControllerState
 			// The size is divided by the canvas scale because sizeDelta is in canvas units while
 			// tileWidth is in world units; e.g. 3 columns x 40 px at scale 0.5 gives a width of
 			// 240.
-			Vector3[] addonCorners = new Vector3[4];
-			mapImage.rectTransform.GetWorldCorners (addonCorners);
-			lowerLeftCorner = addonCorners [0];
-			tileHeight = Mathf.RoundToInt ((addonCorners [1].y - addonCorners [0].y) / rows);
-			tileWidth = Mathf.RoundToInt ((addonCorners [3].x - addonCorners [0].x) / cols);
+			Vector3[] mapCorners = new Vector3[4];
+			mapImage.rectTransform.GetWorldCorners (mapCorners);
+			lowerLeftCorner = mapCorners [0];
+			tileHeight = Mathf.RoundToInt ((mapCorners [1].y - mapCorners [0].y) / rows);
+			tileWidth = Mathf.RoundToInt ((mapCorners [3].x - mapCorners [0].x) / cols);
 			float scaleX = addonImage.gameObject.GetComponentInParent<Canvas> ().GetComponent<RectTransform> ().transform.localScale.x;
 			float scaleY = addonImage.gameObject.GetComponentInParent<Canvas>().GetComponent<RectTransform>().transform.localScale.y;
 			addonImage.rectTransform.sizeDelta = new Vector2 (
@@ -676,15 +676,13 @@ public class GameControllerStateAreaMap : GameControllerState
 	private Texture2D GenerateFogOfWarTexture ()
 	{
 		float buildStart = Time.time;
-		int tcols = cols;
-		int trows = rows;
-		Texture2D tex = new Texture2D (tcols, trows, TextureFormat.ARGB32, false);
-		for (int t1 = 0; t1 < tcols; ++t1) {
-			for (int t2 = 0; t2 < trows; ++t2) {
+		Texture2D tex = new Texture2D (cols, rows, TextureFormat.ARGB32, false);
+		for (int t1 = 0; t1 < cols; ++t1) {
+			for (int t2 = 0; t2 < rows; ++t2) {
 				
 				int safeRow = t2;
 				int safeCol = t1;
-				// tcols and trows equal cols and rows, so these clamps never change the index.
+				// The loops stay inside cols and rows, so these clamps never change the index.
 				if (safeRow >= rows)
 					safeRow = rows - 1;
 				if (safeCol >= cols)
@@ -731,13 +729,13 @@ public class GameControllerStateAreaMap : GameControllerState
 	{
 		// projecting mouse screen position to x/y coordinates.
 		// we know the height of one tile in screen space
-		int row = Mathf.FloorToInt ((Input.mousePosition.x - lowerLeftCorner.x) / tileWidth);
-		int col = Mathf.FloorToInt ((Input.mousePosition.y - lowerLeftCorner.y) / tileHeight);
+		int col = Mathf.FloorToInt ((Input.mousePosition.x - lowerLeftCorner.x) / tileWidth);
+		int row = Mathf.FloorToInt ((Input.mousePosition.y - lowerLeftCorner.y) / tileHeight);
 		
 		// Checked against the grid size so off-map taps return null instead of indexing out of
 		// range.
-		if (row >= 0 && row < cols && col >= 0 && col < rows) {
-			return GameController.Instance.areaMapMetaLayer.GetNodeAt (col, row);
+		if (col >= 0 && col < cols && row >= 0 && row < rows) {
+			return GameController.Instance.areaMapMetaLayer.GetNodeAt (row, col);
 		}
 		return null;
 	}
@@ -748,13 +746,13 @@ public class GameControllerStateAreaMap : GameControllerState
 	}
 	
 	/// <summary>
-	/// Same swapped naming as GetPickingNode; no bounds check is done.
+	/// Same grid maths as GetPickingNode; no bounds check is done.
 	/// </summary>
 	private int GetSeedFromPosition (Vector3 position)
 	{
-		int row = Mathf.FloorToInt ((position.x - lowerLeftCorner.x) / tileWidth);
-		int col = Mathf.FloorToInt ((position.y - lowerLeftCorner.y) / tileHeight);
+		int col = Mathf.FloorToInt ((position.x - lowerLeftCorner.x) / tileWidth);
+		int row = Mathf.FloorToInt ((position.y - lowerLeftCorner.y) / tileHeight);
 		
-		return GameController.Instance.areaMapMetaLayer.GetSeedFromPosition (col, row);
+		return GameController.Instance.areaMapMetaLayer.GetSeedFromPosition (row, col);
 	}
 }
