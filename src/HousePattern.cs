@@ -197,7 +197,7 @@ public class HousePattern : GameplayPattern
 				int yOffset = Random.Range(-1, 2);
 				
 				//make wall to jump on internally
-				int middleCol = center.row + xDir;
+				int middleRow = center.row + xDir;
 				LevelDirection dir;
 				if (xDir > 0)
 					dir = LevelDirection.South;
@@ -206,12 +206,12 @@ public class HousePattern : GameplayPattern
 				
 				for (int i = center.col - (cols / 2); i <= center.col + (cols / 2); i++)
 				{
-					level.Nodes[middleCol, i].SetNodeEdgeValue(dir, LevelNodeEdgeValue.Wall);
+					level.Nodes[middleRow, i].SetNodeEdgeValue(dir, LevelNodeEdgeValue.Wall);
 				}
 				
 				// One gap is left in the inner wall so the enemy can pass through at the offset
 				// column.
-				level.Nodes[middleCol, center.col + yOffset].SetNodeEdgeValue(dir, LevelNodeEdgeValue.Empty);
+				level.Nodes[middleRow, center.col + yOffset].SetNodeEdgeValue(dir, LevelNodeEdgeValue.Empty);
 				
 				//top left corner
 				LevelNode waypoint1 = level.Nodes[center.row - (rows / 2), center.col - (cols / 2)];
@@ -303,12 +303,12 @@ public class HousePattern : GameplayPattern
 				
 				// A second, horizontal inner wall is added, crossing the vertical one at a random
 				// row next to the center.
-				int olderxOffset = Random.Range(-1, 2);
+				int rowOffset = Random.Range(-1, 2);
 				int middleMinus1Col = middleCol - 1;
 				int middlePlus1Col = middleCol + 1;
-				int newMiddleRow = center.row + olderxOffset;
+				int newMiddleRow = center.row + rowOffset;
 				LevelDirection miniDir;
-				if (olderxOffset > 0)
+				if (rowOffset > 0)
 					miniDir = LevelDirection.South;
 				else
 					miniDir = LevelDirection.North;
@@ -459,9 +459,8 @@ public class HousePattern : GameplayPattern
 		//score is percentage of outside nodes that share the center's elevation
 		int topScore = WallOpeningScore(level, center, houseRows, houseCols, LevelDirection.North);
 		int bottomScore = WallOpeningScore(level, center, houseRows, houseCols, LevelDirection.South);
-		// The names are swapped here. leftScore measures East and rightScore measures West.
-		int leftScore = WallOpeningScore(level, center, houseRows, houseCols, LevelDirection.East);
-		int rightScore = WallOpeningScore(level, center, houseRows, houseCols, LevelDirection.West);
+		int eastScore = WallOpeningScore(level, center, houseRows, houseCols, LevelDirection.East);
+		int westScore = WallOpeningScore(level, center, houseRows, houseCols, LevelDirection.West);
 		
 		//do a vertical side first
 		if (topScore > bottomScore)
@@ -486,11 +485,11 @@ public class HousePattern : GameplayPattern
 		}
 		
 		//do the horizontal side next
-		if (leftScore > rightScore)
+		if (eastScore > westScore)
 		{
 			MakeWallOpening(level, center, houseRows, houseCols, LevelDirection.East);
 		}
-		else if (rightScore > leftScore)
+		else if (westScore > eastScore)
 		{
 			MakeWallOpening(level, center, houseRows, houseCols, LevelDirection.West);
 		}
