@@ -289,7 +289,7 @@ public class IngamePauseGUI : MonoBehaviour
 		
 		// Previews are rendered at twice the portrait size. The array is indexed by team slot,
 		// matching the loop below.
-		RenderTexture[] chapterPreviews = CharacterPreviewRenderer.Generate(
+		RenderTexture[] teamPreviews = CharacterPreviewRenderer.Generate(
 			GameController.Instance.PlayerProfile.NinjaTeam,
 			(int)portraits[0].portrait.rectTransform.sizeDelta.x * 2,
 			(int)portraits[0].portrait.rectTransform.sizeDelta.y * 2,
@@ -312,7 +312,7 @@ public class IngamePauseGUI : MonoBehaviour
 				
 				portraits[i].Configure(
 					ninjaID, 
-					chapterPreviews[i],
+					teamPreviews[i],
 					state);
 				
 				portraits[i].gameObject.SetActive(true);

@@ -20,9 +20,8 @@ public class MiniStronghold : GameplayPattern {
     public override int CalcRectScore(LevelPlateauRect rect, List<LevelPlateauRect> usedRects, List<LevelPlateauRect> houseRects, List<LevelNode>houseNode, Level level, bool isEndLevel) {
 		int value = 0;
 		bool houseIntersect =false;
-		// Despite the name, true means no blocking object was found at the centre; it is set false
-		// when one is.
-		bool objectIntersect = true;
+		// True while no blocking object was found at the centre.
+		bool centreClear = true;
 		bool hit = false;
 		foreach (LevelPlateauRect house in houseRects) {
 		    if (house.Intersect(rect)) {
@@ -102,13 +101,13 @@ public class MiniStronghold : GameplayPattern {
                                 centernode.ObjectTypes.Contains(LevelNodeObjectType.GoldChest) || centernode.ObjectTypes.Contains(LevelNodeObjectType.Key)||
                                 centernode.ObjectTypes.Contains(LevelNodeObjectType.MetalChest) || centernode.ObjectTypes.Contains(LevelNodeObjectType.WoodChest) )
                                 {
-                                     objectIntersect = false;
+                                     centreClear = false;
                                  }
                         }
                     }
                 }
 					// if we've met all conditions to place the Mini - Stronghold		
-			    if(canPlace && !hit && objectIntersect){
+			    if(canPlace && !hit && centreClear){
 			        // Rects in the middle third of the level get +50 and rects in the last third
 			        // get +100, favouring placement near the end.
 			        value += CalcUsageScore(rect, usedRects);

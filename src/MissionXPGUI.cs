@@ -249,11 +249,11 @@ public class MissionXPGUI : MonoBehaviour {
 			MinifigType type = Team.GetTypeForID(id);
 			if (type == MinifigType.Kai) continue;
 
-            int tokenCount = playerProfile.GetNinjaLevel(type);
+            int ninjaLevel = playerProfile.GetNinjaLevel(type);
             int[] slotIDs = Team.GetIDsForType(type).ToArray();
             // The hero's level is used as an index into its IDs, so every level needs a matching
             // entry or this line throws.
-            int newID = slotIDs[tokenCount];
+            int newID = slotIDs[ninjaLevel];
             playerProfile.SetNinjaInTeam(newID, i);
             if (!playerProfile.UnlockedNinjaSKUs.Contains(newID)) {
 				playerProfile.UnlockedNinjaSKUs.Add(newID);

@@ -239,14 +239,14 @@ public class TimedGate : GameplayPattern
                         doorPoint.col = col;
                     }
             }
-            int theRow = doorPoint.row;
-            level.Nodes[theRow, col].SetNodeEdgeValue(LevelDirection.East, LevelNodeEdgeValue.TriggeredDoor);
-            LevelNode northNode = level.Nodes[theRow, col + 1];
-            if (northNode != null)
+            int doorRow = doorPoint.row;
+            level.Nodes[doorRow, col].SetNodeEdgeValue(LevelDirection.East, LevelNodeEdgeValue.TriggeredDoor);
+            LevelNode eastNode = level.Nodes[doorRow, col + 1];
+            if (eastNode != null)
             {
                 // Clears the matching west edge of the east neighbour so the two sides of the edge
                 // agree.
-                northNode.SetNodeEdgeValue(LevelDirection.West, LevelNodeEdgeValue.Empty);
+                eastNode.SetNodeEdgeValue(LevelDirection.West, LevelNodeEdgeValue.Empty);
             }
 
             //place trigger
