@@ -10,8 +10,8 @@ public class CharacterPreviewRenderer : MonoBehaviour {
 	/// </summary>
 	public static RenderTexture[] Generate(int[] ids, int textureWidth, int textureHeight, bool useHelmet = false) {
 		RenderTexture[] renderTextures = new RenderTexture[ids.Length];
-		GameObject menuCharacterPrefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/MenuCharacter"));
-		MenuCharacter menuCharacter = menuCharacterPrefab.GetComponent<MenuCharacter>();
+		GameObject menuCharacterClone = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/MenuCharacter"));
+		MenuCharacter menuCharacter = menuCharacterClone.GetComponent<MenuCharacter>();
         GameObject previewRenderer = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/CharacterPreviewRenderer"));
 		CharacterPreviewRenderer characterPreviewRenderer = previewRenderer.GetComponent<CharacterPreviewRenderer>();
 		
@@ -72,7 +72,7 @@ public class CharacterPreviewRenderer : MonoBehaviour {
 		
 		// The temporary character and renderer are destroyed at once so they do not show up in the
 		// current frame; the returned textures stay alive.
-		DestroyImmediate(menuCharacterPrefab);
+		DestroyImmediate(menuCharacterClone);
 		DestroyImmediate(previewRenderer);
 		
 		return renderTextures;

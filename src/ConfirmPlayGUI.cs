@@ -228,8 +228,8 @@ public class ConfirmPlayGUI : MonoBehaviour
 	public void OnLocalize()
 	{
 		GameControllerStateAreaMap controller = GameController.Instance.currentState as GameControllerStateAreaMap;
-		string point = controller.AreaMapNodeToPlay.levelName;
-		if(string.IsNullOrEmpty(point))
+		string levelName = controller.AreaMapNodeToPlay.levelName;
+		if(string.IsNullOrEmpty(levelName))
 		{
 			string style = GameController.Instance.styleDB.datasets.values[controller.AreaMapNodeToPlay.styleIndex].styleName;
 			string theme = GameController.Instance.themeDB.themeCollections.values[controller.AreaMapNodeToPlay.themeCollectionIndex].collectionName;
@@ -237,7 +237,7 @@ public class ConfirmPlayGUI : MonoBehaviour
 		}
 		else
 		{
-			textLevelName.text = Localization.Instance.Get(point);
+			textLevelName.text = Localization.Instance.Get(levelName);
 		}
 	}
 }

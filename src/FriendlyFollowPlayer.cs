@@ -57,7 +57,7 @@ public class FriendlyFollowPlayer : AIBehaviour  {
 			
 
 			float dist = Vector3.Distance(controller.agent.Character.transform.position, GamePlayer.Instance.Player.Character.transform.position);
-			LevelNode path = GamePlayer.Instance.Player.Character.CurrentPositionNode;
+			LevelNode playerNode = GamePlayer.Instance.Player.Character.CurrentPositionNode;
 			
 
 			if (dist <= minDistToPlayer) {
@@ -95,11 +95,11 @@ public class FriendlyFollowPlayer : AIBehaviour  {
 					controller.agent.Character.Animator.SetBool(VarHash.isMoving, false);
 					controller.Character.ResetPath();
 				}
-			} else if (path != null) {
+			} else if (playerNode != null) {
 				// Sets a new walk only when the destination changes, so the route is not restarted
 				// every frame.
-				if (controller.agent.Character.CurrentDestination == null || controller.agent.Character.CurrentDestination != path) {
-					controller.agent.Character.WalkTo(path);	
+				if (controller.agent.Character.CurrentDestination == null || controller.agent.Character.CurrentDestination != playerNode) {
+					controller.agent.Character.WalkTo(playerNode);	
 				}
 			}
 		} else if (controller.agent.Character.CurrentDestination == null || controller.agent.Character.CurrentDestination != fleeTargetNode) {	

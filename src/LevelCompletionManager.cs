@@ -148,13 +148,13 @@ public class LevelCompletionManager : MonoBehaviour
             }
 
             // Dimension 0 is the first index and dimension 1 the second, matching ln[i, j].
-            int width = GameController.Instance.CurrentLevel.Nodes.GetLength(0);
-            int height = GameController.Instance.CurrentLevel.Nodes.GetLength(1);
+            int rows = GameController.Instance.CurrentLevel.Nodes.GetLength(0);
+            int cols = GameController.Instance.CurrentLevel.Nodes.GetLength(1);
             LevelNode node;
             LevelNode[,] ln = GameController.Instance.CurrentLevel.Nodes;
-            for (int i = 0; i < width; i++)
+            for (int i = 0; i < rows; i++)
             {
-                for (int j = 0; j < height; j++)
+                for (int j = 0; j < cols; j++)
                 {
                     node = ln[i, j];
                     foreach (GameObject obj in node.Objects)
