@@ -475,13 +475,13 @@ public class LevelDecorationBuilder : MonoBehaviour
 		// 7x7 block of cells is checked.
 		int scaleInt = (int)Math.Ceiling(Mathf.Max(scale.x, scale.z));
 
-		int depth = Mathf.RoundToInt(pos.z);
-		int width = Mathf.RoundToInt(pos.x);
+		int row = Mathf.RoundToInt(pos.z);
+		int col = Mathf.RoundToInt(pos.x);
 
 		LevelNode node = null;
-		for(int i = depth - (1 * scaleInt); i <= depth + (1 * scaleInt); i++)
+		for(int i = row - (1 * scaleInt); i <= row + (1 * scaleInt); i++)
 		{
-			for (int j = width - (1 * scaleInt); j <= width + (1 * scaleInt); j++)
+			for (int j = col - (1 * scaleInt); j <= col + (1 * scaleInt); j++)
             {
 
 				if (LevelHelper.PointInsideBounds(new LevelPoint(i, j), level.Nodes))
@@ -494,9 +494,9 @@ public class LevelDecorationBuilder : MonoBehaviour
 					if (node != null && node.Elevation > 0)
 					{
 
-						if (LevelHelper.PointInsideBounds(new LevelPoint(depth, width), level.Nodes))
+						if (LevelHelper.PointInsideBounds(new LevelPoint(row, col), level.Nodes))
                         {
-							node = level.Nodes[depth, width];
+							node = level.Nodes[row, col];
 
 							if(node != null && node.Elevation > 0)
                             {

@@ -538,7 +538,7 @@ public class GameplayEngine
 
     LevelPlateauRect GetBestRectForStuds(LevelEngine engine)
     {
-        int letScore = 0;
+        int bestScore = 0;
         LevelPlateauRect best = null;
         foreach (LevelPlateau plat in engine.ChunkDB.LevelPlateaus)
         {         
@@ -560,9 +560,9 @@ public class GameplayEngine
                     {
                         rectScore += 50;
                     }
-                    if (rectScore > letScore)
+                    if (rectScore > bestScore)
                     {
-                        letScore = rectScore;
+                        bestScore = rectScore;
                         best = rect;
                     }
                 }
@@ -1028,17 +1028,17 @@ public class GameplayEngine
             }
 
             int score = 0;
-            int numEmptyNodes = 0;
+            int numNonSideQuestNodes = 0;
             int numElevationChanges = 0;
             for (int i = 0; i < cp.numNodes; i++)
             {
                 // wall/door has good linearity score
                 if (level.Nodes[cp.startPoint.row, cp.startPoint.col + i].Type != LevelNodeType.SideQuest)
                 {
-                    numEmptyNodes++;
+                    numNonSideQuestNodes++;
                 }
-                LevelNode garb = LevelHelper.GetNeighbourAt(new LevelPoint(cp.startPoint.row, cp.startPoint.col + i), LevelDirection.North, level.Nodes, true);
-                if (garb == null || garb.Elevation != level.Nodes[cp.startPoint.row, cp.startPoint.col + i].Elevation)
+                LevelNode northNeighbour = LevelHelper.GetNeighbourAt(new LevelPoint(cp.startPoint.row, cp.startPoint.col + i), LevelDirection.North, level.Nodes, true);
+                if (northNeighbour == null || northNeighbour.Elevation != level.Nodes[cp.startPoint.row, cp.startPoint.col + i].Elevation)
                 {
                     numElevationChanges++;
                 }
@@ -1116,7 +1116,7 @@ public class GameplayEngine
 
             score += 10;
 
-            if (numEmptyNodes == 0)
+            if (numNonSideQuestNodes == 0)
             {
                 score += 100;
             }
