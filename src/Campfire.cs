@@ -45,7 +45,7 @@ public class Campfire : InteractableObject
         if (distance < pickDistance && State == CampFireState.Idle)
         {      
             distractFX.Play();
-            StartCoroutine(Foo());
+            StartCoroutine(StopDistractFXAfterDelay());
 
             State = CampFireState.Distract;
             AIBeacon.Instance.ReportEvent(null, levelNode, transform.position, beaconEventRadius, 1.0f);
@@ -110,7 +110,7 @@ public class Campfire : InteractableObject
         }
     }
 
-    IEnumerator Foo ()
+    IEnumerator StopDistractFXAfterDelay ()
     {
         Debug.Log("Playing");
         yield return StartCoroutine(Door.Wait (1f));

@@ -100,9 +100,9 @@ public class TeaFarmGUI : MonoBehaviour
 				menuCharacter.gameObject.SetActive(false);
 				// Only the first newly unlocked ninja is shown here; the close handler chains the
 				// rest one by one.
-				NewNinjaUnlockedGUI guiRWA = ((GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GUI/NewNinjaUnlockedGUI"))).GetComponent<NewNinjaUnlockedGUI>();
-				guiRWA.SetNinja(PlayerProfile.newlyUnlockedNinjas[0]);
-				guiRWA.OnClose += this.OnNewNinjaUnlockedGUIClose;
+				NewNinjaUnlockedGUI newNinjaGUI = ((GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GUI/NewNinjaUnlockedGUI"))).GetComponent<NewNinjaUnlockedGUI>();
+				newNinjaGUI.SetNinja(PlayerProfile.newlyUnlockedNinjas[0]);
+				newNinjaGUI.OnClose += this.OnNewNinjaUnlockedGUIClose;
 			}
 			
 			// Show spinjitzu unlocked screen...
@@ -133,9 +133,9 @@ public class TeaFarmGUI : MonoBehaviour
 
 		if(PlayerProfile.newlyUnlockedNinjas.Count > 0)
 		{
-			NewNinjaUnlockedGUI guiRWA = ((GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GUI/NewNinjaUnlockedGUI"))).GetComponent<NewNinjaUnlockedGUI>();
-			guiRWA.SetNinja(PlayerProfile.newlyUnlockedNinjas[0]);
-			guiRWA.OnClose += this.OnNewNinjaUnlockedGUIClose;
+			NewNinjaUnlockedGUI newNinjaGUI = ((GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GUI/NewNinjaUnlockedGUI"))).GetComponent<NewNinjaUnlockedGUI>();
+			newNinjaGUI.SetNinja(PlayerProfile.newlyUnlockedNinjas[0]);
+			newNinjaGUI.OnClose += this.OnNewNinjaUnlockedGUIClose;
 		}
 	}
 	private void OnNewAbilityUnlockedGUIClose()
