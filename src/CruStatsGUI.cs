@@ -106,7 +106,6 @@ public class CruStatsGUI : MonoBehaviour {
 			portrait.Configure(ninjaIDs[i], rts[i], isNinjaInTeam ? NinjaPortraitState.Enabled : (isUnlocked ? NinjaPortraitState.Selected : NinjaPortraitState.Disabled));
 		}
 
-		int maxColeSlots = GameController.Instance.PlayerProfile.NinjaTeamSlotCount - 1;
 		RefreshContainers();
 	}
 

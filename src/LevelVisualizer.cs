@@ -614,11 +614,11 @@ public class LevelVisualizer : MonoBehaviour
 
 			// Each segment covers up to LevelSegmentWidth rows and columns, and all of them share
 			// pf.
-			for (int roww = 0; roww < level.LevelTheme.rows; roww += LevelSegmentWidth)
+			for (int rowStart = 0; rowStart < level.LevelTheme.rows; rowStart += LevelSegmentWidth)
 			{
-				for (int coll = 0; coll < level.LevelTheme.cols; coll += LevelSegmentWidth)
+				for (int colStart = 0; colStart < level.LevelTheme.cols; colStart += LevelSegmentWidth)
 				{
-					GameObject go = LevelMeshBuilder.CreateMesh(level, style, roww, Mathf.Min(roww + LevelSegmentWidth, level.LevelTheme.rows), coll, Mathf.Min(coll + LevelSegmentWidth, level.LevelTheme.cols), pf);
+					GameObject go = LevelMeshBuilder.CreateMesh(level, style, rowStart, Mathf.Min(rowStart + LevelSegmentWidth, level.LevelTheme.rows), colStart, Mathf.Min(colStart + LevelSegmentWidth, level.LevelTheme.cols), pf);
 					// The half-unit shift lines the mesh up with props placed at whole-number node
 					// coordinates.
 					go.transform.localPosition = new Vector3(-0.5f, 0.0f, -0.5f);

@@ -51,11 +51,11 @@ public class NinjaTeamGUI : MonoBehaviour {
 		// Empty team entries (-1) are skipped, so the buttons list holds only filled slots, and
 		// its indices can differ from team indices.
 		for(int i = 0; i < GameController.Instance.PlayerProfile.NinjaTeam.Length && i < (portraits.Length - 1); i++){
-			int myNinjaNo = GameController.Instance.PlayerProfile.GetNinjaInTeam(i);
-			if (myNinjaNo > -1) {
+			int ninjaID = GameController.Instance.PlayerProfile.GetNinjaInTeam(i);
+			if (ninjaID > -1) {
 				buttons.Add(portraits[i + 1].button);
-				portraits[i + 1].Configure(myNinjaNo, textureArray[i], i == 0 ? NinjaPortraitState.Active : NinjaPortraitState.Ready);
-				characterTextureDict[myNinjaNo] = textureArray[i];
+				portraits[i + 1].Configure(ninjaID, textureArray[i], i == 0 ? NinjaPortraitState.Active : NinjaPortraitState.Ready);
+				characterTextureDict[ninjaID] = textureArray[i];
 			}
 		}
 
