@@ -967,7 +967,7 @@ public GameObject weaponGameObject;
     void ShowDamageNumber(int amount, DamageType damageType)
     {
         // combat fx
-        GameObject combatFx = ((GameObject)Instantiate(Resources.Load("Prefabs/FXs/AnimatedNumberCharacterFX"))) as GameObject;
+        GameObject combatFx = (GameObject)Instantiate(Resources.Load("Prefabs/FXs/AnimatedNumberCharacterFX"));
         AnimatedNumberFX animatedNumberFXDamage = combatFx.GetComponent<AnimatedNumberFX>();
         Text damageNumberText = animatedNumberFXDamage.GetComponentInChildren<Text>();
         int fontSize = 36;
@@ -1060,7 +1060,7 @@ public GameObject weaponGameObject;
         animatedNumberFXDamage.typefaceAnimator.colorTo = damageTextOutlineColor;
         animatedNumberFXDamage.typefaceAnimator.colorFrom = damageTextColor;
 
-        GameObject combatDamTypeFx = ((GameObject)Instantiate(Resources.Load("Prefabs/FXs/AnimatedNumberCharacterDamTypeFX"))) as GameObject;
+        GameObject combatDamTypeFx = (GameObject)Instantiate(Resources.Load("Prefabs/FXs/AnimatedNumberCharacterDamTypeFX"));
         AnimatedNumberFX animatedNumberFXDamageType = combatDamTypeFx.GetComponent<AnimatedNumberFX>();
         Text damageTypeText = animatedNumberFXDamageType.GetComponentInChildren<Text>();
 
@@ -1168,7 +1168,7 @@ public GameObject weaponGameObject;
             }
         }
         // fade in and out of combat fx
-        GameObject combatEventTypeFx = ((GameObject)Instantiate(Resources.Load("Prefabs/FXs/AnimatedNumberCharacterEventTypeFx"))) as GameObject;
+        GameObject combatEventTypeFx = (GameObject)Instantiate(Resources.Load("Prefabs/FXs/AnimatedNumberCharacterEventTypeFx"));
         AnimatedNumberFX animatedNumberFX = combatEventTypeFx.GetComponent<AnimatedNumberFX>();
         Text damageNumberText = animatedNumberFX.GetComponentInChildren<Text>();
 

@@ -15,7 +15,7 @@ public class CharacterFullbodyRenderer : MonoBehaviour {
 	public static RenderTexture Generate(int id, int textureWidth, int textureHeight, bool useHelmet = true)
 	{
 		// instantiate the menu character in the scene for a thumbnail
-		GameObject characterClone = Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/MenuCharacter")) as GameObject;
+		GameObject characterClone = Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/MenuCharacter"));
 		MenuCharacter mc = characterClone.GetComponent<MenuCharacter>();
 
 		mc.GetComponent<Animator>().SetTrigger(TeahouseTriggers.stillPose);		// select still pose
@@ -27,7 +27,7 @@ public class CharacterFullbodyRenderer : MonoBehaviour {
 		mc.GetComponent<Animator>().SetFloat(TeahouseVariables.stillPoses, stillPoseIndex);
 
 		// instantiate the render rig
-		GameObject renderRigClone = Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/CharacterFullbodyRenderer")) as GameObject;
+		GameObject renderRigClone = Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/CharacterFullbodyRenderer"));
 		CharacterFullbodyRenderer cfbrClass = renderRigClone.GetComponent<CharacterFullbodyRenderer>();
 
 		Light[] lightArray = FindObjectsOfType<Light>();

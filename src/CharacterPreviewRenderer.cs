@@ -10,9 +10,9 @@ public class CharacterPreviewRenderer : MonoBehaviour {
 	/// </summary>
 	public static RenderTexture[] Generate(int[] ids, int textureWidth, int textureHeight, bool useHelmet = false) {
 		RenderTexture[] renderTextures = new RenderTexture[ids.Length];
-		GameObject menuCharacterClone = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/MenuCharacter"));
+		GameObject menuCharacterClone = Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/MenuCharacter"));
 		MenuCharacter menuCharacter = menuCharacterClone.GetComponent<MenuCharacter>();
-        GameObject previewRenderer = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/CharacterPreviewRenderer"));
+        GameObject previewRenderer = Instantiate(Resources.Load<GameObject>("Prefabs/GUI/CharacterCreation/CharacterPreviewRenderer"));
 		CharacterPreviewRenderer characterPreviewRenderer = previewRenderer.GetComponent<CharacterPreviewRenderer>();
 		
 		//deactivate all point lights but the characterLight

@@ -96,18 +96,18 @@ public class GameController : MonoBehaviour
         // Survives scene loads; any other GameController found below is destroyed so only the
         // Instance one remains.
         DontDestroyOnLoad(gameObject);
-        missionStats = gameObject.AddComponent<MissionStats>() as MissionStats;
-        objectiveController = gameObject.AddComponent<ObjectiveController>() as ObjectiveController;
-        missionController = gameObject.AddComponent<MissionController>() as MissionController;
+        missionStats = gameObject.AddComponent<MissionStats>();
+        objectiveController = gameObject.AddComponent<ObjectiveController>();
+        missionController = gameObject.AddComponent<MissionController>();
         
         // Init Player Profile
         playerProfile = new PlayerProfile();
         playerProfile.LoadLocal();
         
         // Init AlertManager
-        alertManager = gameObject.AddComponent<AIAlertManager>() as AIAlertManager;
+        alertManager = gameObject.AddComponent<AIAlertManager>();
         
-        levelVisualizer = gameObject.AddComponent<LevelVisualizer>() as LevelVisualizer;
+        levelVisualizer = gameObject.AddComponent<LevelVisualizer>();
         levelVisualizer.useLevelMeshBuilder = true;
         
         //Clean up Game Controllers

@@ -109,7 +109,7 @@ public class PlayingSequence : EditorState {
 		// editing.
 		if(currentSeq >= themeCol.themes.Count) {
 
-			Message messageState = EditorStateMachine.Instance.GetComponent<Message>() as Message;
+			Message messageState = EditorStateMachine.Instance.GetComponent<Message>();
 			messageState.msg = "Mission Accomplished!";
 			messageState.OnCloseAction = EndSequence;
 

@@ -42,7 +42,7 @@ public class Team
 	{
 		TextAsset asset = Resources.Load("teamskill") as TextAsset;
 		
-		using (StringReader textReader = new StringReader((asset as TextAsset).text))
+		using (StringReader textReader = new StringReader(asset.text))
 		{
 			textReader.ReadLine(); // skip first line which is a header
 			

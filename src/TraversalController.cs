@@ -216,7 +216,7 @@ public class TraversalController : MonoBehaviour {
         {
             VehicleDefinition def = VehicleDefinition.vehicleDefinitions[id];
 
-            GameObject tempEnemy = Instantiate((GameObject) Resources.Load<GameObject>("Prefabs/Vehicles/" + def.model),  Vector3.right * i + Vector3.forward * UnityEngine.Random.Range(-0.5f, 0.5f) + Vector3.up* UnityEngine.Random.Range(15f, 50f), Quaternion.Euler(0, 180, -10)) as GameObject;
+            GameObject tempEnemy = Instantiate(Resources.Load<GameObject>("Prefabs/Vehicles/" + def.model),  Vector3.right * i + Vector3.forward * UnityEngine.Random.Range(-0.5f, 0.5f) + Vector3.up* UnityEngine.Random.Range(15f, 50f), Quaternion.Euler(0, 180, -10));
             tempEnemy.AddComponent<EnemyCopter>();
             Vehicle v = tempEnemy.GetComponent<Vehicle>();
             v.isEnemy = true;
