@@ -53,7 +53,7 @@ public class CharacterFullbodyRenderer : MonoBehaviour {
 		RenderSettings.fog = false;
 
 		// create the render texture
-		RenderTexture rt = new RenderTexture((int)textureWidth * 2, (int)textureHeight * 2, 24, RenderTextureFormat.ARGB32);
+		RenderTexture rt = new RenderTexture(textureWidth * 2, textureHeight * 2, 24, RenderTextureFormat.ARGB32);
 		rt.antiAliasing = 4;
 
 		MinifigDefinition avatarInfo = (id == 0) ? GameController.Instance.PlayerProfile.GetMinifigDefinition() : CharacterBuilder.minifigDefinitions[id];

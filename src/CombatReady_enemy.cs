@@ -64,7 +64,7 @@ public class CombatReady_enemy : StateMachineBehaviour {
 		float maxInterval = 8.0f;						// getting harder
 	
 		// get progress for an inverted strength variable 
-		float t = 1.0f - (float)(Mathf.Clamp((GameController.Instance.PlayerProfile.Level - unlockAttackInBackLevel), 0, maxLevel) / (float)maxLevel);
+		float t = 1.0f - (Mathf.Clamp((GameController.Instance.PlayerProfile.Level - unlockAttackInBackLevel), 0, maxLevel) / (float)maxLevel);
 		
 		return minInterval + (maxInterval - minInterval) * t;
 	}

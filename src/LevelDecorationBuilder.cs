@@ -1160,7 +1160,7 @@ public class LevelDecorationBuilder : MonoBehaviour
 			//Conditional statements because of interfering calls with the range previously being outside a level.
             if (randx < 0)
             {
-                row = LevelHelper.GetLastFilledRowAtCol(level.Nodes, (int)0);
+                row = LevelHelper.GetLastFilledRowAtCol(level.Nodes, 0);
 
                 // An empty column falls back to the row count so the mountain sits just behind the
                 // level.
@@ -1172,7 +1172,7 @@ public class LevelDecorationBuilder : MonoBehaviour
 
             else if (randx > (level.Nodes.GetLength(1) - 1))
             {
-                row = LevelHelper.GetLastFilledRowAtCol(level.Nodes, (int)(level.Nodes.GetLength(1) - 1));
+                row = LevelHelper.GetLastFilledRowAtCol(level.Nodes, level.Nodes.GetLength(1) - 1);
 
                 if (row == -1)
                 {

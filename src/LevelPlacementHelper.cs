@@ -899,8 +899,8 @@ public class LevelPlacementHelper {
 
 		// LevelPoint takes row first, so the y coordinate of the path end is rounded to the row
 		// and x to the column.
-		LevelPoint from = new LevelPoint ((int)Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.from.y), (int)Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.from.x));
-		LevelPoint to = new LevelPoint ((int)Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.to.y), (int)Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.to.x));
+		LevelPoint from = new LevelPoint (Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.from.y), Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.from.x));
+		LevelPoint to = new LevelPoint (Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.to.y), Mathf.RoundToInt (chunkDB.GetChunk<MainPathChunk> ().Path.to.x));
 		LevelQuads quads = new LevelQuads (nodes, pf, from);
 		List<LevelQuad> quadsWithLoot = quads.AddLootInfo (lootList);
 		// Quad centres use x for the column and z for the row, so the path ends are mapped the

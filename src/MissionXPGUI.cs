@@ -64,8 +64,8 @@ public class MissionXPGUI : MonoBehaviour {
 
     private void FillBar()
     {
-        int xpThreshold = (int)PlayerProfile.xpForLevel(currentLevel);
-        int nextxpThreshold = (int)PlayerProfile.xpForLevel(currentLevel + 1);
+        int xpThreshold = PlayerProfile.xpForLevel(currentLevel);
+        int nextxpThreshold = PlayerProfile.xpForLevel(currentLevel + 1);
         // Bar fill is the XP past the current level's threshold over the width of the level; e.g.
         // thresholds 100 and 200 with 150 XP fill it to 0.5.
         int newStuds =  GameController.Instance.PlayerProfile.Studs + numStudsReachedXPBar - xpThreshold ;

@@ -76,8 +76,8 @@ public class PressAndHoldBar : MonoBehaviour
 			markerEnd.enabled = true;
 			
 			// The bar spans local x from -0.5 to 0.5. For example 0.7/1.8-0.5 is about -0.11.
-			markerStart.transform.localPosition = bgSprite.transform.localPosition + new Vector3((float)beginWindow / duration - 0.5f, 0, 0);
-			markerEnd.transform.localPosition = bgSprite.transform.localPosition + new Vector3((float)endWindow / duration - 0.5f, 0, 0);
+			markerStart.transform.localPosition = bgSprite.transform.localPosition + new Vector3(beginWindow / duration - 0.5f, 0, 0);
+			markerEnd.transform.localPosition = bgSprite.transform.localPosition + new Vector3(endWindow / duration - 0.5f, 0, 0);
 			startTime = Time.time;
 			bgSprite.material.color = colorOutsideWindow;
 			isInWindow = false;

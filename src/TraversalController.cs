@@ -259,7 +259,7 @@ public class TraversalController : MonoBehaviour {
             // behind it at z 7 to 9. Each is spaced every 50 to 80 units.
             for (float x = -2 * segmentSize; x < segmentCount * segmentSize; x += (UnityEngine.Random.Range(50f, 80f)))
             {
-                GameObject mesh = Instantiate(style.decorationAddOnsColored[(int)(UnityEngine.Random.Range(0, style.decorationAddOnsColored.Count))], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(-5f, -3f) + Vector3.up * UnityEngine.Random.Range(0f, 0f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                GameObject mesh = Instantiate(style.decorationAddOnsColored[UnityEngine.Random.Range(0, style.decorationAddOnsColored.Count)], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(-5f, -3f) + Vector3.up * UnityEngine.Random.Range(0f, 0f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                 mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(4f, 6f);
                 mesh.transform.SetParent(world.transform, true);
             }
@@ -267,7 +267,7 @@ public class TraversalController : MonoBehaviour {
 
             for (float x = -2 * segmentSize; x < segmentCount * segmentSize; x += (UnityEngine.Random.Range(50f, 80f)))
             {
-                GameObject mesh = Instantiate(style.decorationAddOnsColored[(int)(UnityEngine.Random.Range(0, style.decorationAddOnsColored.Count))], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(0f, 0f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                GameObject mesh = Instantiate(style.decorationAddOnsColored[UnityEngine.Random.Range(0, style.decorationAddOnsColored.Count)], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(0f, 0f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                 mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(4f, 6f);
                 mesh.transform.SetParent(world.transform, true);
             }
@@ -286,7 +286,7 @@ public class TraversalController : MonoBehaviour {
             {
                 float propability = 0.5f;
 
-                GameObject mesh = Instantiate(style.treePrefabs[(int)(UnityEngine.Random.Range(0, style.treePrefabs.Count))], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                GameObject mesh = Instantiate(style.treePrefabs[UnityEngine.Random.Range(0, style.treePrefabs.Count)], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                 mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(2f, 3f);
                 mesh.transform.SetParent(world.transform, true);
                 // Trees are scenery only. Removing the child collider keeps missiles and vehicles
@@ -297,7 +297,7 @@ public class TraversalController : MonoBehaviour {
                 if (propability > UnityEngine.Random.Range(0f, 1f))
                 {
                     x += UnityEngine.Random.Range(4f, 6f);
-                    mesh = Instantiate(style.treePrefabs[(int)(UnityEngine.Random.Range(0, style.treePrefabs.Count))], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                    mesh = Instantiate(style.treePrefabs[UnityEngine.Random.Range(0, style.treePrefabs.Count)], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                     mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(2f, 3f);
                     mesh.transform.SetParent(world.transform, true);
                     Destroy(mesh.GetComponentInChildren<Collider>());
@@ -308,7 +308,7 @@ public class TraversalController : MonoBehaviour {
                 if (propability > UnityEngine.Random.Range(0f, 1f))
                 {
                     x += UnityEngine.Random.Range(4f, 6f);
-                    mesh = Instantiate(style.treePrefabs[(int)(UnityEngine.Random.Range(0, style.treePrefabs.Count))], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                    mesh = Instantiate(style.treePrefabs[UnityEngine.Random.Range(0, style.treePrefabs.Count)], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                     mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(2f, 3f);
                     mesh.transform.SetParent(world.transform, true);
                     Destroy(mesh.GetComponentInChildren<Collider>());
@@ -321,7 +321,7 @@ public class TraversalController : MonoBehaviour {
 
                 // This second pass starts each cluster in front of the road, at z -4.5 to -3. Its
                 // extra trees still use the rear row's z range.
-                GameObject mesh = Instantiate(style.treePrefabs[(int)(UnityEngine.Random.Range(0, style.treePrefabs.Count))], Vector3.right * x + Vector3.back * UnityEngine.Random.Range(3f, 4.5f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                GameObject mesh = Instantiate(style.treePrefabs[UnityEngine.Random.Range(0, style.treePrefabs.Count)], Vector3.right * x + Vector3.back * UnityEngine.Random.Range(3f, 4.5f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                 mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(2f, 3f);
                 mesh.transform.SetParent(world.transform, true);
                 Destroy(mesh.GetComponentInChildren<Collider>());
@@ -330,7 +330,7 @@ public class TraversalController : MonoBehaviour {
                 if (propability > UnityEngine.Random.Range(0f, 1f))
                 {
                     x += UnityEngine.Random.Range(4f, 6f);
-                    mesh = Instantiate(style.treePrefabs[(int)(UnityEngine.Random.Range(0, style.treePrefabs.Count))], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                    mesh = Instantiate(style.treePrefabs[UnityEngine.Random.Range(0, style.treePrefabs.Count)], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                     mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(2f, 3f);
                     mesh.transform.SetParent(world.transform, true);
                     Destroy(mesh.GetComponentInChildren<Collider>());
@@ -341,7 +341,7 @@ public class TraversalController : MonoBehaviour {
                 if (propability > UnityEngine.Random.Range(0f, 1f))
                 {
                     x += UnityEngine.Random.Range(4f, 6f);
-                    mesh = Instantiate(style.treePrefabs[(int)(UnityEngine.Random.Range(0, style.treePrefabs.Count))], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
+                    mesh = Instantiate(style.treePrefabs[UnityEngine.Random.Range(0, style.treePrefabs.Count)], Vector3.right * x + Vector3.forward * UnityEngine.Random.Range(7, 9f) + Vector3.up * UnityEngine.Random.Range(-2f, -1f), Quaternion.Euler(0, UnityEngine.Random.Range(-180f, 180f), 0)) as GameObject;
                     mesh.transform.localScale = mesh.transform.localScale * UnityEngine.Random.Range(2f, 3f);
                     mesh.transform.SetParent(world.transform, true);
                     Destroy(mesh.GetComponentInChildren<Collider>());

@@ -583,7 +583,7 @@ public class GameplayEngine
         }
         // Percentage of empty nodes in the rect, e.g. 6 empty out of 8 gives 75. A rect with no
         // nodes would divide by zero.
-        return Mathf.RoundToInt((float)((float)(rect.nodes.Count - numUsed) / (float)rect.nodes.Count) * 100f);
+        return Mathf.RoundToInt(((float)(rect.nodes.Count - numUsed) / (float)rect.nodes.Count) * 100f);
     }
 
     private int PlaceStudsAtPath(int numStuds, LevelPathGenerator path)
