@@ -107,7 +107,7 @@ public class LevelDecorationBuilder : MonoBehaviour
 	{
 		// Ceiling division of the column count by the 5-node chunk size; 23 columns give 4 + 1 = 5
 		// chunks, 20 columns give exactly 4.
-		int meshWidthInChunks = level.Nodes.GetLength(1) / 5 + ((level.Nodes.GetLength(1) % 5 > 0) ? 1 : 0);
+		int meshWidthInChunks = level.Nodes.GetLength(1) / LevelVisualizer.LevelSegmentWidth + ((level.Nodes.GetLength(1) % LevelVisualizer.LevelSegmentWidth > 0) ? 1 : 0);
 
 		foreach (LevelPlateau plateau in level.ChunkDB.LevelPlateaus)
 		{
@@ -126,8 +126,8 @@ public class LevelDecorationBuilder : MonoBehaviour
 				DecorationEvalResult eastEval = EvaluateNodeForInsert(eastNeighbour, level.Nodes, LevelDirection.East);
 				DecorationEvalResult westEval = EvaluateNodeForInsert(westNeighbour, level.Nodes, LevelDirection.West);
 
-				int meshRow = node.Row / 5;
-				int meshCol = node.Col / 5;
+				int meshRow = node.Row / LevelVisualizer.LevelSegmentWidth;
+				int meshCol = node.Col / LevelVisualizer.LevelSegmentWidth;
 
 				// Mesh chunks are laid out row-major in 5x5 node blocks, so a node at row 12, col
 				// 7 in a 23-column level (5 chunks wide) maps to index 1 + 2*5 = 11.
@@ -813,7 +813,7 @@ public class LevelDecorationBuilder : MonoBehaviour
     void DecorateWithAddOns(Level level, LevelStyle style, List<GameObject> levelMeshGO, ColorMode colorMode, List<GameObject> InstantiationList)
 	{
 
-		int meshWidthInChunks = level.Nodes.GetLength(1) / 5 + ((level.Nodes.GetLength(1) % 5 > 0) ? 1 : 0);
+		int meshWidthInChunks = level.Nodes.GetLength(1) / LevelVisualizer.LevelSegmentWidth + ((level.Nodes.GetLength(1) % LevelVisualizer.LevelSegmentWidth > 0) ? 1 : 0);
 
 		LevelNode node;
 		for (int row = 0; row < level.Nodes.GetLength(0); row++)
@@ -826,8 +826,8 @@ public class LevelDecorationBuilder : MonoBehaviour
                 if (node.Objects.Count == 0)
                 {
 
-                    int meshRow = node.Row / 5;
-                    int meshCol = node.Col / 5;
+                    int meshRow = node.Row / LevelVisualizer.LevelSegmentWidth;
+                    int meshCol = node.Col / LevelVisualizer.LevelSegmentWidth;
 
                     GameObject go = levelMeshGO[(meshCol + meshRow * meshWidthInChunks)];
 
@@ -895,18 +895,18 @@ public class LevelDecorationBuilder : MonoBehaviour
 
 		// Same ceiling division as the width; each mesh chunk covers a 5x5 block, with the last
 		// row and column of chunks clamped to the level edge.
-		int meshHeightInChunks = level.Nodes.GetLength(0) / 5 + ((level.Nodes.GetLength(0) % 5 > 0) ? 1 : 0);
-		int meshWidthInChunks = level.Nodes.GetLength(1) / 5 + ((level.Nodes.GetLength(1) % 5 > 0) ? 1 : 0);
+		int meshHeightInChunks = level.Nodes.GetLength(0) / LevelVisualizer.LevelSegmentWidth + ((level.Nodes.GetLength(0) % LevelVisualizer.LevelSegmentWidth > 0) ? 1 : 0);
+		int meshWidthInChunks = level.Nodes.GetLength(1) / LevelVisualizer.LevelSegmentWidth + ((level.Nodes.GetLength(1) % LevelVisualizer.LevelSegmentWidth > 0) ? 1 : 0);
 
 		for (int meshRow = 0; meshRow < meshHeightInChunks; meshRow++)
 		{
-			int rowStart = meshRow * 5;
-			int rowEnd = Mathf.Min(rowStart + 5, level.Nodes.GetLength(0));
+			int rowStart = meshRow * LevelVisualizer.LevelSegmentWidth;
+			int rowEnd = Mathf.Min(rowStart + LevelVisualizer.LevelSegmentWidth, level.Nodes.GetLength(0));
 
 			for (int meshCol = 0; meshCol < meshWidthInChunks; meshCol++)
 			{
-				int colStart = meshCol * 5;
-				int colEnd = Mathf.Min(colStart + 5, level.Nodes.GetLength(1));
+				int colStart = meshCol * LevelVisualizer.LevelSegmentWidth;
+				int colEnd = Mathf.Min(colStart + LevelVisualizer.LevelSegmentWidth, level.Nodes.GetLength(1));
 
 				GameObject go = levelMeshGO[(meshCol + meshRow * meshWidthInChunks)];
 				MeshFilter filter = go.GetComponentInChildren<MeshFilter>();
