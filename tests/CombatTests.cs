@@ -54,7 +54,7 @@ public class CombatTests
 
 	// The player stands on a crystal shard at the grid's north edge (level 298; the two scouts met on the way beaten
 	// first), where no fight can be centred, so the next fight is centred on the first open side; the side off the grid
-	// used to be tested as a node and threw, so the enemy could never start the fight.
+	// is not tested as a node, and the enemy starts the fight.
 	[Fact]
 	public void APlayerOnACrystalShardAtTheEdgeFightsFromTheFirstOpenSide()
 	{
@@ -200,7 +200,7 @@ public class CombatTests
 	}
 
 	// A tap on its icon in time parries it and makes it the attacker. The parry's "Enemy attack" takes it straight into
-	// the duel (the table used to send it to a blocked state, which left the player duelling alone for good).
+	// the duel, so the player is not left duelling alone.
 	[Fact]
 	public void AParriedAttackFromBehindMakesItsEnemyTheAttacker()
 	{

@@ -337,7 +337,7 @@ public class WorldObjectTests
 		Assert.True(Vector3.Distance(cam.position, Player.transform.position) < toPlayer.magnitude - 1f);
 	}
 
-	// The lever's own Start used to hide the base one: no renderers were gathered and no objective heard of it.
+	// The lever has no Start of its own, so the base one runs: its renderers are gathered and the objective hears of it.
 	[Fact]
 	public void ALeverOpensTheTriggeredDoorsAndIsSetUpAsAnInteractable()
 	{
@@ -354,7 +354,7 @@ public class WorldObjectTests
 		Assert.False(Harness.Logged("No renderers in DoorTrigger"));
 	}
 
-	// The arrow's pixel position used to go to ViewportToWorldPoint as if it were a viewport point. The lever opens the
+	// The arrow's pixel position is taken as a screen point, not a viewport point. The lever opens the
 	// timed gate; the player walks on to the left, so the gate closing behind is off the right of the screen.
 	[Fact]
 	public void TheOffscreenArrowPointsTowardADoorOffTheRightOfTheScreen()
