@@ -161,26 +161,9 @@ public class GuardedChokepoint : GameplayPattern
             int col = rect.chokePoint.startPoint.col;
             for (int row = rect.chokePoint.startPoint.row; row < rect.chokePoint.startPoint.row + rect.chokePoint.numNodes; row++)
             {
-                bool canSetNode = true;
-
                 // Nodes holding the end flag, a grunt, a key or a door trigger keep their objects
                 // and get no wall, so those objects are never erased.
-                if (level.Nodes[row, col].ObjectTypes.Count > 0)
-                {
-                    foreach (LevelNodeObjectType ot in level.Nodes[row, col].ObjectTypes)
-                    {
-                        if (ot == LevelNodeObjectType.EndFlag ||
-                            ot == LevelNodeObjectType.GruntEnemy ||
-                            ot == LevelNodeObjectType.Key ||
-                            ot == LevelNodeObjectType.DoorTrigger)
-                        {
-                            canSetNode = false;
-                            break;
-                        }
-                    }
-                }
-
-                if (canSetNode)
+                if (!HoldsKeptObject(level.Nodes[row, col]))
                 {
                     level.Nodes[row, col].ClearObjectTypes(level.ChunkDB);
                     level.Nodes[row, col].SetNodeEdgeValue(LevelDirection.East, LevelNodeEdgeValue.AltWall);
@@ -263,20 +246,7 @@ public class GuardedChokepoint : GameplayPattern
             int row = rect.chokePoint.startPoint.row;
             for (int col = rect.chokePoint.startPoint.col; col < rect.chokePoint.startPoint.col + rect.chokePoint.numNodes; col++)
             {
-                bool canSetNode = true;
-                foreach (LevelNodeObjectType ot in level.Nodes[row, col].ObjectTypes)
-                {
-                    if (ot == LevelNodeObjectType.EndFlag ||
-                        ot == LevelNodeObjectType.GruntEnemy ||
-                        ot == LevelNodeObjectType.Key ||
-                        ot == LevelNodeObjectType.DoorTrigger)
-                    {
-                        canSetNode = false;
-                        break;
-                    }
-                }
-
-                if (canSetNode)
+                if (!HoldsKeptObject(level.Nodes[row, col]))
                 {
                     level.Nodes[row, col].ClearObjectTypes(level.ChunkDB);
                     level.Nodes[row, col].SetNodeEdgeValue(LevelDirection.North, LevelNodeEdgeValue.AltWall);
@@ -348,5 +318,24 @@ public class GuardedChokepoint : GameplayPattern
         }
 
         return 0;
+    }
+
+    /// <summary>
+    /// True when the node holds the end flag, a grunt, a key or a door trigger, which a
+    /// choke-point wall must not erase.
+    /// </summary>
+    static bool HoldsKeptObject(LevelNode node)
+    {
+        foreach (LevelNodeObjectType ot in node.ObjectTypes)
+        {
+            if (ot == LevelNodeObjectType.EndFlag ||
+                ot == LevelNodeObjectType.GruntEnemy ||
+                ot == LevelNodeObjectType.Key ||
+                ot == LevelNodeObjectType.DoorTrigger)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }
