@@ -152,6 +152,18 @@ public class GameControllerStateAreaMap : GameControllerState
 		int season = GameController.Instance.areaMapMetaLayer.season;
 		int chapter = GameController.Instance.areaMapMetaLayer.addonUnlockChapter;
 		
+		// Corner 0 is the lower-left, 1 the upper-left and 3 the lower-right, so these give the
+		// map's width and height in world space.
+		Vector3[] corners = new Vector3[4];
+		mapImage.rectTransform.GetWorldCorners (corners);
+		lowerLeftCorner = corners [0];
+		float width = corners [3].x - corners [0].x;
+		float height = corners [1].y - corners [0].y;
+		// Rounded to whole units, so the icon grid can drift from the image edge by up to half a
+		// unit per tile; e.g. 1000 / 25 = 40 exactly, 1010 / 25 = 40.4 becomes 40.
+		tileHeight = Mathf.RoundToInt (height / rows);
+		tileWidth = Mathf.RoundToInt (width / cols);
+		
 		//extra safety check if we are not going into an area that is not unlocked yet (dev cheat)
 		int currentChapter = GameController.Instance.PlayerProfile.GetChapterCursor(season);
 		int currentSeason = GameController.Instance.PlayerProfile.LastPlayedSeason;
@@ -168,18 +180,11 @@ public class GameControllerStateAreaMap : GameControllerState
 			// The size is divided by the canvas scale because sizeDelta is in canvas units while
 			// tileWidth is in world units; e.g. 3 columns x 40 px at scale 0.5 gives a width of
 			// 240.
-			Vector3[] mapCorners = new Vector3[4];
-			mapImage.rectTransform.GetWorldCorners (mapCorners);
-			lowerLeftCorner = mapCorners [0];
-			tileHeight = Mathf.RoundToInt ((mapCorners [1].y - mapCorners [0].y) / rows);
-			tileWidth = Mathf.RoundToInt ((mapCorners [3].x - mapCorners [0].x) / cols);
 			float scaleX = addonImage.gameObject.GetComponentInParent<Canvas> ().GetComponent<RectTransform> ().transform.localScale.x;
 			float scaleY = addonImage.gameObject.GetComponentInParent<Canvas>().GetComponent<RectTransform>().transform.localScale.y;
 			addonImage.rectTransform.sizeDelta = new Vector2 (
 				(metaLayer.addonEndCol - metaLayer.addonStartCol + 1) * tileWidth * (1f / scaleX),
 				(metaLayer.addonEndRow - metaLayer.addonStartRow + 1) * tileHeight * (1f / scaleY));
-			// tileWidth, tileHeight and lowerLeftCorner are computed above from the map corners,
-			// the same way as further down.
 			addonImage.rectTransform.position = new Vector3 (lowerLeftCorner.x + tileWidth * metaLayer.addonStartCol,
 			                                                 lowerLeftCorner.y + tileHeight * metaLayer.addonStartRow);
 			
@@ -197,18 +202,6 @@ public class GameControllerStateAreaMap : GameControllerState
 		wuReminderButton.gameObject.SetActive (false);
 		wuSpeechBubble.gameObject.SetActive (false);
 		wuText.gameObject.SetActive (false);
-		
-		// Corner 0 is the lower-left, 1 the upper-left and 3 the lower-right, so these give the
-		// map's width and height in world space.
-		Vector3[] corners = new Vector3[4];
-		mapImage.rectTransform.GetWorldCorners (corners);
-		lowerLeftCorner = corners [0];
-		float width = corners [3].x - corners [0].x;
-		float height = corners [1].y - corners [0].y;
-		// Rounded to whole units, so the icon grid can drift from the image edge by up to half a
-		// unit per tile; e.g. 1000 / 25 = 40 exactly, 1010 / 25 = 40.4 becomes 40.
-		tileHeight = Mathf.RoundToInt (height / rows);
-		tileWidth = Mathf.RoundToInt (width / cols);
 		
 		fowImage.texture = GenerateFogOfWarTexture ();
 		
