@@ -359,6 +359,7 @@ public class CombatManager : MonoBehaviour {
             GamePlayer.Instance.SetState(GamePlayerState.Exploring);
             playerCharacter.ShowCombatEventType(CombatSpecialEventType.CombatLost);
             Reset();
+            return;
         }
         // Spinjitzu ends combat at once. It deals a fixed 100 damage to the current attacker and
         // sends every slotted enemy into the Scared state.
