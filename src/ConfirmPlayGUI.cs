@@ -48,8 +48,7 @@ public class ConfirmPlayGUI : MonoBehaviour
         else if(GameController.Instance.currentState is GameControllerStatePlaying)
             imageLevel.sprite = GameController.Instance.CurrentLevel.LevelStyle.previewImage;
 
-		// This reads controller without a null check, so it assumes the area map state is active.
-		int seed = controller.AreaMapSeedToPlay;
+		int seed = controller != null ? controller.AreaMapSeedToPlay : GameController.Instance.CurrentLevel.Seed;
 
         string starFull = Paths.areaMapStarIconFull;
         string starEmpty = Paths.areaMapStarIconEmpty;
@@ -223,16 +222,18 @@ public class ConfirmPlayGUI : MonoBehaviour
 
 	/// <summary>
 	/// Uses the node's own name when it has one, otherwise style and theme names joined by a space.
-	/// Assumes the area map state is active.
+	/// While playing, the node is the area map's current one, the level being played.
 	/// </summary>
 	public void OnLocalize()
 	{
 		GameControllerStateAreaMap controller = GameController.Instance.currentState as GameControllerStateAreaMap;
-		string levelName = controller.AreaMapNodeToPlay.levelName;
+		AreaMapMetaLayer areaMap = GameController.Instance.areaMapMetaLayer;
+		AreaMapNode node = controller != null ? controller.AreaMapNodeToPlay : areaMap.GetNodeAt(areaMap.currentRow, areaMap.currentCol);
+		string levelName = node.levelName;
 		if(string.IsNullOrEmpty(levelName))
 		{
-			string style = GameController.Instance.styleDB.datasets.values[controller.AreaMapNodeToPlay.styleIndex].styleName;
-			string theme = GameController.Instance.themeDB.themeCollections.values[controller.AreaMapNodeToPlay.themeCollectionIndex].collectionName;
+			string style = GameController.Instance.styleDB.datasets.values[node.styleIndex].styleName;
+			string theme = GameController.Instance.themeDB.themeCollections.values[node.themeCollectionIndex].collectionName;
 			textLevelName.text = Localization.Instance.Get(style) + " " + Localization.Instance.Get(theme);
 		}
 		else
