@@ -339,10 +339,10 @@ public class MissionAccomplishedGUI : MonoBehaviour
             GameObject completionObjectGO = Instantiate(Resources.Load("Prefabs/GUI/CompletionObjectContainer")) as GameObject;
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
-            // The position is set before parenting, so its meaning depends on where the new
-            // instance sits before it is reparented.
+            // The position is set before parenting; the parenting keeps it as the local position
+            // in the panel.
             cog.root.transform.localPosition = new Vector3(startX + (offset * i), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             // The first N slots show as collected, where N is the collected count for that type,
             // so the order means nothing per item.
@@ -373,7 +373,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + offsetAmount)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumCrystalsEarthCollected)
             {
@@ -400,7 +400,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + offsetAmount)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumCrystalsFireCollected)
             {
@@ -427,7 +427,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + offsetAmount)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumCrystalsIceCollected)
             {
@@ -454,7 +454,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + offsetAmount)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumCrystalsElectricityCollected)
             {
@@ -481,7 +481,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + offsetAmount)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumCrystalsEnergyCollected)
             {
@@ -508,7 +508,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + offsetAmount)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumCrystalsWaterCollected)
             {
@@ -543,7 +543,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * i), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumChestsWoodCollected)
             {
@@ -570,7 +570,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             // Silver chests follow the wood ones; gold ones follow both, e.g. 2 wood and 1 silver
             // put the first gold chest in slot 3.
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + numChestsWood)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumChestsSilverCollected)
             {
@@ -595,7 +595,7 @@ public class MissionAccomplishedGUI : MonoBehaviour
             CompletionObjectContainerGUI cog = completionObjectGO.GetComponent<CompletionObjectContainerGUI>();
 
             cog.root.transform.localPosition = new Vector3(startX + (offset * (i + numChestsWood + numChestsSilver)), startY, 0);
-            cog.root.transform.parent = gameObject.transform;
+            cog.root.transform.SetParent(gameObject.transform, false);
 
             if (i + 1 <= GameController.Instance.MissionStats.NumChestsGoldCollected)
             {
