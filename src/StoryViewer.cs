@@ -109,8 +109,9 @@ public class StoryViewer : MonoBehaviour {
 			//prep for the falcon
 			if(myActor == StoryActor.Falcon) {
 				// The falcon replaces the minifig, 0.15 below it with the same rotation. Falcon
-				// lines skip the rebuild and SetAnimation.
-				falconGO = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Falcon"), character.transform.position - new Vector3(0.0f, 0.15f, 0.0f), character.transform.rotation);				
+				// lines skip the rebuild and SetAnimation, and the next one keeps the falcon shown.
+				if(falconGO == null)
+					falconGO = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Falcon"), character.transform.position - new Vector3(0.0f, 0.15f, 0.0f), character.transform.rotation);				
 				//get falcon visible
 				
 				falconGO.gameObject.SetLayerRecursivly( LayerMask.NameToLayer("Player") );
